@@ -1,0 +1,98 @@
+using Texture = UnityEngine.Texture2D;
+using TextGen = UnityEngine.TextAsset;
+
+public class Atlas : UnityEngine.MonoBehaviour
+{
+    #region member variables
+
+    public Texture m_texAtlas;
+    public TextGen m_texData;
+
+    public Texture m_texAtlasLT;
+    public TextGen m_texDataLT;
+
+    public Texture m_texAtlasRU;
+    public TextGen m_texDataRU;
+
+    public Texture m_texAtlasFR;
+    public TextGen m_texDataFR;
+
+    public Texture m_texAtlasDE;
+    public TextGen m_texDataDE;
+
+    public Texture m_texAtlasIT;
+    public TextGen m_texDataIT;
+
+    public Texture m_texAtlasES;
+    public TextGen m_texDataES;
+
+    public bool m_bDualTexture = true;
+
+    protected AtlasManager m_manager;
+    #endregion
+
+    #region methods
+
+    /// <summary>
+    /// Keeps the first manager built; the locale-specific pair is used only if both texture and
+    /// data are assigned.
+    /// </summary>
+    protected void SetupManagerForLocate(Texture atlas, TextGen data)
+    {
+        if (null == m_manager && null != atlas && null != data)
+        {
+            m_manager = new AtlasManager(atlas, data);
+        }
+    }
+
+    /// <summary>
+    /// The manager is built once, on first use, for the locale current at that moment; a later
+    /// locale change does not rebuild it.
+    /// </summary>
+    protected void SetupManager()
+    {
+        if (null == m_manager)
+        {
+            switch (Global.Helper.GetCurrentGameLocale())
+            {
+                case EGameLocale.LT:
+                    SetupManagerForLocate(m_texAtlasLT, m_texDataLT);
+                    break;
+                case EGameLocale.RU:
+                    SetupManagerForLocate(m_texAtlasRU, m_texDataRU);
+                    break;
+                case EGameLocale.FR:
+                    SetupManagerForLocate(m_texAtlasFR, m_texDataFR);
+                    break;
+                case EGameLocale.DE:
+                    SetupManagerForLocate(m_texAtlasDE, m_texDataDE);
+                    break;
+                case EGameLocale.IT:
+                    SetupManagerForLocate(m_texAtlasIT, m_texDataIT);
+                    break;
+                case EGameLocale.ES:
+                    SetupManagerForLocate(m_texAtlasES, m_texDataES);
+                    break;
+            }
+
+            // Any locale without a case, or with an unassigned pair, falls back to the default
+            // atlas.
+            if (null == m_manager)
+            {
+                m_manager = new AtlasManager(m_texAtlas, m_texData);
+            }
+        }
+    }
+
+    /// <summary>
+    /// m_bDualTexture decides whether textures found here get the AlphaShift shader.
+    /// </summary>
+    public void SetupFastTexture(FastTexture fastTexture, float fSizeMult)
+    {
+        SetupManager();
+
+        m_manager.SetupFastTexture(fastTexture, m_bDualTexture, fSizeMult);
+    }
+
+    #endregion
+}

@@ -1,0 +1,27 @@
+[System.Reflection.ObfuscationAttribute(Exclude=true)]
+public enum EChaosLevelObjModels
+{
+  /// <summary>
+  /// There are three levels per building, so the value divided by three gives the building and the
+  /// remainder gives the level.
+  /// </summary>
+  MainCamp_Level1,
+  MainCamp_Level2,
+  MainCamp_Level3,
+  Slaughterhouse_Level1,
+  Slaughterhouse_Level2,
+  Slaughterhouse_Level3,
+  SlavesCage_Level1,
+  SlavesCage_Level2,
+  SlavesCage_Level3,
+  ScoutTower_Level1,
+  ScoutTower_Level2,
+  ScoutTower_Level3,
+  PoisonTower_Level1,
+  PoisonTower_Level2,
+  PoisonTower_Level3,
+  /// <summary>
+  /// Unknown comes after the fifteen models, so its value is 15.
+  /// </summary>
+  Unknown,
+}

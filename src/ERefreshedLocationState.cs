@@ -1,0 +1,8 @@
+public enum ERefreshedLocationState
+{
+  /// <summary>
+  /// SameAsBeforeRefresh is zero, the default value.
+  /// </summary>
+  SameAsBeforeRefresh,
+  DifferentThanBeforeRefresh,
+}

@@ -1,0 +1,9 @@
+[System.Reflection.ObfuscationAttribute(Exclude=true)]
+public enum EShader
+{
+  /// <summary>
+  /// Default is zero.
+  /// </summary>
+  Default,
+  AlphaShift,
+}
