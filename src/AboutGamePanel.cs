@@ -1,12 +1,7 @@
 #region
 
-using DataTypes;
-using frame8.Logic.Misc.Visual.UI;
-using Game;
-using Game.UI;
 using System;
 using System.Linq;
-using UI.HelpersStructs;
 
 #endregion
 

@@ -1,12 +1,8 @@
 #region
 
-using DataTypes;
-using frame8.Logic.Misc.Visual.UI;
-using Game;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UI.HelpersStructs;
 using UnityEngine;
 
 #endregion

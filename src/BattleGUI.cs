@@ -1,4 +1,4 @@
-using Global;
+using static Global;
 using Prime31;
 using System;
 using UnityEngine;

@@ -1,9 +1,5 @@
-using DataTypes;
-using frame8.Logic.Misc.Visual.UI;
-using Game;
 using System.Collections.Generic;
 using System.Linq;
-using Game.UI;
 
 /// <summary>
 /// Battle menu with create, join, practice and multiplayer buttons plus a party list that appears

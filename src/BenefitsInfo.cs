@@ -1,6 +1,4 @@
-using FixMath.NET;
 using UnityEngine;
-using P31RestKit;
 
 public class BenefitsInfo
 {

@@ -1,6 +1,4 @@
-using P31RestKit;
 using System;
-using FixMath.NET;
 using UnityEngine;
 
 public class Button

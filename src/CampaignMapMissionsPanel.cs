@@ -1,6 +1,3 @@
-using DataTypes;
-using frame8.Logic.Misc.Visual.UI;
-using Game;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,4 +1,3 @@
-using AngelCode.BMFont;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,3 @@
-using DataTypes;
-using frame8.Logic.Misc.Visual.UI;
-using Game;
 using System.Linq;
 
 /// <summary>
@@ -14,7 +11,7 @@ public class EndGameCampaignOrNormalMultiplayerPanel : EndGameMissionsPanel {
     public EndGameCampaignOrNormalMultiplayerPanel(EndGame endGameStage, MissionsPanelElements missionPanelElements, CommonElements commonElements, FastTexture texBtnClose, int nDepth) :
         base(endGameStage, missionPanelElements, commonElements, texBtnClose, nDepth) {
 
-        Game.UI.FastTexture[] texVirality = endGameStage.m_texVirality;
+        FastTexture[] texVirality = endGameStage.m_texVirality;
 
         // setup Facebook And Twitter CheckBox
         bool bOnMobilePlattform = Platform.IsUnityAndroid || Platform.IsUnityIPhone;
@@ -53,7 +50,7 @@ public class EndGameCampaignOrNormalMultiplayerPanel : EndGameMissionsPanel {
 
     #region private member functions
 
-    private SocialNetworkCheckBox CreateAndShowSocialNetworkCheckBox(Game.UI.FastTexture[] texVirality, SharedState sharedState, SocialNetworkCheckBox.ESocialNetwork socialNetwork, FixedVector2 vEdgeOffset, int nDepth, bool[] bOrderRewardedMaps, bool[] bChaosRewardedMaps, FixedPoint fInitialDelay) {
+    private SocialNetworkCheckBox CreateAndShowSocialNetworkCheckBox(FastTexture[] texVirality, SharedState sharedState, SocialNetworkCheckBox.ESocialNetwork socialNetwork, FixedVector2 vEdgeOffset, int nDepth, bool[] bOrderRewardedMaps, bool[] bChaosRewardedMaps, FixedPoint fInitialDelay) {
         var checkBox = new SocialNetworkCheckBox(sharedState, World, this, texVirality, socialNetwork, vEdgeOffset, nDepth);
         bool[] bRewardedMaps = (sharedState.Side == ESide.Order) ? bOrderRewardedMaps : bChaosRewardedMaps;
         // MapNumber indexes the side's reward array directly; it has to be within that array's

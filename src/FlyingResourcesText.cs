@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using P31.FixedMath;
 
 /// <summary>
 /// One floating label, optionally with a resource icon, that rises from a point while its phase

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using P31.FixedMath;
 
 /// <summary>
 /// Owns the active labels and recycles finished ones through a pool that shares the old list with

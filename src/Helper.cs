@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
-using Debug = FixMath.NET.DebugFixed;
 
 public class Helper{
 	#region members

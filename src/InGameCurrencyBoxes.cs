@@ -1,5 +1,3 @@
-using Angel.SmoothMotion;
-using SPTools;
 using System;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
 using System;
-using SPTools;
-using SPTools.Phases;
 
 public class InviteToShopFactory
 {

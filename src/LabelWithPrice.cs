@@ -1,4 +1,3 @@
-using SPTools;
 using UnityEngine;
 
 public class LabelWithPrice

@@ -1,5 +1,4 @@
-using SPTools;
-using SPTools.Phases;
+using UnityEngine;
 
 //! Lands a letter on the floor with a small jump and fade in.
 public class Letter

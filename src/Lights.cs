@@ -166,7 +166,7 @@ public class Lights
         FixedPoint fTheta1DayMax = (FixedPoint)30; // in degrees.
         FixedPoint fTheta1NightMin = (FixedPoint)10; // in degrees.
         FixedPoint fTheta2DayMin = (FixedPoint)40; // in degrees.
-        FixedPoint fTheta2NightMax = (FixedPoint)-60; // in degrees.
+        FixedPoint fTheta2NightMax = (FixedPoint)(-60); // in degrees.
 
         // Adjust the shadow strength of the sun light according to the game day/phase
         FixedPoint fNightTimeShadMult = (FixedPoint)0;

@@ -299,26 +299,26 @@ public class MissionBars
 			switch ( m_eSpacing )
 			{
 				case ESpacing.CampaignMap:
-					fStarPosX = (FixedPoint) -130;
+					fStarPosX = (FixedPoint) (-130);
 					// Each spacing mode uses its own row pitch: 45, 47 or 49 units per row.
 					fTextPosX = (FixedPoint) ( 47 * n );
 					break;
 				case ESpacing.Pause:
-					fStarPosX = (FixedPoint) -127;
+					fStarPosX = (FixedPoint) (-127);
 					fTextPosX = (FixedPoint) ( 49 * n );
 					break;
 				case ESpacing.EndGame:
-					fStarPosX = (FixedPoint) -135;
+					fStarPosX = (FixedPoint) (-135);
 					fTextPosX = (FixedPoint) ( 45 * n );
 					break;
 			}
 
 			m_spriteMissionStarsList[ n ].CenterPos = vPos +
-					new FixedVector2( (FixedPoint) -155 * Stage.FixNoStretch, (fStarPosX - 7 + fTextPosX) * Stage.FixNoStretch );
+					new FixedVector2( (FixedPoint) (-155) * Stage.FixNoStretch, (fStarPosX - 7 + fTextPosX) * Stage.FixNoStretch );
 			// The highlight is shifted by half its scaled width from the star centre.
 			m_spriteMissionsHighlights[ n ].CenterPos = m_spriteMissionStarsList[ n ].CenterPos + new FixedVector2( m_spriteMissionsHighlights[ n ].Width / 2 * m_spriteMissionsHighlights[ n ].Scale, 0 );
 			m_textMissions[ n ].CenterPos = vPos +
-					new FixedVector2( (FixedPoint) -135 * Stage.FixNoStretch + m_textMissions[ n ].Width / 2 * m_textMissions[ n ].Scale, (fStarPosX - 3 + fTextPosX) * Stage.FixNoStretch );
+					new FixedVector2( (FixedPoint) (-135) * Stage.FixNoStretch + m_textMissions[ n ].Width / 2 * m_textMissions[ n ].Scale, (fStarPosX - 3 + fTextPosX) * Stage.FixNoStretch );
 		}
 
 		for ( int n = 0; n < Global.Consts.UI.EndGame.StarCount; ++n )

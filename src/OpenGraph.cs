@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Global;
+using static Global;
 using Prime31;
 
 public class NullOpenGraph : IOpenGraph

@@ -1,5 +1,3 @@
-using BeatsCore;
-using Torbezo;
 using System;
 
 /// <summary>

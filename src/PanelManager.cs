@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Torbezo;
-using BeatsCore;
 using UnityEngine;
 
 /// <summary>

@@ -1,9 +1,3 @@
-using Assets.Scripts.Assembly_CSharp.GUI;
-using Assets.Scripts.Model.GUI;
-using Assets.Scripts.UI.Panels;
-using Engine.Exceptions;
-using Google2u;
-using SRF.Helpers;
 using UnityEngine;
 using Color = UnityEngine.Color;
 

@@ -1,7 +1,5 @@
-using BeatsCore;
 using System;
 using System.Collections.Generic;
-using Torbezo;
 using UnityEngine;
 
 public class PowerupsPanel : Panel

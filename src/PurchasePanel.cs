@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using EA4.Net;
 
 [System.Reflection.Obfuscation( ApplyToMembers=false)]
 public class PurchasePanel : Panel

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Global = BRAVANIA.GlobalConst;
 
 public class ShopInput
 {

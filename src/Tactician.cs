@@ -1,4 +1,3 @@
-using GameManagers;
 using UnityEngine;
 
 /// <summary>

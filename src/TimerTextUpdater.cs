@@ -1,4 +1,3 @@
-using Global = GlobalVars;
 using System;
 
 /// <summary>

@@ -1,7 +1,4 @@
 using UnityEngine;
-using Global = GlobalVars;
-using GlobalEnums;
-using JSONHelper;
 
 /// <summary>
 /// Warrior model whose shader, tint and texture are rebuilt from state flags each time one of them

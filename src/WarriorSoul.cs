@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-using Global;
-using Global.Consts.Battle;
-using Battle.GUI;
-using Battle.GUI.Base.Events;
+using static Global;
+using static Global.Consts.Battle;
 
 public class WarriorSoul : ModelSoul
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Global = GlobalVars;
 
 public class World
 {
