@@ -23,6 +23,8 @@ public struct FixedPoint
 	public static readonly double TO_DOUBLE_MULT = 1.0 / ONE;
 	public static readonly FixedPoint Zero    = new FixedPoint( 0,      true );
 	public static readonly FixedPoint One     = new FixedPoint( ONE,    true );
+	public static readonly FixedPoint Half    = new FixedPoint( HALF,   true );
+	public static readonly FixedPoint Two     = new FixedPoint( 2 );
 	public static readonly FixedPoint Epsilon = new FixedPoint( 1,      true );
 	public static readonly FixedPoint MaxValue  = new FixedPoint( 2147483647, true );
 	public static readonly FixedPoint MinValue  = new FixedPoint( -2147483648, true );
@@ -59,6 +61,21 @@ public struct FixedPoint
 	{
 		// An arithmetic shift rounds toward negative infinity, so -1.5 gives -2.
 		return m_nRawValue >> SHIFT_AMOUNT;
+	}
+	
+	/// <summary>
+	/// Rounds to the nearest integer, halves to the even one as Mathf.RoundToInt does: 2.5 gives 2.
+	/// </summary>
+	public int RoundToInt()
+	{
+		int nInt = m_nRawValue >> SHIFT_AMOUNT;
+		int nFraction = m_nRawValue & ALMOST_ONE;
+		return ( nFraction > HALF || ( nFraction == HALF && ( nInt & 1 ) != 0 ) ) ? nInt + 1 : nInt;
+	}
+	
+	public static FixedPoint FromFloat( float fFloat )
+	{
+		return new FixedPoint( fFloat );
 	}
 	
 	public float ToFloat()
@@ -244,5 +261,16 @@ public struct FixedPoint
 	public static bool operator >( FixedPoint a, FixedPoint b )
 	{
 		return a.m_nRawValue > b.m_nRawValue;
+	}
+}
+
+/// <summary>
+/// Lets double literals be written as FixedPoint, e.g. 0.06.ToFixed().
+/// </summary>
+public static class FixedPointExtensions
+{
+	public static FixedPoint ToFixed( this double dDouble )
+	{
+		return new FixedPoint( dDouble );
 	}
 }
