@@ -59,14 +59,14 @@ public class AI
 			// Stage one raises production. It stops applying once the production buildings value
 			// exceeds 3, letting later stages take over.
 			SubStrategy ss = new SubStrategy( m_battle );
-			ss.InvalidIfMoreThan( SubStrategy.EMeasurementType.ProductionBuildingsValue, (FixedPoint)3 );
+			ss.InvalidIfMoreThan( SubStrategy.EMeasurementType.ProductionBuildingsValue, 3 );
 			// Each option pairs a strategic choice with an item and a list of weights; the list
 			// holds one weight per purchase step, so three entries shape the first three buys of
 			// that item.
 			if (knightAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Warrior_Knight;
-				EStrategicOption o = EStrategicOption.Attack_Random;
+				EStrategicOption o = EStrategicOption.RecruitWarrior;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)2 );
 				valueList.Add( (FixedPoint)1 );
@@ -78,7 +78,7 @@ public class AI
 			if (cottageAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Building_Cottage;
-				EStrategicOption o = EStrategicOption.Defend_Random;
+				EStrategicOption o = EStrategicOption.ConstructBuilding;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)7 );
 				valueList.Add( (FixedPoint)5 );
@@ -87,7 +87,7 @@ public class AI
 				// Upgrade weights rise from 1 to 6, so cottage upgrades grow more attractive as
 				// more of them are bought, unlike new cottages whose weights fall from 7 to 1.
 				mi = EMarketplaceItem.Building_Cottage;
-				o = EStrategicOption.Upgrade;
+				o = EStrategicOption.UpgradeBuilding;
 				valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)1 );
 				valueList.Add( (FixedPoint)4 );
@@ -97,7 +97,7 @@ public class AI
 			if (guardTowerAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Building_GuardTower;
-				EStrategicOption o = EStrategicOption.Defend_Random;
+				EStrategicOption o = EStrategicOption.ConstructBuilding;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)4 );
 				valueList.Add( (FixedPoint)3 );
@@ -107,7 +107,7 @@ public class AI
 			if (templeAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Building_Temple;
-				EStrategicOption o = EStrategicOption.Defend_Random;
+				EStrategicOption o = EStrategicOption.ConstructBuilding;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)6 );
 				valueList.Add( (FixedPoint)2 );
@@ -125,11 +125,11 @@ public class AI
 			// weights make further towers and cottages worth nothing in this stage after the
 			// second purchase.
 			SubStrategy ss = new SubStrategy( m_battle );
-			ss.InvalidIfMoreThan( SubStrategy.EMeasurementType.TowerDefenseValue, (FixedPoint)1 );
+			ss.InvalidIfMoreThan( SubStrategy.EMeasurementType.TowerDefenseValue, 1 );
 			if (mercenaryAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Warrior_Mercenary;
-				EStrategicOption o = EStrategicOption.Attack_Random;
+				EStrategicOption o = EStrategicOption.RecruitWarrior;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)3 );
 				valueList.Add( (FixedPoint)1.5f );
@@ -139,7 +139,7 @@ public class AI
 			if (knightAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Warrior_Knight;
-				EStrategicOption o = EStrategicOption.Attack_Random;
+				EStrategicOption o = EStrategicOption.RecruitWarrior;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)2 );
 				valueList.Add( (FixedPoint)1 );
@@ -149,7 +149,7 @@ public class AI
 			if (paladinAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Warrior_Paladin;
-				EStrategicOption o = EStrategicOption.Attack_Random;
+				EStrategicOption o = EStrategicOption.RecruitWarrior;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				// Paladins get only two small weights, 0.1 then 0, so this stage buys at most a
 				// token paladin.
@@ -160,7 +160,7 @@ public class AI
 			if (guardTowerAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Building_GuardTower;
-				EStrategicOption o = EStrategicOption.Defend_Random;
+				EStrategicOption o = EStrategicOption.ConstructBuilding;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)7 );
 				valueList.Add( (FixedPoint)5 );
@@ -170,7 +170,7 @@ public class AI
 			if (cottageAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Building_Cottage;
-				EStrategicOption o = EStrategicOption.Defend_Random;
+				EStrategicOption o = EStrategicOption.ConstructBuilding;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)12 );
 				valueList.Add( (FixedPoint)8 );
@@ -187,11 +187,11 @@ public class AI
 			// Stage three adds warriors until the warriors combat value exceeds 5; it exists when
 			// any of the three warrior types is on offer, even without buildings.
 			SubStrategy ss = new SubStrategy( m_battle );
-			ss.InvalidIfMoreThan( SubStrategy.EMeasurementType.WarriorsCombatValue, (FixedPoint)5 );
+			ss.InvalidIfMoreThan( SubStrategy.EMeasurementType.WarriorsCombatValue, 5 );
 			if (mercenaryAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Warrior_Mercenary;
-				EStrategicOption o = EStrategicOption.Attack_Random;
+				EStrategicOption o = EStrategicOption.RecruitWarrior;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)3 );
 				valueList.Add( (FixedPoint)2.5f );
@@ -201,7 +201,7 @@ public class AI
 			if (knightAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Warrior_Knight;
-				EStrategicOption o = EStrategicOption.Attack_Random;
+				EStrategicOption o = EStrategicOption.RecruitWarrior;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)2 );
 				valueList.Add( (FixedPoint)1 );
@@ -211,7 +211,7 @@ public class AI
 			if (paladinAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Warrior_Paladin;
-				EStrategicOption o = EStrategicOption.Attack_Random;
+				EStrategicOption o = EStrategicOption.RecruitWarrior;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)0.1f );
 				valueList.Add( (FixedPoint)0 );
@@ -227,7 +227,7 @@ public class AI
 		if (castleAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Building_Castle;
-			EStrategicOption o = EStrategicOption.Upgrade;
+			EStrategicOption o = EStrategicOption.UpgradeBuilding;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)3 );
 			// A single weight means the castle upgrade is weighted only for its first step.
@@ -237,7 +237,7 @@ public class AI
 		if (mercenaryAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Warrior_Mercenary;
-			EStrategicOption o = EStrategicOption.Attack_Random;
+			EStrategicOption o = EStrategicOption.RecruitWarrior;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)4 );
 			valueList.Add( (FixedPoint)4 );
@@ -250,7 +250,7 @@ public class AI
 		if (knightAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Warrior_Knight;
-			EStrategicOption o = EStrategicOption.Attack_Random;
+			EStrategicOption o = EStrategicOption.RecruitWarrior;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)3 );
 			valueList.Add( (FixedPoint)1 );
@@ -261,7 +261,7 @@ public class AI
 		if (paladinAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Warrior_Paladin;
-			EStrategicOption o = EStrategicOption.Attack_Random;
+			EStrategicOption o = EStrategicOption.RecruitWarrior;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)1 );
 			valueList.Add( (FixedPoint)0.5f );
@@ -271,7 +271,7 @@ public class AI
 		if (guardTowerAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Building_GuardTower;
-			EStrategicOption o = EStrategicOption.Defend_Random;
+			EStrategicOption o = EStrategicOption.ConstructBuilding;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)3 );
 			valueList.Add( (FixedPoint)2 );
@@ -280,7 +280,7 @@ public class AI
 			// Reassigning mi to the same item is redundant but keeps every paired Defend and
 			// Upgrade block shaped alike.
 			mi = EMarketplaceItem.Building_GuardTower;
-			o = EStrategicOption.Upgrade;
+			o = EStrategicOption.UpgradeBuilding;
 			valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)2 );
 			valueList.Add( (FixedPoint)5 );
@@ -290,7 +290,7 @@ public class AI
 		if (cannonTowerAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Building_CannonTower;
-			EStrategicOption o = EStrategicOption.Defend_Random;
+			EStrategicOption o = EStrategicOption.ConstructBuilding;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)2 );
 			valueList.Add( (FixedPoint)1.5f );
@@ -298,7 +298,7 @@ public class AI
 			valueList.Add( (FixedPoint)0.2f );
 			lastStrategy.AddOption( o, mi, valueList );
 			mi = EMarketplaceItem.Building_CannonTower;
-			o = EStrategicOption.Upgrade;
+			o = EStrategicOption.UpgradeBuilding;
 			valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)1.5f );
 			lastStrategy.AddOption( o, mi, valueList );
@@ -307,14 +307,14 @@ public class AI
 		if (templeAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Building_Temple;
-			EStrategicOption o = EStrategicOption.Defend_Random;
+			EStrategicOption o = EStrategicOption.ConstructBuilding;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)7 );
 			valueList.Add( (FixedPoint)3 );
 			valueList.Add( (FixedPoint)0.2f );
 			lastStrategy.AddOption( o, mi, valueList );
 			mi = EMarketplaceItem.Building_Temple;
-			o = EStrategicOption.Upgrade;
+			o = EStrategicOption.UpgradeBuilding;
 			valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)2 );
 			valueList.Add( (FixedPoint)4 );
@@ -325,7 +325,7 @@ public class AI
 		if (cottageAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Building_Cottage;
-			EStrategicOption o = EStrategicOption.Defend_Random;
+			EStrategicOption o = EStrategicOption.ConstructBuilding;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)10 );
 			valueList.Add( (FixedPoint)8 );
@@ -333,7 +333,7 @@ public class AI
 			valueList.Add( (FixedPoint)3 );
 			lastStrategy.AddOption( o, mi, valueList );
 			mi = EMarketplaceItem.Building_Cottage;
-			o = EStrategicOption.Upgrade;
+			o = EStrategicOption.UpgradeBuilding;
 			valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)4 );
 			valueList.Add( (FixedPoint)4 );
@@ -375,11 +375,11 @@ public class AI
 			SubStrategy ss = new SubStrategy( m_battle );
 			// Same production threshold of 3 as the Order plan, so both sides leave this stage at
 			// the same measured value.
-			ss.InvalidIfMoreThan( SubStrategy.EMeasurementType.ProductionBuildingsValue, (FixedPoint)3 );
+			ss.InvalidIfMoreThan( SubStrategy.EMeasurementType.ProductionBuildingsValue, 3 );
 			if (goblinAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Warrior_Goblin;
-				EStrategicOption o = EStrategicOption.Attack_Random;
+				EStrategicOption o = EStrategicOption.RecruitWarrior;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)3 );
 				valueList.Add( (FixedPoint)2 );
@@ -389,7 +389,7 @@ public class AI
 			if (orcAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Warrior_Orc;
-				EStrategicOption o = EStrategicOption.Attack_Random;
+				EStrategicOption o = EStrategicOption.RecruitWarrior;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)2 );
 				valueList.Add( (FixedPoint)1 );
@@ -399,14 +399,14 @@ public class AI
 			if (butcheryAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Building_Butchery;
-				EStrategicOption o = EStrategicOption.Defend_Random;
+				EStrategicOption o = EStrategicOption.ConstructBuilding;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)7 );
 				valueList.Add( (FixedPoint)5 );
 				valueList.Add( (FixedPoint)1 );
 				ss.AddOption( o, mi, valueList );
 				mi = EMarketplaceItem.Building_Butchery;
-				o = EStrategicOption.Upgrade;
+				o = EStrategicOption.UpgradeBuilding;
 				valueList = new List<FixedPoint>();
 				// Butchery upgrade here has only two weights, 1 then 3, ending sooner than the
 				// Order cottage upgrade list.
@@ -417,7 +417,7 @@ public class AI
 			if (scoutTowerAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Building_ScoutTower;
-				EStrategicOption o = EStrategicOption.Defend_Random;
+				EStrategicOption o = EStrategicOption.ConstructBuilding;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)4 );
 				valueList.Add( (FixedPoint)3 );
@@ -427,7 +427,7 @@ public class AI
 			if (trapAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Building_Trap;
-				EStrategicOption o = EStrategicOption.Defend_Random;
+				EStrategicOption o = EStrategicOption.ConstructBuilding;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)4 );
 				valueList.Add( (FixedPoint)1 );
@@ -442,11 +442,11 @@ public class AI
 		if (scoutTowerAvailable)
 		{
 			SubStrategy ss = new SubStrategy( m_battle );
-			ss.InvalidIfMoreThan( SubStrategy.EMeasurementType.TowerDefenseValue, (FixedPoint)1 );
+			ss.InvalidIfMoreThan( SubStrategy.EMeasurementType.TowerDefenseValue, 1 );
 			if (goblinAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Warrior_Goblin;
-				EStrategicOption o = EStrategicOption.Attack_Random;
+				EStrategicOption o = EStrategicOption.RecruitWarrior;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)3 );
 				valueList.Add( (FixedPoint)1.5f );
@@ -456,7 +456,7 @@ public class AI
 			if (orcAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Warrior_Orc;
-				EStrategicOption o = EStrategicOption.Attack_Random;
+				EStrategicOption o = EStrategicOption.RecruitWarrior;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)2 );
 				// Orc gets two weights in the tower stage but three in the production stage, so
@@ -467,7 +467,7 @@ public class AI
 			if (mutantAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Warrior_Mutant;
-				EStrategicOption o = EStrategicOption.Attack_Random;
+				EStrategicOption o = EStrategicOption.RecruitWarrior;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)0.1f );
 				valueList.Add( (FixedPoint)0 );
@@ -476,7 +476,7 @@ public class AI
 			if (scoutTowerAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Building_ScoutTower;
-				EStrategicOption o = EStrategicOption.Defend_Random;
+				EStrategicOption o = EStrategicOption.ConstructBuilding;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)7 );
 				valueList.Add( (FixedPoint)5 );
@@ -486,7 +486,7 @@ public class AI
 			if (butcheryAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Building_Butchery;
-				EStrategicOption o = EStrategicOption.Defend_Random;
+				EStrategicOption o = EStrategicOption.ConstructBuilding;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)12 );
 				valueList.Add( (FixedPoint)8 );
@@ -501,11 +501,11 @@ public class AI
 		if (goblinAvailable || orcAvailable || mutantAvailable)
 		{
 			SubStrategy ss = new SubStrategy( m_battle );
-			ss.InvalidIfMoreThan( SubStrategy.EMeasurementType.WarriorsCombatValue, (FixedPoint)5 );
+			ss.InvalidIfMoreThan( SubStrategy.EMeasurementType.WarriorsCombatValue, 5 );
 			if (goblinAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Warrior_Goblin;
-				EStrategicOption o = EStrategicOption.Attack_Random;
+				EStrategicOption o = EStrategicOption.RecruitWarrior;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)4 );
 				valueList.Add( (FixedPoint)2.5f );
@@ -516,7 +516,7 @@ public class AI
 			if (orcAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Warrior_Orc;
-				EStrategicOption o = EStrategicOption.Attack_Random;
+				EStrategicOption o = EStrategicOption.RecruitWarrior;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)3 );
 				valueList.Add( (FixedPoint)2 );
@@ -526,7 +526,7 @@ public class AI
 			if (mutantAvailable)
 			{
 				EMarketplaceItem mi = EMarketplaceItem.Warrior_Mutant;
-				EStrategicOption o = EStrategicOption.Attack_Random;
+				EStrategicOption o = EStrategicOption.RecruitWarrior;
 				List<FixedPoint> valueList = new List<FixedPoint>();
 				valueList.Add( (FixedPoint)0.1f );
 				valueList.Add( (FixedPoint)0 );
@@ -544,7 +544,7 @@ public class AI
 		if (campAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Building_MainCamp;
-			EStrategicOption o = EStrategicOption.Upgrade;
+			EStrategicOption o = EStrategicOption.UpgradeBuilding;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)4 );
 			lastStrategy.AddOption( o, mi, valueList );
@@ -553,7 +553,7 @@ public class AI
 		if (goblinAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Warrior_Goblin;
-			EStrategicOption o = EStrategicOption.Attack_Random;
+			EStrategicOption o = EStrategicOption.RecruitWarrior;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			// Seven falling weights, from 8 down to 0.8, make goblins the longest weighted
 			// purchase run in the Chaos plan.
@@ -570,7 +570,7 @@ public class AI
 		if (orcAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Warrior_Orc;
-			EStrategicOption o = EStrategicOption.Attack_Random;
+			EStrategicOption o = EStrategicOption.RecruitWarrior;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)10 );
 			valueList.Add( (FixedPoint)7 );
@@ -583,7 +583,7 @@ public class AI
 		if (mutantAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Warrior_Mutant;
-			EStrategicOption o = EStrategicOption.Attack_Random;
+			EStrategicOption o = EStrategicOption.RecruitWarrior;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)5 );
 			valueList.Add( (FixedPoint)3 );
@@ -596,7 +596,7 @@ public class AI
 		if (scoutTowerAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Building_ScoutTower;
-			EStrategicOption o = EStrategicOption.Defend_Random;
+			EStrategicOption o = EStrategicOption.ConstructBuilding;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)6 );
 			valueList.Add( (FixedPoint)5 );
@@ -604,7 +604,7 @@ public class AI
 			valueList.Add( (FixedPoint)1.7f );
 			lastStrategy.AddOption( o, mi, valueList );
 			mi = EMarketplaceItem.Building_ScoutTower;
-			o = EStrategicOption.Upgrade;
+			o = EStrategicOption.UpgradeBuilding;
 			valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)3 );
 			valueList.Add( (FixedPoint)2 );
@@ -615,7 +615,7 @@ public class AI
 		if (poisonTowerAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Building_PoisonTower;
-			EStrategicOption o = EStrategicOption.Defend_Random;
+			EStrategicOption o = EStrategicOption.ConstructBuilding;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)5 );
 			valueList.Add( (FixedPoint)5 );
@@ -623,7 +623,7 @@ public class AI
 			valueList.Add( (FixedPoint)0.5f );
 			lastStrategy.AddOption( o, mi, valueList );
 			mi = EMarketplaceItem.Building_PoisonTower;
-			o = EStrategicOption.Upgrade;
+			o = EStrategicOption.UpgradeBuilding;
 			valueList = new List<FixedPoint>();
 			// Poison tower upgrade weights go 0.5, 1, 0.2, peaking at the second upgrade.
 			valueList.Add( (FixedPoint)0.5f );
@@ -635,7 +635,7 @@ public class AI
 		if (trapAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Building_Trap;
-			EStrategicOption o = EStrategicOption.Defend_Random;
+			EStrategicOption o = EStrategicOption.ConstructBuilding;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)4 );
 			valueList.Add( (FixedPoint)3 );
@@ -644,7 +644,7 @@ public class AI
 			valueList.Add( (FixedPoint)0.2f );
 			lastStrategy.AddOption( o, mi, valueList );
 			mi = EMarketplaceItem.Building_Trap;
-			o = EStrategicOption.Upgrade;
+			o = EStrategicOption.UpgradeBuilding;
 			valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)1 );
 			valueList.Add( (FixedPoint)0.5f );
@@ -654,7 +654,7 @@ public class AI
 		if (butcheryAvailable)
 		{
 			EMarketplaceItem mi = EMarketplaceItem.Building_Butchery;
-			EStrategicOption o = EStrategicOption.Defend_Random;
+			EStrategicOption o = EStrategicOption.ConstructBuilding;
 			List<FixedPoint> valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)10 );
 			valueList.Add( (FixedPoint)8 );
@@ -662,7 +662,7 @@ public class AI
 			valueList.Add( (FixedPoint)1 );
 			lastStrategy.AddOption( o, mi, valueList );
 			mi = EMarketplaceItem.Building_Butchery;
-			o = EStrategicOption.Upgrade;
+			o = EStrategicOption.UpgradeBuilding;
 			valueList = new List<FixedPoint>();
 			valueList.Add( (FixedPoint)1 );
 			valueList.Add( (FixedPoint)3 );

@@ -135,7 +135,7 @@ public class AchievementInfo {
 			// the brackets.
 			m_textName.Value = achievement.Name + " (+" + reward.Amount;
 			m_textName.ResizeToFitTextFixNoStretch();
-			ECurrencyPic eCurrency = (reward.Currency == ECurrency.Diamonds)?ECurrencyPic.Diamonds:ECurrencyPic.Coins;
+			ECurrencyPic eCurrency = (reward.Currency == ECurrency.Diamonds)?ECurrencyPic.DiamondEnabled:ECurrencyPic.GoldEnabled;
 			FastTexture texReward = panel.CommonElements.m_texCurrency[(int)eCurrency];
 			m_spriteRewardIcon = m_world.Sprites.Create();
 			m_spriteRewardIcon.Texture = texReward;

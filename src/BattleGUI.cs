@@ -695,7 +695,7 @@ public class BattleGUI
             m_topPanelLeft = world.Sprites.Create();
             // Texture arrays are indexed by the side's own pic enum, so the index values only mean
             // anything for the side being set up.
-            m_topPanelLeft.Texture = m_battle.m_texAllGUIPics[(int)EOrderGameplayGUIPics.Panel_Center_Left];
+            m_topPanelLeft.Texture = m_battle.m_texAllGUIPics[(int)EOrderGameplayGUIPics.TopPanelLeft];
             m_topPanelLeft.ResizeToTexture();
             m_topPanelLeft.Width *= Stage.FixX;
             m_topPanelLeft.Height *= Stage.FixNoStretch;
@@ -705,7 +705,7 @@ public class BattleGUI
             m_topPanelLeft.Depth = 12;
 
             m_topPanelRight = world.Sprites.Create();
-            m_topPanelRight.Texture = m_battle.m_texAllGUIPics[(int)EOrderGameplayGUIPics.Panel_Center_Right];
+            m_topPanelRight.Texture = m_battle.m_texAllGUIPics[(int)EOrderGameplayGUIPics.TopPanelRight];
             m_topPanelRight.ResizeToTexture();
             m_topPanelRight.Width *= Stage.FixX;
             m_topPanelRight.Height *= Stage.FixNoStretch;
@@ -715,13 +715,13 @@ public class BattleGUI
         else
         {
             m_troopsPanel = world.Sprites.Create();
-            m_troopsPanel.Texture = m_battle.m_texAllGUIPics[(int)EChaosGameplayGUIPics.Panel_Center_Chaos_Right];
+            m_troopsPanel.Texture = m_battle.m_texAllGUIPics[(int)EChaosGameplayGUIPics.TroopsPanel];
             m_troopsPanel.ResizeToTextureFixNoStretch();
             m_troopsPanel.CenterPos = GetChaosTroopsPanelPos();
             m_troopsPanel.Depth = 12;
 
             m_resourcesPanel = world.Sprites.Create();
-            m_resourcesPanel.Texture = m_battle.m_texAllGUIPics[(int)EChaosGameplayGUIPics.Panel_Center_Chaos_Left];
+            m_resourcesPanel.Texture = m_battle.m_texAllGUIPics[(int)EChaosGameplayGUIPics.ResourcesPanel];
             m_resourcesPanel.ResizeToTextureFixNoStretch();
             // Size floored to whole pixels so GetChaosResourcesPanelPos lands on exact pixels.
             m_resourcesPanel.Width = MathFixed.FloorToInt(m_resourcesPanel.Width);
@@ -824,10 +824,10 @@ public class BattleGUI
             m_spriteMissionsBtn = world.Sprites.Create();
 
             // Mission button art appears only in single-player type games; multiplayer and AI
-            // automatch show the resume art instead.
+            // automatch show the surrender art instead.
             EOrderGameplayGUIPics eOrderPic = m_game.SharedState.GameType != EGameType.Multiplayer && m_game.SharedState.GameType != EGameType.AIAutomatch
-                                             ? EOrderGameplayGUIPics.Btn_Mission
-                                             : EOrderGameplayGUIPics.Btn_Resume;
+                                             ? EOrderGameplayGUIPics.MissionsBtn
+                                             : EOrderGameplayGUIPics.BtnSurrender;
 
             m_spriteMissionsBtn.Texture = m_battle.m_texAllGUIPics[(int)eOrderPic];
             m_spriteMissionsBtn.ResizeToTextureFixNoStretch();
@@ -835,7 +835,7 @@ public class BattleGUI
 
             m_spriteCombatBtn = world.Sprites.Create();
 
-            m_spriteCombatBtn.Texture = m_battle.m_texAllGUIPics[(int)EOrderGameplayGUIPics.Icon_Aggression_Passive];
+            m_spriteCombatBtn.Texture = m_battle.m_texAllGUIPics[(int)EOrderGameplayGUIPics.DefenseBtn];
 
             m_spriteCombatBtn.ResizeToTexture();
             m_spriteCombatBtn.Width *= Stage.FixX;
@@ -847,8 +847,8 @@ public class BattleGUI
             m_spriteMissionsBtn = world.Sprites.Create();
 
             EChaosGameplayGUIPics eChaosPic = m_game.SharedState.GameType != EGameType.Multiplayer && m_game.SharedState.GameType != EGameType.AIAutomatch
-                                             ? EChaosGameplayGUIPics.Btn_Mission
-                                             : EChaosGameplayGUIPics.Btn_Resume;
+                                             ? EChaosGameplayGUIPics.MissionsBtn
+                                             : EChaosGameplayGUIPics.BtnSurrender;
 
             m_spriteMissionsBtn.Texture = m_battle.m_texAllGUIPics[(int)eChaosPic];
             m_spriteMissionsBtn.ResizeToTextureFixNoStretch();
@@ -856,7 +856,7 @@ public class BattleGUI
 
             m_spriteCombatBtn = world.Sprites.Create();
 
-            m_spriteCombatBtn.Texture = m_battle.m_texAllGUIPics[(int)EChaosGameplayGUIPics.Icon_Aggression_Passive];
+            m_spriteCombatBtn.Texture = m_battle.m_texAllGUIPics[(int)EChaosGameplayGUIPics.DefenseBtn];
 
             m_spriteCombatBtn.ResizeToTextureFixNoStretch();
             m_spriteCombatBtn.Depth = 14;
@@ -1858,11 +1858,11 @@ public class BattleGUI
             {
                 // Icon index picks passive or offensive art from the spawn flag; the disabled
                 // branch below uses the "Negative" variants of the same pair.
-                iIndexToSwitchValues = !(m_battle.SpawnOrderWarriors) ? ((int)(EOrderGameplayGUIPics.Icon_Aggression_Passive)) : ((int)(EOrderGameplayGUIPics.Icon_Aggression_Offensive));
+                iIndexToSwitchValues = !(m_battle.SpawnOrderWarriors) ? ((int)(EOrderGameplayGUIPics.DefenseBtn)) : ((int)(EOrderGameplayGUIPics.AttackBtn));
             }
             else
             {
-                iIndexToSwitchValues = !(m_battle.SpawnChaosWarriors) ? ((int)(EChaosGameplayGUIPics.Icon_Aggression_Passive)) : ((int)(EChaosGameplayGUIPics.Icon_Aggression_Offensive));
+                iIndexToSwitchValues = !(m_battle.SpawnChaosWarriors) ? ((int)(EChaosGameplayGUIPics.DefenseBtn)) : ((int)(EChaosGameplayGUIPics.AttackBtn));
             }
         }
         else
@@ -1874,11 +1874,11 @@ public class BattleGUI
 
             if (m_battle.Game.SharedState.Side == ESide.Order)
             {
-                iIndexToSwitchValues = !(m_battle.SpawnOrderWarriors) ? ((int)(EOrderGameplayGUIPics.Icon_Aggression_Negative_Passive)) : ((int)(EOrderGameplayGUIPics.Icon_Aggression_Negative_Offensive));
+                iIndexToSwitchValues = !(m_battle.SpawnOrderWarriors) ? ((int)(EOrderGameplayGUIPics.DefenseBtnInactive)) : ((int)(EOrderGameplayGUIPics.AttackBtnInactive));
             }
             else
             {
-                iIndexToSwitchValues = !(m_battle.SpawnChaosWarriors) ? ((int)(EChaosGameplayGUIPics.Icon_Aggression_Negative_Passive)) : ((int)(EChaosGameplayGUIPics.Icon_Aggression_Negative_Offensive));
+                iIndexToSwitchValues = !(m_battle.SpawnChaosWarriors) ? ((int)(EChaosGameplayGUIPics.DefenseBtnInactive)) : ((int)(EChaosGameplayGUIPics.AttackBtnInactive));
             }
         }
 

@@ -1188,8 +1188,8 @@ public class BattleInput
                       {
                         ESide spellSide = Marketplace.GetMarketplaceItemSide( marketplaceItem.Item );
                         EHelper eMessage = ( marketplaceItem.Item == EMarketplaceItem.Spell_Reanimate )
-                          ? EHelper.TipReanimateSpellNoTargets
-                          : EHelper.TipSpellSpellNoTargets;
+                          ? EHelper.TipWarriorSpellOnDeadWarriors
+                          : EHelper.TipWarriorSpellOnWarriors;
                         m_battle.Helper.Show( new Helper.HelperStrings( m_texts, spellSide, eMessage ),
                           marketplaceItem.Position, false );
                       }

@@ -903,7 +903,7 @@ public class BattleIntro
 	/// </summary>
 	public LevelObjModel GetNearestBuildingPlace()
 	{
-		ELevelObj eFortType						=	(m_eSide == ESide.Order ? ELevelObj.Castle : ELevelObj.DarkCastle);
+		ELevelObj eFortType						=	(m_eSide == ESide.Order ? ELevelObj.Castle : ELevelObj.MainCamp);
 		LevelObjModel fortInfo					=	m_world.LevelObjs.List(eFortType).First.Value;
 		LevelObjModel targetBuildingPlace		=	m_world.LevelObjs.FindNearestLevelObjToPos((FixedVector2)fortInfo.Position, ELevelObj.BuildingPlace, m_eSide);
 

@@ -213,7 +213,7 @@ public class BattleMap
     // The hint only appears for Order, right after its first win.
     if ((state.Side == ESide.Order) && (m_nWonMaps == 1))
     {
-      ShowTapMessage(texBattleMarkerPics[(int)EBattleButtonType.TapHere], fontSmall, nDepth, state.Side, state.Texts.GetText("TapHere"));
+      ShowTapMessage(texBattleMarkerPics[(int)EBattleMarkerPic.TapHereBox], fontSmall, nDepth, state.Side, state.Texts.GetText("TapHere"));
     }
   }
 
@@ -424,7 +424,7 @@ public class BattleMap
         int nEndPoint = bOrder ? nNewNum : (nNewNum + 1);
 
         Spline spline = new Spline(m_vBattleMarkerPos[nStartPoint], m_vBattleMarkerPos[nEndPoint], m_vSplineMods[nStartPoint]);
-        m_spriteSplinesBetweenBattles.Add(CreateSplineBetweenTiles(world, texBattleMarkerPics[(int)EBattleButtonType.Marker], spline, !bGot, nDepth));
+        m_spriteSplinesBetweenBattles.Add(CreateSplineBetweenTiles(world, texBattleMarkerPics[(int)EBattleMarkerPic.Dot], spline, !bGot, nDepth));
       }
     }
 

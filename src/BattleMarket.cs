@@ -174,7 +174,7 @@ public class BattleMarket : Marketplace
             {
                 // A hit counts as an item only when it is on sale or respawning. Otherwise the
                 // loop stops at the first item hit and falls through to the panel test.
-                if (!(item.State != MarketplaceItem.EState.OnSale && item.State != MarketplaceItem.EState.Respawn))
+                if (!(item.State != MarketplaceItem.EState.Normal && item.State != MarketplaceItem.EState.Respawn))
                     return EMarketplaceSelect.Item;
 
                 break;

@@ -9,15 +9,15 @@ public class BattleResources
     public int TotalAcquiredRage = 0;
 
     /// <summary>
-    /// There is one masked slot per EBattleResource value up to Num, so every lookup by enum index
+    /// There is one masked slot per EBattleResource value up to MAX, so every lookup by enum index
     /// stays in range.
     /// </summary>
-    readonly List<MaskedInt> m_allBattleResources = new List<MaskedInt>((int)EBattleResource.Num);
+    readonly List<MaskedInt> m_allBattleResources = new List<MaskedInt>((int)EBattleResource.MAX);
 
 
     public BattleResources()
     {
-        for (int i = 0; i < (int)EBattleResource.Num; i++)
+        for (int i = 0; i < (int)EBattleResource.MAX; i++)
         {
             m_allBattleResources.Add(new MaskedInt());
         }

@@ -393,12 +393,12 @@ public partial class CampaignMap : Stage
 		m_missionsPanel.RelatedButtons.DefaultClickSound = m_sndMenuClick;
 
 		m_tapToShopMessage = InviteToShopFactory.CreateTapHereMessageIfNeeded(this, Game.SharedState,
-			m_texBattleMarkerPics[(int)EBattleMarkerFrames.NextCampaignMap], m_commonElements.FontSmall, 24);
+			m_texBattleMarkerPics[(int)EBattleMarkerPic.TapHereBox], m_commonElements.FontSmall, 24);
 
 		// tap here messages for tutorial
 		if (Game.SharedState.Side == ESide.Order && Game.SharedState.ShowSelectDifficulty && Game.SharedState.WonOrderMaps < 5)
 		{
-			m_tapDifficultyMessage = new TapHereMessage(this, m_texBattleMarkerPics[(int)EBattleMarkerFrames.NextCampaignMap], m_commonElements.FontSmall, Game.SharedState.Texts.GetText("TapOnDifficulty"), 32);
+			m_tapDifficultyMessage = new TapHereMessage(this, m_texBattleMarkerPics[(int)EBattleMarkerPic.TapHereBox], m_commonElements.FontSmall, Game.SharedState.Texts.GetText("TapOnDifficulty"), 32);
 			m_tapDifficultyMessage.FlipBubbleHorizontaly();
 		}
 
@@ -406,16 +406,16 @@ public partial class CampaignMap : Stage
 		// for null and then uses the other three, so all four must be created together.
 		if (Game.SharedState.Side == ESide.Order)
 		{
-			m_tapRepairMessage = new TapHereMessage(this, m_texBattleMarkerPics[(int)EBattleMarkerFrames.NextCampaignMap], m_commonElements.FontSmall, Game.SharedState.Texts.GetText("TapOnSpell"), 32);
+			m_tapRepairMessage = new TapHereMessage(this, m_texBattleMarkerPics[(int)EBattleMarkerPic.TapHereBox], m_commonElements.FontSmall, Game.SharedState.Texts.GetText("TapOnSpell"), 32);
 			m_tapRepairMessage.FlipBubbleHorizontaly();
 
-			m_tapNormalStartMessage = new TapHereMessage(this, m_texBattleMarkerPics[(int)EBattleMarkerFrames.NextCampaignMap], m_commonElements.FontSmall, Game.SharedState.Texts.GetText("TapNormalStart"), 32);
+			m_tapNormalStartMessage = new TapHereMessage(this, m_texBattleMarkerPics[(int)EBattleMarkerPic.TapHereBox], m_commonElements.FontSmall, Game.SharedState.Texts.GetText("TapNormalStart"), 32);
 			m_tapNormalStartMessage.FlipBubbleHorizontaly();
 
-			m_tapBetterStartMessage = new TapHereMessage(this, m_texBattleMarkerPics[(int)EBattleMarkerFrames.NextCampaignMap], m_commonElements.FontSmall, Game.SharedState.Texts.GetText("TapBetterStart"), 32);
+			m_tapBetterStartMessage = new TapHereMessage(this, m_texBattleMarkerPics[(int)EBattleMarkerPic.TapHereBox], m_commonElements.FontSmall, Game.SharedState.Texts.GetText("TapBetterStart"), 32);
 			m_tapBetterStartMessage.FlipBubbleHorizontaly();
 
-			m_tapBestStartMessage = new TapHereMessage(this, m_texBattleMarkerPics[(int)EBattleMarkerFrames.NextCampaignMap], m_commonElements.FontSmall, Game.SharedState.Texts.GetText("TapBestStart"), 32);
+			m_tapBestStartMessage = new TapHereMessage(this, m_texBattleMarkerPics[(int)EBattleMarkerPic.TapHereBox], m_commonElements.FontSmall, Game.SharedState.Texts.GetText("TapBestStart"), 32);
 			m_tapBestStartMessage.FlipBubbleHorizontaly();
 		}
 
@@ -514,7 +514,7 @@ public partial class CampaignMap : Stage
 		
 		// The handler is subscribed before the refresh starts, so the end event cannot be missed.
 		Game.DeviceLocationRefresher.LocationRefreshEnded += OnDeviceLocationRefreshEnded;
-		Game.DeviceLocationRefresher.TryStartLocationRefresh();
+		Game.DeviceLocationRefresher.TryStartLocationRefresh((FixedPoint) 0);
 	}
 
 	void OnDeviceLocationRefreshEnded(Location location, ERefreshedLocationState refreshedLocationState)

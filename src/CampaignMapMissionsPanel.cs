@@ -78,7 +78,7 @@ public class CampaignMapMissionsPanel : MissionsPanel
 
     private void UpdateRightBtnSprite() {
         // Only Order on the first map shows Next; every other case shows Play.
-        var eMissionPanelPic = (SharedState.Side == ESide.Order && SharedState.MapNumber == 0) ? EMissionsPanelPic.BtnNext : EMissionsPanelPic.BtnPlay;
+        var eMissionPanelPic = (SharedState.Side == ESide.Order && SharedState.MapNumber == 0) ? EMissionsPanelPic.BtnNext : EMissionsPanelPic.BtnResume;
 
         // The texture and text are swapped only when the choice changes, not every frame.
         if (eMissionPanelPic != m_eCurrentRightButtonPic) {

@@ -25,8 +25,8 @@ public class ElementsManager
 
     public static T GetElements<T>(string strGOname, ESide side) where T : Component
     {
-        // NoSide falls back to Order's object, whose name is the side name followed by strGOname.
-        if (side == ESide.NoSide)
+        // Unknown falls back to Order's object, whose name is the side name followed by strGOname.
+        if (side == ESide.Unknown)
         {
             side = ESide.Order;
         }

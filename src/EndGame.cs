@@ -257,22 +257,22 @@ public class EndGame : Stage
         {
             string country = SharedState.LastKnownDeviceLocationCountry;
             string city = SharedState.LastKnownDeviceLocationCity;
-            Game.GlobalScoreTracker.AddScoreToCountryAndCity(country, city);
-            Game.PlayersScoreTracker.AddScoreToCountryAndCity(country, city);
+            Game.GlobalScoreTracker.AddScoreToCountryAndCity(country, city, 1);
+            Game.PlayersScoreTracker.AddScoreToCountryAndCity(country, city, 1);
         }
 
-        m_tapToShopMessage = InviteToShopFactory.CreateTapHereMessageIfNeeded(this, SharedState, m_texTapHere, CommonElements.FontSmall);
+        m_tapToShopMessage = InviteToShopFactory.CreateTapHereMessageIfNeeded(this, SharedState, m_texTapHere, CommonElements.FontSmall, (int)EDepth.D14_PowerupsPanel);
 
         if (SharedState.Side == ESide.Order)
         {
-            m_tapRepairMessage = new TapHereMessage(this, m_texTapHere, CommonElements.FontSmall, SharedState.Texts.GetText("TapOnSpell"));
+            m_tapRepairMessage = new TapHereMessage(this, m_texTapHere, CommonElements.FontSmall, SharedState.Texts.GetText("TapOnSpell"), (int)EDepth.D15_PurchasePanel);
             m_tapRepairMessage.FlipBubbleHorizontaly();
 
-            m_tapNormalStartMessage = new TapHereMessage(this, m_texTapHere, CommonElements.FontSmall, SharedState.Texts.GetText("TapNormalStart"));
+            m_tapNormalStartMessage = new TapHereMessage(this, m_texTapHere, CommonElements.FontSmall, SharedState.Texts.GetText("TapNormalStart"), (int)EDepth.D15_PurchasePanel);
             m_tapNormalStartMessage.FlipBubbleHorizontaly();
-            m_tapBetterStartMessage = new TapHereMessage(this, m_texTapHere, CommonElements.FontSmall, SharedState.Texts.GetText("TapBetterStart"));
+            m_tapBetterStartMessage = new TapHereMessage(this, m_texTapHere, CommonElements.FontSmall, SharedState.Texts.GetText("TapBetterStart"), (int)EDepth.D15_PurchasePanel);
             m_tapBetterStartMessage.FlipBubbleHorizontaly();
-            m_tapBestStartMessage = new TapHereMessage(this, m_texTapHere, CommonElements.FontSmall, SharedState.Texts.GetText("TapBestStart"));
+            m_tapBestStartMessage = new TapHereMessage(this, m_texTapHere, CommonElements.FontSmall, SharedState.Texts.GetText("TapBestStart"), (int)EDepth.D15_PurchasePanel);
             m_tapBestStartMessage.FlipBubbleHorizontaly();
         }
 
@@ -320,7 +320,7 @@ public class EndGame : Stage
         Helper = new Helper(world, this, CommonElements.m_texContextHelp, m_sndContextHelpPopup, CommonElements.FontSmall, 34);
 
         bool isCampaign = !SharedState.UsePrivatePassword;
-        SharedState.Achievements.Init(Game, SharedState.Side, isCampaign);
+        SharedState.Achievements.Init(Game, SharedState.Side, isCampaign, null);
 
         // The full-screen fade rectangle sits at depth 32, above the panels, so it covers
         // everything during transitions.
@@ -842,7 +842,7 @@ public class EndGame : Stage
     private void StartFadeoutToLoadingScreen()
     {
         // Posts are sent as the fade-out starts, while this screen's data is still present.
-        m_fade.SetFadeTexture(World, m_texLoading, false, true);
+        m_fade.SetFadeTexture(World, m_texLoading, false, true, (int)EDepth.D20_AboveFade);
         m_textLoading = Global.Helper.CreateLoadingText(m_world, SharedState.Texts, CommonElements.FontSmall, SharedState.Side, (FixedPoint)0);
         m_spriteBattleTowersLogo = Global.Helper.CreateLoadingLogo(
             m_world,

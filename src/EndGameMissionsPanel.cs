@@ -10,8 +10,8 @@ public abstract class EndGameMissionsPanel : MissionsPanel
 	{
 		// Only a Victory counts as a win; any other last-game value gets Give up and Retry.
 		bool bHasWon = (SharedState.LastGame == ELastGame.Victory);
-		BtnLeft = CreateMissionsButton(bHasWon ? EMissionsPanelPic.Replay : EMissionsPanelPic.GiveUp, bHasWon ? "Replay" : "Give up");
-		BtnRight = CreateMissionsButton(bHasWon ? EMissionsPanelPic.Done : EMissionsPanelPic.Retry, bHasWon ? "Done" : "Retry");
+		BtnLeft = CreateMissionsButton(bHasWon ? EMissionsPanelPic.BtnReplay : EMissionsPanelPic.BtnGiveUp, bHasWon ? "Replay" : "Give up");
+		BtnRight = CreateMissionsButton(bHasWon ? EMissionsPanelPic.BtnDone : EMissionsPanelPic.BtnRetry, bHasWon ? "Done" : "Retry");
 
 		//Training reward text
 		m_spriteRewardBar = World.Sprites.Create();

@@ -128,8 +128,8 @@ public class FlyingResourcesText
 				m_text.Colour = Global.Consts.UI.FontColour.RageRes; break;
 			case EBattleResource.Faith:
 				m_text.Colour = Global.Consts.UI.FontColour.FaithResForOrder; break;
-			case EBattleResource.Division:
-			case EBattleResource.Unit:
+			case EBattleResource.ChaosFood:
+			case EBattleResource.OrderFood:
 				break;
 		}
 

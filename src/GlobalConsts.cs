@@ -1138,10 +1138,10 @@ public static partial class Global
 			/// The campaign map picture; sizes and positions in design pixels.
 			public static class BattleMap
 			{
-				/// Chaos plays maps 0..20; Order has one more at the start (its tutorial map).
-				public const int Count = 21;
+				/// Each side's missions cover maps 0..19 (MapMissionsFactory); Order's map shows one marker more.
+				public const int Count = 20;
 				public const int FirstMapIndex = 0;
-				public const int LastMapIndex = 20;
+				public const int LastMapIndex = 19;
 				public static readonly FixedPoint Width = 1920;
 				public static readonly FixedPoint Height = 1200;
 				public static readonly Vector2 MapOffset = new Vector2( 960, 600 );

@@ -139,9 +139,9 @@ public class God {
             LevelObjSoul soul = levelObj.Soul;
             soul.StartBuilding();
             soul.LevelObjPhase.Value = Phase.MAX;
-            // A building place starts Normal; every other object created this way starts
-            // Destroyed.
-            soul.LevelObjState = (eLevelObj == ELevelObj.BuildingPlace) ? ELevelObjState.Normal : ELevelObjState.Destroyed;
+            // A building place starts Normal; every other object stays Building, and as its phase is
+            // already at MAX its first update makes it Normal.
+            soul.LevelObjState = (eLevelObj == ELevelObj.BuildingPlace) ? ELevelObjState.Normal : ELevelObjState.Building;
             soul.Level = nLevel;
 
             UpdateModelAndTexture(levelObj);
@@ -644,7 +644,7 @@ public class God {
             return;
         }
 
-        Model warriorTarget = m_battle.TargetingManager.FindRandomModelToAttack(building.Position, warriorSide, forIdleWarriors: !(warriorInBuilding.Home == null));
+        Model warriorTarget = m_battle.TargetingManager.FindRandomModelToAttack(building.Position, warriorSide, null, !(warriorInBuilding.Home == null));
         // Warriors leaving a slaves cage skip the housed-count bookkeeping of ordinary buildings
         // and are placed at a network-random angle on the cage's edge, so freed warriors never
         // stay inside.
@@ -761,7 +761,7 @@ public class God {
         ESide warriorSide = ItemDataManager.GetWarriorSide(eWarrior);
         LevelObjModel building = (warriorSide == ESide.Order) ? m_game.World.LevelObjs.FindFirstLevelObj(ELevelObj.Castle) : m_game.World.LevelObjs.FindFirstLevelObj(ELevelObj.MainCamp);
         WarriorInBuilding warriorInBuilding = m_itemManager.GetWarriorData(eWarrior, building);
-        Model warriorTarget = m_battle.TargetingManager.FindRandomModelToAttack(vSpawnPosition, warriorSide, forIdleWarriors: !(warriorInBuilding.Home == null));
+        Model warriorTarget = m_battle.TargetingManager.FindRandomModelToAttack(vSpawnPosition, warriorSide, null, !(warriorInBuilding.Home == null));
 
         WarriorModel warriorCreated;
         if (warriorTarget != null) {

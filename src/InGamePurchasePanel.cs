@@ -258,7 +258,7 @@ public class InGamePurchasePanel : Panel
 
         EMarketplaceItemType eItemType = Marketplace.GetMarketplaceItemType(marketItem.Item);
 
-        ItemManager itemManager = SharedState.ItemManager;
+        ItemDataManager itemManager = SharedState.ItemManager;
         ItemUpgrade upgrade = new ItemUpgrade(m_texts, marketItem.Item);
 
         bool bIsSpellOrEnchantment = eItemType == EMarketplaceItemType.Spell || eItemType == EMarketplaceItemType.Enchantment;

@@ -158,7 +158,7 @@ public class LevelObjSoul : ModelSoul
     if (m_eLevelObjState != ELevelObjState.Building && m_eLevelObjState != ELevelObjState.Normal)
       return false;
     ELevelObj eLevelObj = Model.LevelObj;
-    if (eLevelObj == ELevelObj.Unknown || eLevelObj == ELevelObj.None)
+    if (eLevelObj == ELevelObj.Unknown || eLevelObj == ELevelObj.BuildingPlace)
       return false;
 
     switch (eEnchantment)
@@ -217,7 +217,7 @@ public class LevelObjSoul : ModelSoul
         Battle.UpdateEntitySelection();
         break;
       case EEnchantment.Fear:
-        if (Model.EffectiveTargetType != EEntityCategory.Nothing)
+        if (Model.EffectiveTargetType != ETargetType.None)
           Battle.TargetingManager.CheckForWarriorsToAttackTargetedLevelObjIgnoringAllEnchantments(Model);
         break;
     }
@@ -1307,7 +1307,7 @@ public class LevelObjSoul : ModelSoul
     FixedPoint maxHealth = -1;
 
     FixedPoint baseHealth = Game.SharedState.ItemManager.GetLevelObjHealth(eLevelObj);
-    if (side != ESide.Unknown && eLevelObj != ELevelObj.None)
+    if (side != ESide.Unknown && eLevelObj != ELevelObj.BuildingPlace)
     {
       if (baseHealth == maxHealth)
         Debug.LogError("MaxHealth must be set for important buildings.");
@@ -1316,7 +1316,7 @@ public class LevelObjSoul : ModelSoul
     }
 
     // No level object
-    if (eLevelObj == ELevelObj.None)
+    if (eLevelObj == ELevelObj.BuildingPlace)
     {
       FixedPoint posZ1 = -Model.Height;
       FixedPoint posZ2 = Global.Consts.Battle.OtherObjects.BuildingPlace.PosZ;

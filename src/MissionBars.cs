@@ -54,8 +54,8 @@ public class MissionBars
 			Sprite2D sprite = world.Sprites.Create();
 			// In online games every star starts filled, because mission stars do not apply there.
 			EMissionsPanelPic ePanelPic = mission.Completed || m_game.SharedState.GameType == EGameType.Multiplayer
-				? EMissionsPanelPic.Star
-				: EMissionsPanelPic.Star_Background;
+				? EMissionsPanelPic.StarFull
+				: EMissionsPanelPic.StarEmpty;
 			sprite.Texture	= m_texMissionsPanelPics[ (int) ePanelPic ];
 			sprite.ResizeToTextureFixNoStretch();
 			// Layering: highlight at nDepth, text at nDepth + 1, star at nDepth + 2.
@@ -64,7 +64,7 @@ public class MissionBars
 			m_spriteMissionStarsList.Add( sprite );
 
 			Sprite2D spriteHighlight = world.Sprites.Create();
-			spriteHighlight.Texture	= m_texMissionsPanelPics[ (int) EMissionsPanelPic.Star_Highlight ];
+			spriteHighlight.Texture	= m_texMissionsPanelPics[ (int) EMissionsPanelPic.Highlight ];
 			spriteHighlight.ResizeToTextureFixNoStretch();
 			spriteHighlight.Depth	= nDepth;
 			spriteHighlight.Scale	= (FixedPoint) 0.9f;
@@ -101,7 +101,7 @@ public class MissionBars
 			m_spriteMissionStarsList[ m_nAnimateStar ].Scale = Global.Consts.UI.EndGame.Stars.ScaleDefault;
 		}
 		m_nAnimateStar								= nMissionNum;
-		m_spriteMissionStarsList[ nMissionNum ].Texture = m_texMissionsPanelPics[ (int) EMissionsPanelPic.Star ];
+		m_spriteMissionStarsList[ nMissionNum ].Texture = m_texMissionsPanelPics[ (int) EMissionsPanelPic.StarFull ];
 		m_phaseAnimateStarScale.Value				= Phase.MIN;
 	}
 	
@@ -197,14 +197,14 @@ public class MissionBars
 		{
 			Mission mission				= mapMissions.AllMissionsList[ n ];
 			EMissionsPanelPic ePanelPic	= !mission.Completed
-				? EMissionsPanelPic.Star_Background
-				: EMissionsPanelPic.Star;
+				? EMissionsPanelPic.StarEmpty
+				: EMissionsPanelPic.StarFull;
 
 			if ( bMultiplayer )
 			{
 				ePanelPic = bVictory
-					? EMissionsPanelPic.Screen_Victory_1
-					: EMissionsPanelPic.Screen_Defeat_1;
+					? EMissionsPanelPic.RespectFull
+					: EMissionsPanelPic.RespectEmpty;
 			}
 
 			m_spriteMissionStarsList[ n ].Texture = m_texMissionsPanelPics[ (int) ePanelPic ];

@@ -110,7 +110,7 @@ public class NameWithScoreListBox : Control
     }
 
     // Automatically scroll to the nearest element if nothing is happening.
-    AutoScroller.EAutoScrollSpeed eAutoScrollSpeed = m_stylus.IsDown ? AutoScroller.EAutoScrollSpeed.Disabled : AutoScroller.EAutoScrollSpeed.Medium;
+    AutoScroller.EAutoScrollSpeed eAutoScrollSpeed = m_stylus.IsDown ? AutoScroller.EAutoScrollSpeed.None : AutoScroller.EAutoScrollSpeed.Slow;
     m_autoScroller.AutoScroll(fDeltaTime, eAutoScrollSpeed);
   }
 

@@ -121,7 +121,7 @@ public class NetworkManager
                 if (strWarriorType.Equals(eWarrior.ToString()))
                 {
                     ESide eWarriorSide = ItemDataManager.GetWarriorSide(eWarrior);
-                    ELevelObj eCampType = (eWarriorSide == ESide.Order) ? ELevelObj.BarrakOrder : ELevelObj.BarrakChaos;
+                    ELevelObj eCampType = (eWarriorSide == ESide.Order) ? ELevelObj.Castle : ELevelObj.MainCamp;
                     LevelObjModel lomClosestCamp = m_battle.Game.World.LevelObjs.FindFirstLevelObj(eCampType);
                     if (lomClosestCamp != null)
                     {

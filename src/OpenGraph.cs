@@ -237,7 +237,7 @@ public class RealOpenGraph : IOpenGraph
     public void PostFavouriteSpell(EMarketplaceItem eItem, int nUseCount, SharedState sharedState)
     {
         Dictionary<string, object> parameters = new Dictionary<string, object>();
-        parameters.Add("spell", m_spellUrls[eItem] + m_localeUrls[Helper.GetCurrentGameLocale()]);
+        parameters.Add("spell", m_spellUrls[eItem] + m_localeUrls[Global.Helper.GetCurrentGameLocale()]);
         parameters.Add("spellnumber", nUseCount.ToString());
         OpenGraphMessage message = new OpenGraphMessage(EAggregation.FavouriteSpells, parameters);
         sharedState.UnsentOpenGraphMessages.Add(message);
@@ -246,7 +246,7 @@ public class RealOpenGraph : IOpenGraph
     public void PostRecruitedWarriors(EMarketplaceItem eItem, int nRecruitCount, SharedState sharedState)
     {
         Dictionary<string, object> parameters = new Dictionary<string, object>();
-        parameters.Add("warrior", m_warriorUrls[eItem] + m_localeUrls[Helper.GetCurrentGameLocale()]);
+        parameters.Add("warrior", m_warriorUrls[eItem] + m_localeUrls[Global.Helper.GetCurrentGameLocale()]);
         parameters.Add("warriorscount", nRecruitCount.ToString());
         OpenGraphMessage message = new OpenGraphMessage(EAggregation.RecruitedWarriors, parameters);
         sharedState.UnsentOpenGraphMessages.Add(message);
@@ -255,7 +255,7 @@ public class RealOpenGraph : IOpenGraph
     public void PostConstructedBuildings(EMarketplaceItem eItem, int nBuildCount, SharedState sharedState)
     {
         Dictionary<string, object> parameters = new Dictionary<string, object>();
-        parameters.Add("building", m_buildingUrls[eItem] + m_localeUrls[Helper.GetCurrentGameLocale()]);
+        parameters.Add("building", m_buildingUrls[eItem] + m_localeUrls[Global.Helper.GetCurrentGameLocale()]);
         parameters.Add("buildingscount", nBuildCount.ToString());
         OpenGraphMessage message = new OpenGraphMessage(EAggregation.ConstructedBuildings, parameters);
         sharedState.UnsentOpenGraphMessages.Add(message);
@@ -264,7 +264,7 @@ public class RealOpenGraph : IOpenGraph
     public void PostUnlockedItem(EMarketplaceItem eItem, SharedState sharedState)
     {
         Dictionary<string, object> parameters = new Dictionary<string, object>();
-        parameters.Add("item", m_shopItemUrls[eItem] + m_localeUrls[Helper.GetCurrentGameLocale()]);
+        parameters.Add("item", m_shopItemUrls[eItem] + m_localeUrls[Global.Helper.GetCurrentGameLocale()]);
         OpenGraphMessage message = new OpenGraphMessage(EAggregation.UnlockedItems, parameters);
         sharedState.UnsentOpenGraphMessages.Add(message);
     }
@@ -291,7 +291,7 @@ public class RealOpenGraph : IOpenGraph
         int statNum = itemUpgrade.GetStatNum(eStatType);
         FixedPoint fNewValue = GetStatValue(itemUpgrade, eStatType, nUpgradeLvl);
 
-        parameters.Add("item", m_shopItemUrls[eItem] + m_localeUrls[Helper.GetCurrentGameLocale()]);
+        parameters.Add("item", m_shopItemUrls[eItem] + m_localeUrls[Global.Helper.GetCurrentGameLocale()]);
         parameters.Add("money", nMoneyPaid.ToString());
         parameters.Add("currency", currency);
         parameters.Add("skill", itemUpgrade.StatNames[statNum]);
@@ -310,7 +310,7 @@ public class RealOpenGraph : IOpenGraph
     public void PostCollectedStars(int nCollectedStars, SharedState sharedState)
     {
         Dictionary<string, object> parameters = new Dictionary<string, object>();
-        parameters.Add("stars", strStarUrl + m_localeUrls[Helper.GetCurrentGameLocale()]);
+        parameters.Add("stars", strStarUrl + m_localeUrls[Global.Helper.GetCurrentGameLocale()]);
         parameters.Add("starscount", nCollectedStars.ToString());
         OpenGraphMessage message = new OpenGraphMessage(EAggregation.CollectedStars, parameters);
         sharedState.UnsentOpenGraphMessages.Add(message);

@@ -122,7 +122,7 @@ public class Powerup
         m_spriteCheck.Depth          = nDepth + 5;
 
         m_spriteNowGold              = m_world.Sprites.Create();
-        m_spriteNowGold.Texture      = commonElements.m_texCurrency[(int)ECurrency.GoldCoins];
+        m_spriteNowGold.Texture      = commonElements.m_texCurrency[(int)ECurrencyPic.GoldEnabled];
         m_spriteNowGold.ResizeToTextureFixNoStretch();
         m_spriteNowGold.Scale        = Global.Consts.Campaign.PowerupsPanel.GoldIconScale;
         m_spriteNowGold.Depth        = nDepth + 5;

@@ -219,7 +219,7 @@ public class PurchasePanel : Panel
 	private FixedVector2 GetButtonPosition(int nButton)
 	{
 		FixedPoint
-		fXOffset = (FixedPoint)(Global.Helper.GetCurrentGameLocale() != UnityEngine.SystemLanguage.Afrikaans ? 195f : 185f);
+		fXOffset = (FixedPoint)(Global.Helper.GetCurrentGameLocale() != EGameLocale.EN ? 195f : 185f);
 		FixedPoint
 		fYOffset = (m_bTrippleOffer ? -125 + 45 * nButton : -125 + 50 * nButton);
 
@@ -887,9 +887,9 @@ public class PurchasePanel : Panel
 			FixedPoint
 			fPriceTextWidth = m_textMainPrice.Width * m_textMainPrice.Scale;
 
-			// For example, Order outside the one locale gives 25+10=35, and Chaos in it gives 35.
+			// For example, Order in a locale other than EN gives 25+10=35, and Chaos in EN gives 35.
 			FixedPoint
-			fXOffset = (FixedPoint)(m_game.SharedState.Side == ESide.Order ? 25 :35) + (Global.Helper.GetCurrentGameLocale() != UnityEngine.SystemLanguage.Afrikaans ? 10 : 0);
+			fXOffset = (FixedPoint)(m_game.SharedState.Side == ESide.Order ? 25 :35) + (Global.Helper.GetCurrentGameLocale() != EGameLocale.EN ? 10 : 0);
 
 			BtnBuy.Entity.CenterPos = vBtnPos + new FixedVector2( 0, -1 * Stage.FixNoStretch);
 

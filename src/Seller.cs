@@ -27,7 +27,7 @@ public class Seller
 	{
 		m_battle = match;
 		m_eSide = eSide;
-		m_eMainBuilding = ((eSide != ESide.Order) ? ELevelObj.MageCastle : ELevelObj.RoyalCastle);
+		m_eMainBuilding = ((eSide != ESide.Order) ? ELevelObj.MainCamp : ELevelObj.Castle);
 		m_eProductionBuilding = ((eSide != ESide.Order) ? ELevelObj.Slaughterhouse : ELevelObj.Cottage);
 		// Think interval grows with strength: 0 gives 10, 1 gives 20, 0.5 gives 15 (assuming Lerp
 		// interpolates linearly).

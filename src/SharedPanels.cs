@@ -111,8 +111,8 @@ public class SharedPanels {
 
 		if (Platform.IsUnityAndroid || Platform.IsUnityIPhone)
 		{
-			CurrencyBoxes.BtnTalriTec.OnClickEvent += OnShowInsightCenter;
-			CurrencyBoxes.BtnTalriTec.ClickSound = m_sndMenuClick;
+			CurrencyBoxes.BtnGameInsight.OnClickEvent += OnShowInsightCenter;
+			CurrencyBoxes.BtnGameInsight.ClickSound = m_sndMenuClick;
 		}
 
 		m_goldPurchasePanel = new PurchasePanel( m_stage, CurrencyBoxes, m_commonElements, SharedPanelsElements, ECurrency.Gold, m_timeTillTrippleOfferIsValid, m_nDepth + 20 );

@@ -47,7 +47,7 @@ public class ShopOffer
 
     public ECurrencyPic GetCurrencyPic()
     {
-        return Currency == EShopOfferCurrency.Diamonds ? ECurrencyPic.Diamond : ECurrencyPic.Golds;
+        return Currency == EShopOfferCurrency.Diamonds ? ECurrencyPic.DiamondEnabled : ECurrencyPic.GoldEnabled;
     }
 
     public int GetDiscountedGoldPrice(int nPrice)

@@ -37,7 +37,7 @@ public class Statistics
         foreach (WarriorModel wm in m_battle.Game.World.Warriors.List(side))
             nAmount += (int)wm.HealthNow;
 
-        LevelObjModel fortModel = m_battle.Game.World.LevelObjs.FindFirstLevelObj(side == ESide.Order ? ELevelObj.OrderFortress : ELevelObj.ChaosFortress);
+        LevelObjModel fortModel = m_battle.Game.World.LevelObjs.FindFirstLevelObj(side == ESide.Order ? ELevelObj.Castle : ELevelObj.MainCamp);
         if (fortModel != null)
         {
             // All warriors in the fortress are still inside and have not left to resist
@@ -57,7 +57,7 @@ public class Statistics
                 ++nAmount;
         }
 
-        LevelObjModel fortModel = m_battle.Game.World.LevelObjs.FindFirstLevelObj(side == ESide.Order ? ELevelObj.OrderFortress : ELevelObj.ChaosFortress);
+        LevelObjModel fortModel = m_battle.Game.World.LevelObjs.FindFirstLevelObj(side == ESide.Order ? ELevelObj.Castle : ELevelObj.MainCamp);
         if (fortModel != null)
         {
             // All warriors in the fortress are still inside and have not left to resist
@@ -75,7 +75,7 @@ public class Statistics
         int nAmount = 0;
         foreach (LevelObjModel lom in m_battle.Game.World.LevelObjs.List(side))
         {
-            if (lom.LevelObj != ELevelObj.HealingFountainSmall)
+            if (lom.LevelObj != ELevelObj.BuildingPlace)
                 nAmount += (int)lom.HealthNow;
         }
 

@@ -300,7 +300,7 @@ public class SubStrategy
 		case EStrategicOption.RecruitWarrior:
 		{
 			// Warriors are always recruited in the side's main castle.
-			ELevelObj levelObj = ((m_eSide != ESide.Order) ? ELevelObj.MageCastle : ELevelObj.RoyalCastle);
+			ELevelObj levelObj = ((m_eSide != ESide.Order) ? ELevelObj.MainCamp : ELevelObj.Castle);
 			rLevelObj = m_battle.Game.World.LevelObjs.FindFirstLevelObj(levelObj);
 			break;
 		}

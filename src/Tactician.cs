@@ -247,14 +247,14 @@ public class Tactician
     /// </summary>
     protected bool IsNowBestTimeToAttack()
     {
-        EDayTime eBestType = (m_eOurSide == ESide.Order) ? EDayTime.Night : EDayTime.Day;
+        EDayTime eBestType = (m_eOurSide == ESide.Order) ? EDayTime.Night : EDayTime.Noon;
 		bool result = !IsAttackTooSoon() && 
             m_battle.BattleTime.CurrentDayTime == eBestType;
 		return result;
     }
     protected bool IsNowOKTimeToAttack()
     {
-        EDayTime eOKType = (m_eOurSide == ESide.Order) ? EDayTime.Dawn : EDayTime.Dusk;
+        EDayTime eOKType = (m_eOurSide == ESide.Order) ? EDayTime.Morning : EDayTime.Evening;
 
         // Dawn or dusk is only acceptable during its early part; the cutoff is Difficulty times
         // 0.25 of the phase, for example difficulty 2 allows phases below 0.5.
@@ -278,7 +278,7 @@ public class Tactician
     /// </summary>
     protected void TargetSomeEnemyBuildings()
     {
-        if (m_eRules != ERules.NormalAI || m_battle.BattleType != EBattleType.Regular)
+        if (m_eRules != ERules.NormalAI || m_battle.BattleType != EBattleType.Normal)
             return;
 
         // set targeting only for normal AI

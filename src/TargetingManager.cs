@@ -201,7 +201,7 @@ public class TargetingManager
     {
       return false;
     }
-    if (targetModel.LevelObj == ELevelObj.None)
+    if (targetModel.LevelObj == ELevelObj.BuildingPlace)
     {
       return false;
     }

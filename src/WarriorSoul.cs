@@ -726,7 +726,7 @@ public class WarriorSoul : ModelSoul
         else
         {
             m_bRareAttack = false;
-            m_eAttackType = Global.NetRandom.GetValue("WarriorSoul(770).PrepareForHitting()") <= Global.Consts.Battle.Warriors.AttackType2Chance ? EAttackType.Attack0 : EAttackType.Attack1;
+            m_eAttackType = Global.NetRandom.GetValue("WarriorSoul(770).PrepareForHitting()") <= Global.Consts.Battle.Warriors.AttackType2Chance ? EAttackType.Normal1 : EAttackType.Normal2;
         }
 
         // Low health slows the attack. This lerp runs from worst at 0 HP to best at full HP.
@@ -759,7 +759,7 @@ public class WarriorSoul : ModelSoul
         {
             m_attackDuration = this.Battle.ItemManager.GetWarriorNormalAttackDuration(this.Model.Warrior, m_eAttackType) / AttackSpeedMultEffective;
             m_actualFirstHitAtPhase = this.Battle.ItemManager.GetWarriorNormalHitAtPhase(this.Model.Warrior, m_eAttackType);
-            strAnimationState = m_eAttackType == EAttackType.Attack0 ? "AttackNormal1" : "AttackNormal2";
+            strAnimationState = m_eAttackType == EAttackType.Normal1 ? "AttackNormal1" : "AttackNormal2";
         }
 
         base.Model.GameObject.animation.Rewind();
@@ -1675,7 +1675,7 @@ public class WarriorSoul : ModelSoul
 
                     if (deadWarriorSoul != null)
                     {
-                        ELevelObj levelObject = (this.Model.Side == ESide.Order) ? ELevelObj.Training : ELevelObj.ChaosTraining;
+                        ELevelObj levelObject = (this.Model.Side == ESide.Order) ? ELevelObj.Castle : ELevelObj.MainCamp;
                         FixedPoint fReanimationDuration = 0.0f;
                         LevelObjModel buildingLevelObj = Game.World.LevelObjs.FindFirstLevelObj(levelObject);
                         if (buildingLevelObj != null)

@@ -25,7 +25,7 @@ public class WarriorsCam : MonoBehaviour
 	{
 		Battle battle = m_game.StageManager.StageCurrent as Battle;
 		// With no battle running, a neutral effectiveness of 0.5 is used.
-		FixedPoint fpCombatEffectiveness = battle != null ? battle.GetCombatEffectiveness(Side) : FixedPoint.FromFloat(0.5f);
+		FixedPoint fpCombatEffectiveness = battle != null ? battle.GetCombatEffectiveness(Side, FixedPoint.Zero, false) : FixedPoint.FromFloat(0.5f);
 		m_colorAmbient = RenderSettings.ambientLight;
 		// Ambient light is tinted only for this camera's render; the effectiveness is halved, so
 		// even a full score of 1 moves the colour just halfway toward BestColor, and 0.5 a quarter

@@ -47,13 +47,13 @@ public class WarriorInBuilding
 public class WarriorsInBuildingContainer
 {
 	protected List<WarriorInBuilding> m_allWarriors = new List<WarriorInBuilding>();
-	protected Dictionary<EWarrior, int> m_allWarriorsCount = new Dictionary<EWarrior, int>((int) (EWarrior.Count));
+	protected Dictionary<EWarrior, int> m_allWarriorsCount = new Dictionary<EWarrior, int>((int) (EWarrior.MAX));
 
 	public WarriorsInBuildingContainer()
 	{
 		// Every type gets a zero entry up front so GetCount and the increments never meet a
 		// missing key.
-		for (int i = 0; i < (int)EWarrior.Count; i++)
+		for (int i = 0; i < (int)EWarrior.MAX; i++)
 			m_allWarriorsCount[(EWarrior)i] = 0;
 	}
 

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using Prime31;
 
 /// <summary>
 /// Singleton StoreKit purchase flow: a purchase is granted only after the game server reports its

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
 	/// <summary>
-	/// An HTTP GET run on a background task. The URL's host is replaced by its entry in HOSTS; a host that is
+	/// An HTTP GET (or POST) run on a background task. The URL's host is replaced by its entry in HOSTS; a host that is
 	/// neither mapped nor local is not contacted and the request ends with an error.
 	/// </summary>
 	public class WWW
@@ -19,19 +19,25 @@ namespace UnityEngine
 
 		public WWW( string url )
 		{
-			Task.Run( () => Fetch( url ) );
+			Task.Run( () => Fetch( url, null ) );
+		}
+
+		/// An HTTP POST of the bytes.
+		public WWW( string url, byte[] postData )
+		{
+			Task.Run( () => Fetch( url, postData ) );
 		}
 
 		public bool isDone { get { return m_bDone; } }
 		public string text { get { return m_strText; } }
 		public string error { get { return m_strError; } }
 
-		async Task Fetch( string url )
+		async Task Fetch( string url, byte[] postData )
 		{
 			try
 			{
 				Uri uri = MapHost( new Uri( url ) );
-				HttpResponseMessage response = await ms_client.GetAsync( uri );
+				HttpResponseMessage response = ( postData == null ) ? await ms_client.GetAsync( uri ) : await ms_client.PostAsync( uri, new ByteArrayContent( postData ) );
 				m_strText = await response.Content.ReadAsStringAsync();
 				if( !response.IsSuccessStatusCode )
 					m_strError = (int)response.StatusCode + " " + response.ReasonPhrase;
