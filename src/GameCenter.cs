@@ -19,7 +19,8 @@ public static class GameCenter
 	{
 		List<string> listEntries = new List<string>();
 		foreach( KeyValuePair<string, float> pair in achievementPercents )
-			listEntries.Add( pair.Key + " " + pair.Value + "%" );
-		Global.Log( "GameCenter.UpdateAchievements " + string.Join( ", ", listEntries ) );
+			if( pair.Value > 0 )
+				listEntries.Add( pair.Key + " " + pair.Value + "%" );
+		Global.Log( "GameCenter.UpdateAchievements " + achievementPercents.Count + " achievements, begun: " + string.Join( ", ", listEntries ) );
 	}
 }

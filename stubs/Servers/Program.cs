@@ -18,11 +18,18 @@ namespace Servers
 
 		public static void Main( string[] astrArgs )
 		{
+			Main( astrArgs, true );
+		}
+
+		/// <summary> Starts the three servers; bWait keeps this thread waiting for ever, as the program does. </summary>
+		public static void Main( string[] astrArgs, bool bWait )
+		{
 			ActionServer actionServer = new ActionServer( GetPort( astrArgs, 1, "ACTION_SERVER_PORT_UDP", 7777 ) );
 			MainServer mainServer = new MainServer( GetPort( astrArgs, 0, "MAIN_SERVER_PORT", 8080 ), actionServer );
 			Geocoder geocoder = new Geocoder( GetPort( astrArgs, 2, "GEOCODER_PORT", 8081 ) );
 			Console.WriteLine( "Main server http://127.0.0.1:" + mainServer.Port + "/, action server udp 127.0.0.1:" + actionServer.Port + ", geocoder http://127.0.0.1:" + geocoder.Port + "/" );
-			Thread.Sleep( Timeout.Infinite );
+			if( bWait )
+				Thread.Sleep( Timeout.Infinite );
 		}
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine API (UnityEngine.AndroidJavaObject, AndroidJavaClass, AndroidJNI): no Java here, calls answer the default value.
 namespace UnityEngine
 {
-	/// <summary> A Java object: every call answers the default value of the type asked for ("" for a string). </summary>
+	/// <summary> A Java object: every call answers the default value of the type asked for ("" for a string, a Java object that answers the same way for an object). </summary>
 	public class AndroidJavaObject
 	{
 		public AndroidJavaObject( string className, params object[] args )
@@ -19,11 +19,13 @@ namespace UnityEngine
 
 		internal static T Default<T>()
 		{
+			if( typeof( T ) == typeof( AndroidJavaObject ) )
+				return (T)(object)new AndroidJavaObject( typeof( T ).Name );
 			return typeof( T ) == typeof( string ) ? (T)(object)"" : default( T );
 		}
 	}
 
-	/// <summary> A Java class: static fields answer the default value (null for an object). </summary>
+	/// <summary> A Java class: static fields answer the default value, as a Java object's calls do. </summary>
 	public class AndroidJavaClass : AndroidJavaObject
 	{
 		public AndroidJavaClass( string className ) : base( className )

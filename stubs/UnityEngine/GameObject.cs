@@ -47,7 +47,7 @@ namespace UnityEngine
 			return (T)AddComponent( typeof( T ) );
 		}
 
-		internal Component AddComponent( Type type )
+		public Component AddComponent( Type type )
 		{
 			Component comp = (Component)Activator.CreateInstance( type, true );
 			comp.m_gameObject = this;
