@@ -1648,7 +1648,7 @@ public class Battle : Stage
     {
       return false;
     }
-    if (selectedLevelObj.LevelObj != ELevelObj.Unknown && selectedLevelObj.LevelObj != eBuildingToBuild)
+    if (selectedLevelObj.LevelObj != ELevelObj.BuildingPlace && selectedLevelObj.LevelObj != eBuildingToBuild)
     {
       return false;
     }
@@ -1719,7 +1719,7 @@ public class Battle : Stage
       return false;
     }
     // New building on an empty place
-    if (place.LevelObj == ELevelObj.Unknown)
+    if (place.LevelObj == ELevelObj.BuildingPlace)
     {
       if (place.Side == this.SharedState.Side)
       { 
@@ -1921,7 +1921,7 @@ public class Battle : Stage
     foreach (LevelObjModel model in World.LevelObjs.List(eSide))
     {
       var eModelLevelObj = model.LevelObj;
-      if (eModelLevelObj == ELevelObj.Unknown)
+      if (eModelLevelObj == ELevelObj.BuildingPlace)
       {
         nFreeTotalCount++;
       }

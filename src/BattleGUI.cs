@@ -1315,8 +1315,8 @@ public class BattleGUI
             m_battle.FreezeGame();
             m_battle.BattleInput.Enabled = false;
             AttackEnabled = false;
-            // m_btnMissions is null in tutorials, so this line needs a non-tutorial battle.
-            m_btnMissions.Active = false;
+            // m_btnMissions is null in tutorials.
+            if (m_btnMissions != null) m_btnMissions.Active = false;
             // Ignore global not paused state and show buttons 
             m_battle.Overlay.ForceShowBasic = true;
             m_bTopGuiCanBeVisible = false;
@@ -1342,7 +1342,7 @@ public class BattleGUI
             m_battle.UnfreezeGame();
             m_battle.BattleInput.Enabled = true;
             AttackEnabled = true;
-            m_btnMissions.Active = true;
+            if (m_btnMissions != null) m_btnMissions.Active = true;
             // Stop ignoring global not paused state and return to normal overlay behavior  
             m_battle.Overlay.ForceShowBasic = false;
             m_bTopGuiCanBeVisible = true;

@@ -921,7 +921,7 @@ public class BattleInput
                         FixedVector3 modelPosZ0 = new FixedVector3( model.Position.x, model.Position.y, FixedPoint.Zero );
                         bool isLevelObjUpgradedNotConquered =
                           ( model.LevelObj == ePickedLevelObj ) && ( model.IsAlive );
-                        bool isLevelObjEmpty = ( model.LevelObj == ELevelObj.Prop ) &&
+                        bool isLevelObjEmpty = ( model.LevelObj == ELevelObj.BuildingPlace ) &&
                           ( model.Side == pickedSide ) && ( model.Side == pickedSide ) &&
                           ( ( ePickedLevelObj != ELevelObj.Castle ) && ( ePickedLevelObj != ELevelObj.MainCamp ) );
                         if ( isLevelObjUpgradedNotConquered || isLevelObjEmpty )

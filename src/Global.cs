@@ -24,12 +24,12 @@ public static partial class Global
 	}
 
 	/// <summary>
-	/// Chooses between the two variants of the game; read once from the setting GAME_VARIANT:
+	/// Chooses between the two variants of the game; read from the setting GAME_VARIANT:
 	/// unset or anything but "2" is variant 1.
 	/// </summary>
 	public static class Defines
 	{
-		public static readonly bool IsBattleTowers1 = Environment.GetEnvironmentVariable( "GAME_VARIANT" ) != "2";
+		public static bool IsBattleTowers1 { get { return Environment.GetEnvironmentVariable( "GAME_VARIANT" ) != "2"; } }
 	}
 
 	/// <summary>

@@ -127,8 +127,8 @@ public static partial class Global
 				public const float MoveSpeedAvg = 20f;
 				public const float ZoomSpeedAvg = 300f;
 				public const float RotationSpeedAvg = 90f;
-				public static readonly FixedPoint GUINearFadeEnd = 8;
-				public static readonly FixedPoint GUINearFadeStart = 11;
+				public static readonly FixedPoint GUINearFadeEnd = 11;	// above DistanceToLookAtMin, or the GUI never hides for a close-up
+				public static readonly FixedPoint GUINearFadeStart = 14;
 				public static readonly FixedPoint GUIFarFadeStart = 36;
 				public static readonly FixedPoint GUIFarFadeEnd = 48;
 				public static readonly FixedPoint InertialMovementUpdateFrequency = 30;
@@ -1504,7 +1504,7 @@ public static partial class Global
 
 				public static class HoldDownToSelectTime
 				{
-					public static readonly FixedPoint Default = 0.5f;
+					public static readonly FixedPoint Default = 0.03f;	// at most GoingDownAnimTime, or no press ever counts
 				}
 			}
 

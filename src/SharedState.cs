@@ -13,7 +13,7 @@ public class SharedState : MonoBehaviour
 	/// <summary>
 	/// How long a one-time offer runs after it starts.
 	/// </summary>
-	private static readonly TimeSpan ms_tsOneTimeOfferDuration = TimeSpan.FromHours( 24 );
+	private static readonly TimeSpan ms_tsOneTimeOfferDuration = TimeSpan.FromHours( 1 );	// the offer timer shows minutes and seconds only
 
 	// Saved, in the order of SharedStateManager.ProcessAllVariables.
 	public int WonOrderMaps = 0;

@@ -363,7 +363,7 @@ public class Tutorial
 		case EAction.BuyPaladins:	bDone = statistics.PurchasedPaladins > 0; break;
 		case EAction.Attack:		bDone = m_battle.SpawnOrderWarriors; break;
 		case EAction.Defend:		bDone = !m_battle.SpawnOrderWarriors; break;
-		case EAction.Target:		bDone = m_battle.TargetingManager.TargetedModelsCount( ESide.Order ) > 0; break;
+		case EAction.Target:		bDone = m_battle.TargetingManager.TargetedModelsCount( ESide.Chaos ) > 0; break;
 		}
 		if( bDone )
 		{

@@ -54,13 +54,16 @@ namespace Player
 			return null;
 		}
 
-		/// <summary> An empty prefab with the renderers and animation a model looks for. </summary>
+		/// <summary> An empty prefab with the renderers and animation a model looks for, and two bones (a dying warrior's soul leaves from the third transform). </summary>
 		public static GameObject Prefab( string strName )
 		{
 			GameObject go = new GameObject( strName );
 			go.AddComponent<MeshRenderer>();
 			go.AddComponent<SkinnedMeshRenderer>();
 			go.AddComponent<Animation>();
+			Transform root = new GameObject( "Root" ).transform;
+			root.parent = go.transform;
+			new GameObject( "Spine" ).transform.parent = root;
 			return go;
 		}
 

@@ -12,7 +12,7 @@ namespace Player
 	/// Usage: Player [--scene NAME] [--frames N] [--input FILE] [--script "FRAME CMD ...; ..."]
 	/// [--sleep MS] [--no-servers]. Input lines: "FRAME tap X Y", "FRAME hold X Y FRAMES",
 	/// "FRAME drag X1 Y1 X2 Y2 [FRAMES]", "FRAME key NAME", "FRAME pause|resume|quit",
-	/// "FRAME focus on|off", "FRAME show"; X, Y are the game's screen pixels (0,0 at the top left).
+	/// "FRAME focus on|off", "FRAME type TEXT", "FRAME wheel AXIS" (kept until the next wheel), "FRAME show"; X, Y are the game's screen pixels (0,0 at the top left).
 	/// </summary>
 	public static class Program
 	{
@@ -106,6 +106,8 @@ namespace Player
 			case "hold": Touch( int.Parse( a[2] ), int.Parse( a[3] ), int.Parse( a[2] ), int.Parse( a[3] ), int.Parse( a[4] ) ); break;
 			case "drag": Touch( int.Parse( a[2] ), int.Parse( a[3] ), int.Parse( a[4] ), int.Parse( a[5] ), a.Length > 6 ? int.Parse( a[6] ) : 10 ); break;
 			case "key": Input.QueueKey( Enum.Parse<KeyCode>( a[2] ) ); break;
+			case "type": Input.QueueText( string.Join( " ", a, 2, a.Length - 2 ) ); break;
+			case "wheel": Input.SetAxis( "Mouse ScrollWheel", float.Parse( a[2] ) ); break;
 			case "pause": FrameLoop.Pause( true ); break;
 			case "resume": FrameLoop.Pause( false ); break;
 			case "focus": FrameLoop.Focus( a[2] == "on" ); break;

@@ -41,7 +41,14 @@ namespace Player
 			Console.WriteLine( "Scene " + strScene );
 			Add<Game>( "Game" );
 			Add<Camera>( "GUICamera" ).gameObject.AddComponent<GUICam>();
-			Add<SharedState>( "NewSharedState" ).NextStageName = FirstStage( strScene );
+			SharedState state = Add<SharedState>( "NewSharedState" );
+			state.NextStageName = FirstStage( strScene );
+			if( strScene.StartsWith( "Story" ) )
+			{
+				// A campaign battle started directly: the side and map that the campaign map sets before loading it.
+				state.NextSide = Side( strScene ) == "Chaos" ? ESide.Chaos : ESide.Order;
+				state.MapNumber = int.Parse( strScene.Substring( strScene.LastIndexOf( "Map" ) + 3 ) );
+			}
 			foreach( string strSide in new[] { "Order", "Chaos" } )
 				foreach( string strElements in ms_astrElements )
 					Add( strSide + strElements, Type.GetType( strElements + ", Assembly-CSharp" ) );

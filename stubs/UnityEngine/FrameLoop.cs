@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// The engine's frame loop, driven by the player program and tests: RunFrame() advances Time by DeltaTime,
-	/// feeds queued input, then Awake/Start of new scripts, Update, coroutines, LateUpdate, each camera's
+	/// feeds queued input, then Awake/Start of new scripts (OnApplicationFocus(true) in the first frame), Update, coroutines, LateUpdate, each camera's
 	/// OnPreRender/OnPostRender, OnGUI, WaitForEndOfFrame coroutines, Destroy, then a pending LoadLevel.
 	/// Exceptions thrown by scripts are printed and kept in Exceptions, and the frame goes on (as in the engine).
 	/// </summary>
@@ -25,6 +25,7 @@ namespace UnityEngine
 		internal static List<Object> ms_listToDestroy = new List<Object>();
 		internal static List<Coroutine> ms_listCoroutines = new List<Coroutine>();
 		internal static bool ms_bQuitRequested;
+		static bool ms_bFocused;
 		internal static string ms_strLevelToLoad;
 		static Dictionary<(Type, string), MethodInfo> ms_dictMethods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -36,6 +37,12 @@ namespace UnityEngine
 			Input.NextFrame();
 
 			StartNewScripts();
+			// The application has the focus from its first frame on.
+			if( !ms_bFocused )
+			{
+				ms_bFocused = true;
+				Focus( true );
+			}
 			Send( "Update" );
 			foreach( Coroutine coroutine in ms_listCoroutines.ToArray() )
 				if( !coroutine.m_bAtEndOfFrame && coroutine.m_nStepFrame < FrameCount && Time.time >= coroutine.m_fResumeTime && IsRunning( coroutine ) )
@@ -87,6 +94,7 @@ namespace UnityEngine
 			ms_listCoroutines.Clear();
 			ms_strLevelToLoad = null;
 			ms_bQuitRequested = false;
+			ms_bFocused = false;
 			HasQuit = false;
 			Exceptions.Clear();
 			Input.Clear();

@@ -30,19 +30,36 @@ namespace UnityEngine
 		public GUIStyle textField = new GUIStyle();
 	}
 
-	/// <summary> Immediate-mode controls: nothing is drawn and nobody types, so a field answers the text it was given, cut to its maximum length as the engine does. </summary>
+	/// <summary> Immediate-mode controls: nothing is drawn; a field takes the characters typed (Input.inputString) once a press began in it, and is cut to its maximum length as the engine does. </summary>
 	public static class GUI
 	{
 		public static GUISkin skin = new GUISkin();
 
+		// Where the last press began (top left origin): the field there has the keyboard, as a tapped field has in the engine.
+		static Vector2 ms_vPress = new Vector2( -1, -1 );
+
 		public static string TextField( Rect rect, string strText, int nMaxLength, GUIStyle style )
 		{
-			return strText.Length > nMaxLength ? strText.Substring( 0, nMaxLength ) : strText;
+			return Edit( rect, strText, nMaxLength );
 		}
 
 		public static string PasswordField( Rect rect, string strPassword, char cMask, int nMaxLength, GUIStyle style )
 		{
-			return strPassword.Length > nMaxLength ? strPassword.Substring( 0, nMaxLength ) : strPassword;
+			return Edit( rect, strPassword, nMaxLength );
+		}
+
+		/// The text with the characters typed in this frame if the field has the keyboard, cut to its maximum length.
+		static string Edit( Rect rect, string strText, int nMaxLength )
+		{
+			foreach( Touch touch in Input.touches )
+				if( touch.phase == TouchPhase.Began )
+					ms_vPress = new Vector2( touch.position.x, Screen.height - touch.position.y );
+			if( Input.GetMouseButtonDown( 0 ) )
+				ms_vPress = new Vector2( Input.mousePosition.x, Screen.height - Input.mousePosition.y );
+			if( ms_vPress.x >= rect.xMin && ms_vPress.x < rect.xMax && ms_vPress.y >= rect.yMin && ms_vPress.y < rect.yMax )
+				foreach( char c in Input.inputString )
+					strText = c != '\b' ? strText + c : strText.Substring( 0, System.Math.Max( 0, strText.Length - 1 ) );
+			return strText.Length > nMaxLength ? strText.Substring( 0, nMaxLength ) : strText;
 		}
 	}
 

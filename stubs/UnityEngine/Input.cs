@@ -18,6 +18,7 @@ namespace UnityEngine
 			public bool bMouseDown;
 			public List<KeyCode> listKeysDown = new List<KeyCode>();
 			public List<KeyCode> listKeysHeld = new List<KeyCode>();
+			public string strText = "";
 		}
 
 		static List<Frame> ms_listQueue = new List<Frame>();
@@ -31,6 +32,8 @@ namespace UnityEngine
 		public static Touch[] touches { get { return (Touch[])ms_aTouches.Clone(); } }
 		public static int touchCount { get { return ms_aTouches.Length; } }
 		public static Vector3 mousePosition { get; private set; }
+		/// The characters typed in this frame ('\b' for a backspace).
+		public static string inputString { get { return ms_frame.strText; } }
 		public static LocationService location { get { return ms_location; } }
 
 		public static bool GetMouseButton( int button )
@@ -87,6 +90,12 @@ namespace UnityEngine
 			ms_listQueue[nStart].listKeysDown.Add( key );
 			for( int i = 1; i < nFrames; i++ )
 				FrameAt( nStart + i ).listKeysHeld.Add( key );
+		}
+
+		/// Queues characters typed in one frame.
+		public static void QueueText( string strText )
+		{
+			FreeFrame( f => f.strText.Length == 0 ).strText = strText;
 		}
 
 		/// Sets an axis value until it is set again.
