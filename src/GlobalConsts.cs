@@ -1394,8 +1394,9 @@ public static partial class Global
 
 		public static class Tutorial
 		{
-			public static readonly int[] DefaultSpawningAnglesOrder = { 0, 45, -45, 90, -90, 135, -135, 180, 20, -20, 70, -70, 110, -110, 160, -160 };
-			public static readonly int[] DefaultSpawningAnglesChaos = { 180, 135, -135, 90, -90, 45, -45, 0, 160, -160, 110, -110, 70, -70, 20, -20 };
+			/// One angle for each count of a warrior type still housed (God.cs); 64 covers a crowded battle.
+			public static readonly int[] DefaultSpawningAnglesOrder = { 0, 45, -45, 90, -90, 135, -135, 180, 20, -20, 70, -70, 110, -110, 160, -160, 10, 55, -55, 100, -100, 145, -145, 190, 30, -30, 80, -80, 120, -120, 170, -170, 5, 50, -50, 95, -95, 140, -140, 185, 25, -25, 75, -75, 115, -115, 165, -165, 15, 60, -60, 105, -105, 150, -150, 195, 35, -35, 85, -85, 125, -125, 175, -175 };
+			public static readonly int[] DefaultSpawningAnglesChaos = { 180, 135, -135, 90, -90, 45, -45, 0, 160, -160, 110, -110, 70, -70, 20, -20, 190, 145, -145, 100, -100, 55, -55, 10, 170, -170, 120, -120, 80, -80, 30, -30, 185, 140, -140, 95, -95, 50, -50, 5, 165, -165, 115, -115, 75, -75, 25, -25, 195, 150, -150, 105, -105, 60, -60, 15, 175, -175, 125, -125, 85, -85, 35, -35 };
 			public static readonly FixedPoint DefaultWait = 2;
 			public static readonly FixedPoint TextDelayBase = 2;
 			public static readonly FixedPoint TextDelayMult = 0.06f;

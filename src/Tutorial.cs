@@ -442,5 +442,7 @@ public class Tutorial
 		StoryManager.Hideable = true;
 		StoryManager.HideStory();
 		m_battle.Game.SharedState.CompletedTutorial = true;
+		// The Order map counts the tutorial as its first won battle (marker 0), which unlocks map 0.
+		m_battle.Game.SharedState.WonOrderMaps = Math.Max( m_battle.Game.SharedState.WonOrderMaps, 1 );
 	}
 }
