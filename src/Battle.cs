@@ -2559,9 +2559,9 @@ public class Battle : Stage
               break;
           }
         }
-        else if (GUI.LoadingToPlay.State == LoadingToPlay.EState.Play)
+        else if (GUI.LoadingToPlay.State == LoadingToPlay.EState.Idle)
         {
-          // Losing the connection while playing counts as a defeat.
+          // Losing the connection while playing (the loading screen has faded out: Idle) counts as a defeat.
           if (GameState == EGameState.Playing && ActionServer.StartCoRoutime)
           {
             EndGameInDefeat(true);

@@ -7,10 +7,13 @@ using System.Threading;
 /// <summary>
 /// The game's end of a UDP connection to the action server: a background thread receives the
 /// datagrams and hands them to ConnectionUDP, which acknowledges them and puts them in order.
+/// The server sends a Ping each second while waiting and a Frame tick while playing, so a longer
+/// silence than MaxTimeBetweenPings means the connection is lost: it is disconnected.
 /// </summary>
 public class ClientConnectionUDP : ConnectionUDP
 {
 	protected Thread m_threadReceive;
+	protected DateTime m_lastReceiveTime = DateTime.UtcNow;
 
 	public ClientConnectionUDP(string strUniqueClientID, UdpClient udpClient, IPEndPoint serverEndPoint)
 		: base(strUniqueClientID, udpClient, serverEndPoint)
@@ -18,6 +21,13 @@ public class ClientConnectionUDP : ConnectionUDP
 		m_threadReceive = new Thread(ReceiveLoop);
 		m_threadReceive.IsBackground = true;
 		m_threadReceive.Start();
+	}
+
+	public override string BlockToReadLine(int nMiliseconds)
+	{
+		if ((DateTime.UtcNow - m_lastReceiveTime).TotalSeconds > Global.Consts.ActionServer.MaxTimeBetweenPings)
+			Disconnect();
+		return base.BlockToReadLine(nMiliseconds);
 	}
 
 	protected void ReceiveLoop()
@@ -35,6 +45,7 @@ public class ClientConnectionUDP : ConnectionUDP
 				}
 				IPEndPoint endPoint = new IPEndPoint(IPAddress.Any, 0);
 				byte[] aBytes = udpClient.Receive(ref endPoint);
+				m_lastReceiveTime = DateTime.UtcNow;
 				Received(new MessageUDP(Encoding.ASCII.GetString(aBytes)), endPoint);
 			}
 			catch (Exception exception)

@@ -116,13 +116,18 @@ namespace Player
 			}
 		}
 
-		/// <summary> A finger down at the first point, moved to the second over the frames, then lifted. </summary>
+		/// <summary>
+		/// A finger down at the first point, moved to the second over the frames, then lifted there
+		/// (the game reads no position from a lifted finger, so it reaches the end point a frame before).
+		/// </summary>
 		public static void Touch( int nX1, int nY1, int nX2, int nY2, int nFrames )
 		{
 			bool bTouches = Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
+			int nMoves = Math.Max( nFrames - 1, 1 );
 			for( int n = 0; n <= nFrames; ++n )
 			{
-				Vector2 v = new Vector2( nX1 + ( nX2 - nX1 ) * n / nFrames, Screen.height - ( nY1 + ( nY2 - nY1 ) * n / nFrames ) );
+				int nStep = Math.Min( n, nMoves );
+				Vector2 v = new Vector2( nX1 + ( nX2 - nX1 ) * nStep / nMoves, Screen.height - ( nY1 + ( nY2 - nY1 ) * nStep / nMoves ) );
 				if( bTouches )
 					Input.QueueTouch( 0, n == 0 ? TouchPhase.Began : n == nFrames ? TouchPhase.Ended : TouchPhase.Moved, v );
 				else
