@@ -2,6 +2,7 @@ using System.Linq;
 using Engine;
 using UnityEngine;
 using Xunit;
+using static StartTests;
 
 /// <summary> Campaign battles of Order against the AI (maps 3 and 0, started directly as the campaign map starts them), played with taps and drags. </summary>
 [Collection( "Engine" )]
@@ -35,25 +36,12 @@ public class BattleTests
 		before.m_nSeed = nSeed;
 		before.m_nDiamonds = nDiamonds;
 		before.m_aSpells = aSpells;
-		Run( 60 );
+		Wait( 60 );
 	}
 
-	static void Run( int nFrames )
-	{
-		for( int n = 0; n < nFrames; n++ )
-			Player.Program.Step();
-	}
-
-	static void Tap( int nX, int nY, int nFramesAfter = 30 )
-	{
-		Player.Program.Touch( nX, nY, nX, nY, 1 );
-		Run( nFramesAfter );
-	}
-
-	static void Tap( Entity entity ) { Vector2 v = At( entity ); Tap( (int)v.x, (int)v.y ); }
+	static void TapOn( Entity entity ) { Vector2 v = At( entity ); Tap( (int)v.x, (int)v.y, 30 ); }
 
 	static Battle Battle { get { return Player.Program.Game.StageManager.StageCurrent as Battle; } }
-	static SharedState State { get { return Player.Program.Game.SharedState; } }
 	static int Food { get { return Battle.GameResourcesCurrent.GetResource( EBattleResource.OrderFood ); } }
 	static LevelObjModel Castle { get { return Battle.World.LevelObjs.FindFirstLevelObj( ELevelObj.Castle ); } }
 	static LevelObjModel MainCamp { get { return Battle.World.LevelObjs.FindFirstLevelObj( ELevelObj.MainCamp ); } }
@@ -79,7 +67,7 @@ public class BattleTests
 			float f = n <= 4 ? 0 : Mathf.Min( 1, ( n - 4 ) / 8f ), fY = n <= 4 ? v1.y - 15 * n : v1.y - 60;
 			Input.QueueTouch( 0, n == 0 ? TouchPhase.Began : n == 13 ? TouchPhase.Ended : TouchPhase.Moved, new Vector2( v1.x + ( v2.x - v1.x ) * f, Screen.height - fY - ( v2.y - fY ) * f ) );
 		}
-		Run( 20 );
+		Wait( 20 );
 	}
 
 	static void Play()
@@ -102,29 +90,29 @@ public class BattleTests
 		Drag( EMarketplaceItem.Warrior_Knight, Castle );
 		Assert.Equal( 5, Castle.Soul.AllWarriorsWaiting.List.Count );
 		Player.Program.Touch( 700, 470, 300, 470, 20 );
-		Run( 60 );
+		Wait( 60 );
 		Drag( EMarketplaceItem.Enchantment_Armour, Castle );
 		Assert.Equal( EEnchantment.Armour, Castle.Soul.Enchantment );
 		Assert.Equal( 767, Battle.GameResourcesCurrent.GetResource( EBattleResource.Faith ) );
 
-		Tap( 400, 17 );
+		Tap( 400, 17, 30 );
 		Assert.True( Battle.SpawnOrderWarriors );
-		Run( 60 );
+		Wait( 60 );
 		WarriorModel knight = Battle.Warriors.List( ESide.Order ).First();
 		Drag( EMarketplaceItem.Spell_Heal, knight );
 		Assert.Equal( 747, Battle.GameResourcesCurrent.GetResource( EBattleResource.Faith ) );
 		Assert.True( knight.Soul.SpellsManager.GetSpellsEffect( ESpell.Heal ) > 0 );
 
-		Run( 300 );
+		Wait( 300 );
 		nFood = Food;
-		Tap( cottage );
-		Tap( Sprite( "m_texBtnSell" ) );
+		TapOn( cottage );
+		TapOn( Sprite( "m_texBtnSell" ) );
 		Assert.Equal( ELevelObjState.Collapsing, cottage.Soul.LevelObjState );
 		Assert.InRange( Food - nFood, 50, 60 );
 
 		Player.Program.Touch( 600, 250, 100, 250, 20 );
-		Run( 40 );
-		Tap( MainCamp );
+		Wait( 40 );
+		TapOn( MainCamp );
 		Assert.True( Battle.TargetingManager.IsVisuallyTargeted( MainCamp ) );
 		Assert.Empty( FrameLoop.Exceptions );
 	}
@@ -143,7 +131,7 @@ public class BattleTests
 			bEnchanted |= Battle.World.LevelObjs.List( ESide.Chaos ).Any( model => model.Soul.Enchantment != EEnchantment.Unknown );
 			bAttacked |= Castle.HealthNow < Castle.HealthMax && Battle.Warriors.List( ESide.Chaos ).Any( warrior => warrior.Soul.State == EWarriorState.Attacking );
 			bNoon |= Battle.BattleTime.CurrentDayTime == EDayTime.Noon;
-			Run( 30 );
+			Wait( 30 );
 		}
 		Assert.Equal( "TTTTT", string.Concat( new[] { bBuilt, bHired, bEnchanted, bAttacked, bNoon }.Select( b => b ? "T" : "F" ) ) );
 		Assert.True( PlayerTests.RunUntilStage( "EndGameOrderDefeat", 600 ) );
@@ -165,16 +153,16 @@ public class BattleTests
 			if( Food >= 70 )
 				Drag( EMarketplaceItem.Warrior_Knight, Castle );
 			else
-				Run( 30 );
+				Wait( 30 );
 		Player.Program.Touch( 600, 250, 100, 250, 20 );
-		Run( 40 );
-		Tap( MainCamp );
-		Tap( 400, 17 );
+		Wait( 40 );
+		TapOn( MainCamp );
+		Tap( 400, 17, 30 );
 		for( int n = 0; n < 200 && Battle.GameState != EGameState.EndGame; n++ )
 			if( Battle.GameState == EGameState.Playing && Food >= 70 )
 				Drag( EMarketplaceItem.Warrior_Knight, Castle );
 			else
-				Run( 30 );
+				Wait( 30 );
 		Assert.Equal( ELastGame.Victory, State.LastGame );
 		Assert.Equal( new[] { 0 }, State.CompletedMissionsList );
 		Assert.True( PlayerTests.RunUntilStage( "EndGameOrderVictory", 300 ) );
@@ -186,16 +174,16 @@ public class BattleTests
 	{
 		Start();
 		Play();
-		Tap( 322, 9 );
+		Tap( 322, 9, 30 );
 		Assert.True( Battle.IsGamePaused() && Battle.GUI.PauseMissionsPanel.Visible );
-		Tap( 495, 381 );
+		Tap( 495, 381, 30 );
 		Assert.Equal( EGameState.Playing, Battle.GameState );
 		Input.QueueKey( KeyCode.Escape );
-		Run( 30 );
+		Wait( 30 );
 		Assert.True( Battle.IsGamePaused() );
-		Tap( 310, 381 );
+		Tap( 310, 381, 30 );
 		Assert.Equal( "GameplayOrder", Player.Program.CurrentStage() );
-		Tap( 400, 300 );
+		Tap( 400, 300, 30 );
 		Assert.True( PlayerTests.RunUntilStage( "EndGameOrderDefeat", 100 ) );
 		Assert.Equal( ELastGame.Defeat, State.LastGame );
 	}
@@ -206,13 +194,13 @@ public class BattleTests
 		Start();
 		Play();
 		State.PlayerDiamonds.Set( 50 );
-		Tap( 144, 435 );
-		Tap( 509, 345 );
+		Tap( 144, 435, 30 );
+		Tap( 509, 345, 30 );
 		Assert.Equal( 43, State.PlayerDiamonds.Get() );
 		Assert.True( Battle.GUI.Marketplace.AllItems.First( item => item.Item == EMarketplaceItem.Building_Temple ).Available );
 		Assert.False( State.ItemManager.GetItemData( EMarketplaceItem.Building_Temple ).Available );
-		Tap( 352, 412 );
-		Tap( 290, 345 );
+		Tap( 352, 412, 30 );
+		Tap( 290, 345, 30 );
 		Assert.True( State.ItemManager.GetItemData( EMarketplaceItem.Building_CannonTower ).Available );
 		int nDiamonds = State.PlayerDiamonds.Get();
 		Assert.True( nDiamonds < 43 );
@@ -221,9 +209,9 @@ public class BattleTests
 			Drag( EMarketplaceItem.Warrior_Knight, Castle );
 		int nKnights = Castle.Soul.AllWarriorsWaiting.List.Count, nFood = Food;
 		Drag( EMarketplaceItem.Warrior_Knight, Castle );
-		Run( 30 );
+		Wait( 30 );
 		Assert.Equal( EGameState.Frozen, Battle.GameState );
-		Tap( 297, 330 );
+		Tap( 297, 330, 30 );
 		Assert.Equal( nDiamonds - 5, State.PlayerDiamonds.Get() );
 		Assert.Equal( nKnights + 1, Castle.Soul.AllWarriorsWaiting.List.Count );
 		Assert.InRange( Food, nFood + 150 - 70, nFood + 150 - 60 );
@@ -253,13 +241,13 @@ public class BattleTests
 			Drag( EMarketplaceItem.Warrior_Knight, Castle );
 		int nKnights = Castle.Soul.AllWarriorsWaiting.List.Count, nFood = Food;
 		Drag( EMarketplaceItem.Warrior_Knight, Castle );
-		Run( 30 );
-		Tap( 556, 160 );
+		Wait( 30 );
+		Tap( 556, 160, 30 );
 		Assert.Equal( EGameState.Playing, Battle.GameState );
 		Assert.Equal( nKnights, Castle.Soul.AllWarriorsWaiting.List.Count );
 		Assert.InRange( Food, nFood, nFood + 10 );
-		Tap( 144, 435 );
-		Tap( 290, 345 );
+		Tap( 144, 435, 30 );
+		Tap( 290, 345, 30 );
 		Assert.False( State.ItemManager.GetItemData( EMarketplaceItem.Building_Temple ).Available );
 		Assert.Equal( 0, State.PlayerDiamonds.Get() );
 	}

@@ -3,26 +3,21 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static StartTests;
 
 [Collection( "Engine" )]
 public class CampaignMapTests
 {
-	internal static void Run( int nFrames )
-	{
-		for( int n = 0; n < nFrames; ++n )
-			Player.Program.Step();
-	}
-
 	/// <summary> The player starts at the side's map; the state is set on the kept SharedState, then the map is loaded again so that its stage is set up from it. </summary>
 	internal static Game OpenMap( string strSide, Action<SharedState> setState )
 	{
 		PlayerTests.Boot( "CampaignMap" + strSide );
-		Run( 1 );
+		Wait( 1 );
 		Game game = Player.Program.Game;
 		setState( game.SharedState );
 		game.SharedState.NextStageName = "CampaignMap" + strSide;
 		game.LoadLevel( "CampaignMap" + strSide );
-		Run( 90 );
+		Wait( 90 );
 		return Player.Program.Game;
 	}
 
@@ -34,8 +29,7 @@ public class CampaignMapTests
 
 	internal static void Tap( Entity2D entity )
 	{
-		Player.Program.Touch( entity.CenterPos.x.ToInt(), entity.CenterPos.y.ToInt(), entity.CenterPos.x.ToInt(), entity.CenterPos.y.ToInt(), 1 );
-		Run( 40 );
+		StartTests.Tap( entity.CenterPos.x.ToInt(), entity.CenterPos.y.ToInt(), 40 );
 	}
 
 	internal static void Tap( string strName )
@@ -62,7 +56,7 @@ public class CampaignMapTests
 
 		FixedPoint fMapX = Shown( "m_texBattleMap" )[0].CenterPos.x;
 		Player.Program.Touch( 600, 300, 400, 300, 10 );
-		Run( 12 );
+		Wait( 12 );
 		Assert.True( Shown( "m_texBattleMap" )[0].CenterPos.x < fMapX - 150 );
 
 		for( int n = 0; n <= 10; ++n )
@@ -71,13 +65,13 @@ public class CampaignMapTests
 			Input.QueueTouch( 0, ePhase, new Vector2( 350 - 10 * n, 200 ) );
 			Input.QueueTouch( 1, ePhase, new Vector2( 450 + 10 * n, 200 ) );
 		}
-		Run( 12 );
+		Wait( 12 );
 		CampaignMap map = (CampaignMap)game.StageManager.StageCurrent;
 		Assert.True( map.Zoom > 1 );
 
 		Entity2D goldBar = map.SharedPanels.CurrencyBoxes.SpriteGoldBar;
 		Player.Program.Touch( goldBar.CenterPos.x.ToInt(), goldBar.CenterPos.y.ToInt(), goldBar.CenterPos.x.ToInt(), goldBar.CenterPos.y.ToInt(), 40 );
-		Run( 30 );
+		Wait( 30 );
 		Assert.True( map.Helper.Visible );
 		Assert.Empty( FrameLoop.Exceptions );
 	}
@@ -119,13 +113,13 @@ public class CampaignMapTests
 	{
 		OpenMap( "Order", Progress );
 		Tap( "m_texBtnChangeSide" );
-		Run( 60 );
+		Wait( 60 );
 		Assert.Equal( "CampaignMapChaos", Player.Program.CurrentStage() );
 		Assert.Equal( ESide.Chaos, Player.Program.Game.SharedState.Side );
 		Assert.Single( Shown( "m_texBattleMarkerPics1" ) );
 
 		Tap( "m_texBtnChangeSide" );
-		Run( 60 );
+		Wait( 60 );
 		Assert.Equal( "CampaignMapOrder", Player.Program.CurrentStage() );
 		Assert.Equal( 3, Shown( "m_texBattleMarkerPics1" ).Count );
 	}
@@ -142,7 +136,7 @@ public class CampaignMapTests
 		Tap( "m_texBtnAchievements" );
 		Assert.Single( Shown( "Novice" ) );
 		Input.QueueKey( KeyCode.Escape );
-		Run( 40 );
+		Wait( 40 );
 		Assert.Empty( Shown( "Novice" ) );
 
 		PowerupsPanelForMultiplayer panel = ( (CampaignMap)game.StageManager.StageCurrent ).SharedPanels.PowerupsPanelForMultiplayer;

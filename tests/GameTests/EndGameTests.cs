@@ -1,11 +1,8 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static StartTests;
 
 /// <summary>
 /// The end screen of an Order campaign battle (stage "EndGameOrder{Result}"), started with the state a
@@ -15,25 +12,6 @@ using Xunit;
 [Collection( "Engine" )]
 public class EndGameTests
 {
-	/// <summary> The main server stand-in with what it received. </summary>
-	class Server : Servers.MainServer
-	{
-		public Server( int nPort ) : base( nPort, null ) {}
-		public IEnumerable<string> Messages { get { return m_players.Values.SelectMany( p => p.m_astrMessages ); } }
-	}
-
-	static void Run( int nFrames )
-	{
-		for( int n = 0; n < nFrames; ++n )
-			Player.Program.Step();
-	}
-
-	static void Tap( int nX, int nY, int nFrames )
-	{
-		Player.Program.Touch( nX, nY, nX, nY, 5 );
-		Run( nFrames );
-	}
-
 	/// <summary> A player with 2 stars and nWonMaps won (Order counts the tutorial) ends a battle on map nMap. </summary>
 	static SharedState Finish( ELastGame eResult, int nMap, int nWonMaps, params int[] anMissions )
 	{
@@ -47,26 +25,21 @@ public class EndGameTests
 		state.CompletedMissionsList.AddRange( anMissions );
 		state.DamageDoneByPlayerWarriors = 1000;
 		state.TotalSecondsPlayed = 600;
-		Run( 600 );
+		Wait( 600 );
 		return state;
 	}
 
 	[Fact]
 	public void AVictoryPaysTheRewardsCountsTheMapUnlocksSpellsTellsTheServerAndDoneSavesAndGoesToTheMap()
 	{
-		TcpListener listener = new TcpListener( IPAddress.Loopback, 0 );
-		listener.Start();
-		int nPort = ( (IPEndPoint)listener.LocalEndpoint ).Port;
-		listener.Stop();
-		Environment.SetEnvironmentVariable( "MAIN_SERVER_URL", "http://127.0.0.1:" + nPort + "/" );
-		Server server = new Server( nPort );
+		Server server = StartServer();
 		SharedState state = Finish( ELastGame.Victory, 2, 3, 0, 2 );
-		for( int n = 0; n < 300 && !server.Messages.Any( s => s.Contains( "type=Battle" ) ); ++n )
+		for( int n = 0; n < 300 && !server.Messages.Contains( "type=Battle" ); ++n )
 			Thread.Sleep( 10 );
 		server.Stop();
-		Assert.Contains( server.Messages, s => s.EndsWith( "type=Battle&side=Order&game=Campaign&mode=Unknown&result=Victory&map=2&country=&city=" ) );
+		Assert.Contains( server.Messages.Split( '\n' ), s => s.EndsWith( "type=Battle&side=Order&game=Campaign&mode=Unknown&result=Victory&map=2&country=&city=" ) );
 
-		Tap( 670, 401, 200 );	// Done
+		Tap( 670, 401, 200, 5 );	// Done
 		Assert.Equal( "CampaignMapOrder", Application.loadedLevelName );
 		Game game = Player.Program.Game;
 		game.SharedState = new GameObject( "Saved" ).AddComponent<SharedState>();
@@ -91,9 +64,9 @@ public class EndGameTests
 		Assert.Equal( 162, state.PlayerGold.Get() );
 		Assert.Equal( 0, state.PlayerDiamonds.Get() );
 		Assert.Equal( 5, state.WonOrderMaps );
-		Tap( 670, 401, 60 );	// Retry
+		Tap( 670, 401, 60, 5 );	// Retry
 		Assert.True( ( (EndGame)Player.Program.Game.StageManager.StageCurrent ).SharedPanels.PowerupsPanelForCampaign.Visible );
-		Tap( 190, 435, 200 );	// Play
+		Tap( 190, 435, 200, 5 );	// Play
 		Assert.Equal( "StoryOrderMap4", Application.loadedLevelName );
 		Assert.Equal( "GameplayOrder", state.NextStageName );
 	}
@@ -102,13 +75,13 @@ public class EndGameTests
 	public void WinningTheLastMapShowsTheEndOfTheCampaignWhoseButtonGoesToTheMap()
 	{
 		SharedState state = Finish( ELastGame.Victory, 19, 20 );
-		Tap( 670, 401, 60 );	// Done
-		Tap( 562, 180, 0 );	// closes "Are you enjoying the game?"
+		Tap( 670, 401, 60, 5 );	// Done
+		Tap( 562, 180, 0, 5 );	// closes "Are you enjoying the game?"
 		Assert.True( PlayerTests.RunUntilStage( "EndCampaignScreenOrder", 300 ) );
 		Assert.True( state.CompletedLastOrderBattle );
 		Assert.False( state.DontAskToRateAgain );
-		Run( 1500 );
-		Tap( 400, 402, 200 );	// Great
+		Wait( 1500 );
+		Tap( 400, 402, 200, 5 );	// Great
 		Assert.Equal( "CampaignMapOrder", Application.loadedLevelName );
 		Assert.Empty( FrameLoop.Exceptions );
 	}
@@ -117,9 +90,9 @@ public class EndGameTests
 	public void OnAPhoneAVictoryFromMapThreeAsksToRateAndRatingOpensTheStorePageOnce()
 	{
 		SharedState state = Finish( ELastGame.Victory, 3, 10 );
-		Tap( 670, 401, 60 );	// Done: "Are you enjoying the game?"
-		Tap( 295, 300, 60 );	// Yes: "Would you like to rate the game?"
-		Tap( 400, 300, 200 );	// Sure
+		Tap( 670, 401, 60, 5 );	// Done: "Are you enjoying the game?"
+		Tap( 295, 300, 60, 5 );	// Yes: "Would you like to rate the game?"
+		Tap( 400, 300, 200, 5 );	// Sure
 		Assert.StartsWith( "https://play.google.com/store/apps/details?id=", Application.LastOpenedURL );
 		Assert.True( state.DontAskToRateAgain );
 		Assert.Equal( "CampaignMapOrder", Application.loadedLevelName );
@@ -129,8 +102,8 @@ public class EndGameTests
 		state.LastGame = ELastGame.Victory;
 		state.NextStageName = "EndGameOrderVictory";
 		Application.LoadLevel( "EndGameOrder" );
-		Run( 600 );
-		Tap( 670, 401, 200 );
+		Wait( 600 );
+		Tap( 670, 401, 200, 5 );
 		Assert.Equal( "CampaignMapOrder", Application.loadedLevelName );
 		Assert.Empty( FrameLoop.Exceptions );
 	}
@@ -139,9 +112,9 @@ public class EndGameTests
 	public void NotEnjoyingTheGameOffersTheFeedbackEmailAndStopsTheQuestion()
 	{
 		SharedState state = Finish( ELastGame.Victory, 3, 4 );
-		Tap( 670, 401, 60 );	// Done
-		Tap( 505, 300, 60 );	// No: "Would you like to send us your feedback?"
-		Tap( 400, 300, 200 );	// Sure
+		Tap( 670, 401, 60, 5 );	// Done
+		Tap( 505, 300, 60, 5 );	// No: "Would you like to send us your feedback?"
+		Tap( 400, 300, 200, 5 );	// Sure
 		Assert.StartsWith( "mailto:feedback@", Application.LastOpenedURL );
 		Assert.True( state.DontAskToRateAgain );
 		Assert.Equal( "CampaignMapOrder", Application.loadedLevelName );

@@ -27,27 +27,11 @@ public class IncomeTests
 		}
 	}
 
-	static SharedState State { get { return Player.Program.Game.SharedState; } }
-
-	static void Run( int nFrames )
-	{
-		for( int n = 0; n < nFrames; ++n )
-			Player.Program.Step();
-	}
-
-	public static bool Shows( string strText )
-	{
-		foreach( Entity2D entity in Player.Program.Game.World.AllRenderableEntities2D() )
-			if( entity.Rendering && entity is Text text && text.Value == strText )
-				return true;
-		return false;
-	}
-
 	/// <summary> Waits (with the server's answers) for the text, then for its panel to settle. </summary>
 	static bool Appears( string strText )
 	{
 		bool bShown = RunUntil( () => Shows( strText ), 300 );
-		Run( 30 );
+		Wait( 30 );
 		return bShown;
 	}
 
@@ -87,7 +71,7 @@ public class IncomeTests
 	static void WaitForBillingReady()
 	{
 		Assert.True( RunUntil( Player.Program.Game.InAppPurchases.HaveAllPrices, 600 ) );
-		Run( 2 );
+		Wait( 2 );
 	}
 
 	[Fact]
@@ -95,7 +79,7 @@ public class IncomeTests
 	{
 		Server server = StartServer();
 		BootMap( 10 );
-		Run( 100 );
+		Wait( 100 );
 		Assert.False( Shows( "Today's reward:" ) );
 		Assert.False( State.OneTimeOfferStarted );
 		NextStart( 0, 0, false );
@@ -141,7 +125,7 @@ public class IncomeTests
 		Assert.Contains( "OnOfferWallRewardReceived()", OptionsTests.Wrappers.Calls );
 		Assert.True( Appears( "Thank you for playing!" ) );
 		Tap( 400, 377, 40 );
-		Run( 200 );
+		Wait( 200 );
 		Assert.False( Shows( "You have received" ) );
 		Assert.Equal( 100, State.PlayerGold.Get() );
 		Assert.Equal( 17, State.PlayerDiamonds.Get() );
@@ -177,7 +161,7 @@ public class IncomeTests
 	{
 		Server server = StartServer();
 		BootMap( 10 );
-		Run( 100 );
+		Wait( 100 );
 		Tap( 190, 21, 40 );
 		Assert.True( Shows( "Buy gold" ) );
 		Assert.True( Shows( "1.99 USD" ) );
@@ -199,11 +183,11 @@ public class IncomeTests
 	public void TheOneTimeOfferStartsWithFewDiamondsCountsDownAndItsTimerButtonBuysIt()
 	{
 		BootMap( 5 );
-		Run( 100 );
+		Wait( 100 );
 		Assert.True( Shows( "One-time offer" ) );
 		Tap( 642, 160, 40 );
 		State.OneTimeOfferStartLocalTime -= TimeSpan.FromMinutes( 10 );
-		Run( 2 );
+		Wait( 2 );
 		Assert.True( Shows( "49:59" ) );
 		Tap( 55, 120, 40 );
 		GoogleIAB.PurchasesSucceed = true;

@@ -2,11 +2,11 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using Prime31;
 using Servers;
 using UnityEngine;
 using Xunit;
+using static StartTests;
 
 [Collection( "Engine" )]
 public class MainServerCommunicationsTests
@@ -32,42 +32,23 @@ public class MainServerCommunicationsTests
 		FrameLoop.RunFrame();
 	}
 
-	static int UseFreePortForMainServer()
-	{
-		TcpListener listener = new TcpListener( IPAddress.Loopback, 0 );
-		listener.Start();
-		int nPort = ( (IPEndPoint)listener.LocalEndpoint ).Port;
-		listener.Stop();
-		Environment.SetEnvironmentVariable( "MAIN_SERVER_URL", "http://127.0.0.1:" + nPort + "/" );
-		PlayerPrefs.SetString( "Save", "" );
-		return nPort;
-	}
-
-	static void RunFramesUntil( Func<bool> isDone )
-	{
-		for( int i = 0; i < 500 && !isDone(); i++ )
-		{
-			FrameLoop.RunFrame();
-			Thread.Sleep( 10 );
-		}
-	}
-
 	[Fact]
 	public void MessagesQueuedWhileTheServerIsDownSurviveARestartAndGoOnceReceived()
 	{
-		int nPort = UseFreePortForMainServer();
+		int nPort = UseFreePort();
+		PlayerPrefs.SetString( "Save", "" );
 		Game game = Launch();
 		game.MainServerCommunications.SendTutorialStepMessage( "01.Intro" );
 		game.MainServerCommunications.SendIngameTransactionMessage( "Shop", "Upgrade", "Tower", "Range upgrade 2", -100, "Gold" );
 		int nFrames = 0;
-		RunFramesUntil( () => ++nFrames > 30 );
+		RunUntil( () => ++nFrames > 30, 500, 10 );
 		game.WriteSharedState();
 		Quit( game );
 
-		MainServer server = new MainServer( nPort, new Servers.ActionServer( 0 ) );
+		MainServer server = new Server( nPort );
 		game = Launch();
 		Assert.Equal( 2, game.SharedState.UnsentServerMessagesList.Count );
-		RunFramesUntil( () => game.SharedState.UnsentServerMessagesList.Count == 0 );
+		RunUntil( () => game.SharedState.UnsentServerMessagesList.Count == 0, 500, 10 );
 		Assert.Empty( game.SharedState.UnsentServerMessagesList );
 		Assert.Equal( string.Empty, game.SharedState.UnsentServerMessages );
 		Assert.Equal( 2, game.SharedState.ServerReceivedMessagesCount );
@@ -126,16 +107,17 @@ public class MainServerCommunicationsTests
 	[Fact]
 	public void AnIOSPurchaseGrantsNothingWhileTheServerRefusesTheReceipt()
 	{
-		MainServer server = new MainServer( UseFreePortForMainServer(), new Servers.ActionServer( 0 ) );
+		MainServer server = StartServer();
+		PlayerPrefs.SetString( "Save", "" );
 		Environment.SetEnvironmentVariable( "PLATFORM", "IPhonePlayer" );
 		Game game = Launch();
 		StoreKitBinding.PurchasesSucceed = true;
 		InAppPurchases purchases = game.InAppPurchases;
-		RunFramesUntil( purchases.HaveAllPrices );
+		RunUntil( purchases.HaveAllPrices, 500, 10 );
 
 		purchases.Purchase( ECurrency.Diamonds, false, 0, 1, 100, 100 );
 		Assert.True( game.MainServerCommunications.IsPurchaseValidationInProgress() );
-		RunFramesUntil( () => game.SharedState.PendingPurchaseItem.Length == 0 );
+		RunUntil( () => game.SharedState.PendingPurchaseItem.Length == 0, 500, 10 );
 		Assert.Equal( MainServerCommunications.EPurchaseValidationResult.Invalid, game.MainServerCommunications.GetLastPurchaseValidationResult() );
 		Assert.Equal( string.Empty, game.SharedState.PendingPurchaseNotifications );
 		Assert.False( game.SharedState.PurchasedAnything );

@@ -38,8 +38,7 @@ public class OptionsTests
 	{
 		Wrappers.Use();
 		PlayerTests.Boot( "CampaignMapOrder" );
-		for( int n = 0; n < 100; ++n )
-			Player.Program.Step();
+		Wait( 100 );
 		Key( KeyCode.Escape, 40 );
 		return Player.Program.Game;
 	}
@@ -47,15 +46,13 @@ public class OptionsTests
 	static void Key( KeyCode key, int nFramesAfter )
 	{
 		Input.QueueKey( key );
-		for( int n = 0; n < nFramesAfter; ++n )
-			Player.Program.Step();
+		Wait( nFramesAfter );
 	}
 
 	static void Drag( int nX1, int nX2, int nY )
 	{
 		Player.Program.Touch( nX1, nY, nX2, nY, 10 );
-		for( int n = 0; n < 20; ++n )
-			Player.Program.Step();
+		Wait( 20 );
 	}
 
 	[Fact]
@@ -145,8 +142,7 @@ public class OptionsTests
 	public void TheBackKeyTogglesThePauseOfABattle()
 	{
 		PlayerTests.Boot( "StoryOrderMap1" );
-		for( int n = 0; n < 100; ++n )
-			Player.Program.Step();
+		Wait( 100 );
 		Tap( 690, 415, 100 );
 		Battle battle = (Battle)Player.Program.Game.StageManager.StageCurrent;
 		Assert.Equal( EGameState.Playing, battle.GameState );

@@ -1,43 +1,12 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 using static CampaignMapTests;
+using static StartTests;
 
 [Collection( "Engine" )]
 public class PreparationTests
 {
-	/// <summary> The main server stand-in on a free port that the game is set to, with the messages it has kept. </summary>
-	class Server : Servers.MainServer
-	{
-		public Server() : base( FreePort(), new Servers.ActionServer( 0 ) )
-		{
-			Environment.SetEnvironmentVariable( "MAIN_SERVER_URL", "http://127.0.0.1:" + Port + "/" );
-		}
-
-		static int FreePort()
-		{
-			TcpListener listener = new TcpListener( IPAddress.Loopback, 0 );
-			listener.Start();
-			int nPort = ( (IPEndPoint)listener.LocalEndpoint ).Port;
-			listener.Stop();
-			return nPort;
-		}
-
-		public string Messages
-		{
-			get
-			{
-				lock( this )
-					return string.Join( "\n", m_players.Values.SelectMany( p => p.m_astrMessages ) );
-			}
-		}
-	}
-
 	/// <summary> The Order map with Sprint owned and cast a minute ago (so it costs gold), opened at the spells of map 2. </summary>
 	static PowerupsPanelForCampaign OpenSpells( int nGold, int nDiamonds )
 	{
@@ -56,8 +25,6 @@ public class PreparationTests
 		Assert.True( panel.Visible );
 		return panel;
 	}
-
-	static SharedState State { get { return Player.Program.Game.SharedState; } }
 
 	[Fact]
 	public void ASpellIsPaidInGoldAndRefundedAndALockedOneUnlockedForDiamonds()
@@ -84,18 +51,14 @@ public class PreparationTests
 	[Fact]
 	public void ABetterStartPaysDiamondsLoadsTheBattleAndTheTransactionsReachTheServer()
 	{
-		Server server = new Server();
+		Server server = StartServer();
 		PowerupsPanelForCampaign panel = OpenSpells( 5000, 100 );
 		Tap( panel.PowerupButtons.List[0].Entity );
 		int nSpellCost = panel.Powerups[0].CostGold;
 		Tap( panel.BtnBetterStart.Entity );
 		Assert.Equal( 90, State.PlayerDiamonds.Get() );
 		Assert.Equal( EBattleStartType.Better, State.BattleStartType );
-		for( int n = 0; n < 300 && !( Application.loadedLevelName == "StoryOrderMap2" && server.Messages.Contains( "Bought" ) ); ++n )
-		{
-			Run( 1 );
-			Thread.Sleep( 5 );
-		}
+		RunUntil( () => Application.loadedLevelName == "StoryOrderMap2" && server.Messages.Contains( "Bought" ), 300 );
 		Assert.Equal( "StoryOrderMap2", Application.loadedLevelName );
 		Assert.Equal( "GameplayOrder", State.NextStageName );
 		Assert.Contains( "action=Start&item=Better&detail=-&amount=-10&currency=Diamonds", server.Messages );
@@ -109,7 +72,7 @@ public class PreparationTests
 		OpenMap( "Order", state => { Progress( state ); state.WonOrderMaps = 1; } );
 		Tap( "m_texBattleMarkerPics5" );
 		Tap( "Next" );
-		Run( 40 );
+		Wait( 40 );
 		Assert.Equal( "StoryOrderMap0", Application.loadedLevelName );
 		Assert.Equal( EBattleStartType.Normal, State.BattleStartType );
 		Assert.Equal( 5000, State.PlayerGold.Get() );
@@ -124,13 +87,13 @@ public class PreparationTests
 		Assert.Single( Shown( "Not enough gold!" ) );
 		Assert.False( panel.Powerups[0].Selected );
 		Input.QueueKey( KeyCode.Escape );
-		Run( 40 );
+		Wait( 40 );
 
 		Tap( panel.BtnBestStart.Entity );
 		Assert.Single( Shown( "Not enough diamonds!" ) );
 		Assert.Equal( EBattleStartType.Unknown, State.BattleStartType );
 		Input.QueueKey( KeyCode.Escape );
-		Run( 40 );
+		Wait( 40 );
 
 		Tap( panel.PowerupButtons.List[1].Entity );
 		Tap( "m_texBtnEmpty4" );

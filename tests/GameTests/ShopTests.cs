@@ -1,74 +1,22 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using Engine;
 using UnityEngine;
 using Xunit;
+using static StartTests;
 
 /// <summary> The shop (both variants) and the achievements, played through the campaign map and the battle. </summary>
 [Collection( "Engine" )]
 public class ShopTests
 {
-	static void Run( int nFrames )
-	{
-		for( int n = 0; n < nFrames; n++ )
-			Player.Program.Step();
-	}
-
-	static void Tap( int nX, int nY, int nFramesAfter = 40 )
-	{
-		Player.Program.Touch( nX, nY, nX, nY, 1 );
-		Run( nFramesAfter );
-	}
-
-	static bool Shows( string strText )
-	{
-		foreach( Entity2D entity in Player.Program.Game.World.AllRenderableEntities2D() )
-			if( entity.Rendering && entity is Text text && text.Value == strText )
-				return true;
-		return false;
-	}
-
-	static SharedState State { get { return Player.Program.Game.SharedState; } }
-
-	/// <summary> A main server stand-in on a free port, which the game is set to use. </summary>
-	class Server : Servers.MainServer
-	{
-		public Server( int nPort ) : base( nPort, new Servers.ActionServer( 0 ) ) { }
-
-		public static Server Start()
-		{
-			TcpListener listener = new TcpListener( IPAddress.Loopback, 0 );
-			listener.Start();
-			int nPort = ( (IPEndPoint)listener.LocalEndpoint ).Port;
-			listener.Stop();
-			Environment.SetEnvironmentVariable( "MAIN_SERVER_URL", "http://127.0.0.1:" + nPort + "/" );
-			return new Server( nPort );
-		}
-
-		/// <summary> Waits (frames go on) until the server has a message with the text. </summary>
-		public void AssertReceives( string strMessage )
-		{
-			for( int n = 0; n < 300 && !m_players.Values.Any( player => player.m_astrMessages.Any( str => str.Contains( strMessage ) ) ); n++ )
-			{
-				Run( 1 );
-				Thread.Sleep( 10 );
-			}
-			Assert.Contains( m_players.Values, player => player.m_astrMessages.Any( str => str.Contains( strMessage ) ) );
-		}
-	}
-
 	/// <summary> The campaign map of a player with 20000 gold and 100 diamonds, the one-time offer closed. </summary>
 	static void BootRichPlayerOnMap( ShopOffer offer = null )
 	{
 		PlayerTests.Boot( "CampaignMapOrder" );
 		if( offer != null )
 			GameObject.Find( "NewSharedState" ).GetComponent<SharedState>().ShopOffers.Add( offer );
-		Run( 100 );
-		Tap( 642, 160 );
+		Wait( 100 );
+		Tap( 642, 160, 40 );
 		State.PlayerGold.Inc( 20000 );
 		State.PlayerDiamonds.Inc( 100 );
 	}
@@ -76,30 +24,29 @@ public class ShopTests
 	[Fact]
 	public void ShopUpgradeAndUnlockAreSentSavedAndUsedInTheNextBattle()
 	{
-		Server server = Server.Start();
+		Server server = StartServer();
 		BootRichPlayerOnMap();
 		Tap( 57, 39, 100 );								// the upgrades button: the shop at the castle
-		Tap( 400, 341 );								// the Price row
+		Tap( 400, 341, 40 );							// the Price row
 		Assert.True( Shows( "200" ) && Shows( "Price, level 1" ) );
-		Tap( 676, 405 );								// buy with gold
+		Tap( 676, 405, 40 );							// buy with gold
 		Assert.Equal( 19800, State.PlayerGold.Get() );
-		server.AssertReceives( "type=Ingame&screen=Shop&action=Upgrade&item=Building_Castle&detail=Price%20upgrade%201&amount=-200&currency=Gold" );
+		Assert.True( RunUntil( () => server.Messages.Contains( "type=Ingame&screen=Shop&action=Upgrade&item=Building_Castle&detail=Price%20upgrade%201&amount=-200&currency=Gold" ), 300, 10 ) );
 		Player.Program.Touch( 600, 250, 200, 250, 10 );	// two items on: the locked temple
-		Run( 60 );
+		Wait( 60 );
 		Player.Program.Touch( 600, 250, 200, 250, 10 );
-		Run( 60 );
+		Wait( 60 );
 		Assert.True( Shows( "Locked" ) && Shows( "2000" ) && Shows( "20" ) );
-		Tap( 115, 405 );								// unlock with diamonds
+		Tap( 115, 405, 40 );							// unlock with diamonds
 		Assert.True( State.ItemManager.GetItemData( EMarketplaceItem.Building_Temple ).Available );
 		Assert.Equal( 80, State.PlayerDiamonds.Get() );
-		server.AssertReceives( "action=Unlock&item=Building_Temple&detail=-&amount=-20&currency=Diamonds" );
+		Assert.True( RunUntil( () => server.Messages.Contains( "action=Unlock&item=Building_Temple&detail=-&amount=-20&currency=Diamonds" ), 300, 10 ) );
 		server.Stop();
 
 		// The map saves before it loads a battle; the next battle's marketplace asks 368 for the castle, not 400.
 		Player.Program.Game.WriteSharedState();
-		FrameLoop.Reset();
-		Player.Program.Boot( "StoryOrderMap1" );
-		Run( 60 );
+		Restart( "StoryOrderMap1" );
+		Wait( 60 );
 		Assert.Equal( 1, ( (UpgradableItemData)State.ItemManager.GetItemData( EMarketplaceItem.Building_Castle ) ).GetStat( EStatType.Price ).Level );
 		Assert.True( Shows( "368" ) && !Shows( "400" ) );
 		Assert.Empty( FrameLoop.Exceptions );
@@ -115,7 +62,7 @@ public class ShopTests
 			Tap( 57, 39, 100 );
 			Assert.True( Shows( "Warriors" ) );
 			Tap( 265, 270, 100 );						// the first warrior: the mercenary
-			Tap( 564, 405 );							// its health, with diamonds
+			Tap( 564, 405, 40 );						// its health, with diamonds
 			Assert.Equal( 1, ( (UpgradableItemData)State.ItemManager.GetItemData( EMarketplaceItem.Warrior_Mercenary ) ).GetStat( EStatType.WarriorHealth ).Level );
 			Assert.Equal( 98, State.PlayerDiamonds.Get() );
 			Assert.Empty( FrameLoop.Exceptions );
@@ -132,21 +79,21 @@ public class ShopTests
 		BootRichPlayerOnMap( new ShopOffer( 50, DateTime.Now.AddHours( 1 ), EMarketplaceItem.Building_Castle, EShopOfferCurrency.Gold ) );
 		Tap( 57, 39, 100 );
 		Assert.True( Shows( "-50%" ) && Shows( "100" ) );	// the health's first level at half its gold price
-		Tap( 676, 405 );
+		Tap( 676, 405, 40 );
 		Assert.Equal( 19900, State.PlayerGold.Get() );
-		Tap( 676, 405 );								// the second level needs 3 stars: the gold button does nothing
+		Tap( 676, 405, 40 );							// the second level needs 3 stars: the gold button does nothing
 		Assert.Equal( 19900, State.PlayerGold.Get() );
 		Assert.True( Shows( "3" ) );
 		for( int n = 0; n < 5; n++ )					// diamonds need no stars: 4 + 8 + 16 + 32, then the top level
-			Tap( 564, 405 );
+			Tap( 564, 405, 40 );
 		UpgradableItemData castle = (UpgradableItemData)State.ItemManager.GetItemData( EMarketplaceItem.Building_Castle );
 		Assert.Equal( 5, castle.GetStat( EStatType.BuildingHealth ).Level );
 		Assert.Equal( 40, State.PlayerDiamonds.Get() );
 		Assert.False( Shows( "64" ) );					// no price past the top level
 
 		State.PlayerGold.Dec( State.PlayerGold.Get() - 10 );
-		Tap( 400, 235 );								// production: 100 gold, only 10 there
-		Tap( 676, 405 );
+		Tap( 400, 235, 40 );							// production: 100 gold, only 10 there
+		Tap( 676, 405, 40 );
 		Assert.Equal( 10, State.PlayerGold.Get() );
 		Assert.Equal( 0, castle.GetStat( EStatType.ProductionQuantity ).Level );
 		Assert.True( Shows( "Not enough gold!" ) );
@@ -159,17 +106,17 @@ public class ShopTests
 		StringWriter log = new StringWriter();
 		TextWriter console = Console.Out;
 		Console.SetOut( log );
-		Server server = Server.Start();
+		Server server = StartServer();
 		try
 		{
 			PlayerTests.Boot( "StoryOrderMap1" );
-			Run( 100 );
+			Wait( 100 );
 			Tap( 690, 415, 100 );						// Play
 			Player.Program.Touch( 600, 426, 400, 250, 20 );	// a mercenary dragged from the marketplace
-			Run( 40 );
+			Wait( 40 );
 			Assert.True( Shows( "Achievement unlocked: Recruiter" ) );
 			Assert.Equal( 500, State.PlayerGold.Get() );
-			server.AssertReceives( "type=Ingame&screen=Game&action=Unlock&item=Achievement&detail=Recruiter&amount=500&currency=Gold" );
+			Assert.True( RunUntil( () => server.Messages.Contains( "type=Ingame&screen=Game&action=Unlock&item=Achievement&detail=Recruiter&amount=500&currency=Gold" ), 300, 10 ) );
 
 			LevelObjModel camp = Player.Program.Game.World.LevelObjs.FindFirstLevelObj( ELevelObj.MainCamp );
 			camp.Soul.TakeDamage( camp.Position, 100000 );	// victory, no warrior lost
@@ -185,16 +132,15 @@ public class ShopTests
 		}
 
 		Player.Program.Game.WriteSharedState();
-		FrameLoop.Reset();
-		Player.Program.Boot( "CampaignMapOrder" );
-		Run( 100 );
-		Tap( 642, 160 );
+		Restart( "CampaignMapOrder" );
+		Wait( 100 );
+		Tap( 642, 160, 40 );
 		Tap( 660, 430, 100 );							// the achievements button
 		Assert.True( Shows( "Novice" ) && Shows( "Recruiter" ) && Shows( "Safety First" ) );
 		Player.Program.Touch( 600, 250, 200, 250, 10 );
-		Run( 60 );
+		Wait( 60 );
 		Assert.True( Shows( "Duke" ) && Shows( "One Man Army (+1000" ) );
-		Tap( 692, 115 );
+		Tap( 692, 115, 40 );
 		Tap( 75, 392, 400 );							// the other side
 		Tap( 660, 430, 100 );
 		Assert.True( Shows( "Greenhorn" ) && Shows( "Demolisher (+1000" ) );
@@ -205,15 +151,14 @@ public class ShopTests
 	public void RewardForPreviousAchievementsIsPaidOnce()
 	{
 		PlayerTests.Boot( "CampaignMapOrder" );
-		Run( 2 );
+		Wait( 2 );
 		State.Achievements.Find( EOrderAchievementType.Broker ).ForceSilentProgressUpdate( 1 );	// unlocked before the reward existed
 		State.RewardForPreviousAchievements = true;
 		for( int nLaunch = 0; nLaunch < 2; nLaunch++ )
 		{
 			Player.Program.Game.WriteSharedState();
-			FrameLoop.Reset();
-			Player.Program.Boot( "CampaignMapOrder" );
-			Run( 2 );
+			Restart( "CampaignMapOrder" );
+			Wait( 2 );
 			Assert.Equal( "G:500", State.PendingPurchaseNotifications );
 			Assert.False( State.RewardForPreviousAchievements );
 		}

@@ -14,14 +14,6 @@ using static StartTests;
 [Collection( "Engine" )]
 public class SocialTests
 {
-	static SharedState State { get { return Player.Program.Game.SharedState; } }
-
-	static void Run( int nFrames )
-	{
-		for( int n = 0; n < nFrames; ++n )
-			Player.Program.Step();
-	}
-
 	/// <summary> Both sign-in stand-ins refuse again and end their sessions; what they were sent is forgotten. </summary>
 	static void LogOut()
 	{
@@ -38,7 +30,7 @@ public class SocialTests
 		LogOut();
 		OptionsTests.Wrappers.Use();
 		PlayerTests.Boot( "CampaignMapOrder" );
-		Run( 100 );
+		Wait( 100 );
 		Tap( 642, 160, 40 );
 		// the maker's button in the currency boxes
 		Tap( 742, 40, 40 );
@@ -70,11 +62,11 @@ public class SocialTests
 		Facebook.instance.login( null );
 		PlayerTests.Boot( "CampaignMapOrder" );
 		Environment.SetEnvironmentVariable( "PLATFORM", "IPhonePlayer" );
-		Run( 10 );
+		Wait( 10 );
 		Assert.Equal( 5000, State.PlayerGold.Get() );
 		Player.Program.Game.WriteSharedState();
 		Restart( "CampaignMapOrder" );
-		Run( 10 );
+		Wait( 10 );
 		Assert.Equal( 5000, State.PlayerGold.Get() );
 		Assert.Equal( 5, State.PlayerDiamonds.Get() );
 		Environment.SetEnvironmentVariable( "PLATFORM", "Android" );
@@ -93,7 +85,7 @@ public class SocialTests
 		state.LastGame = ELastGame.Victory;
 		state.MapNumber = 0;
 		state.LastBattleMarketItemUses[(int)EMarketplaceItem.Warrior_Mercenary] = 3;
-		Run( 200 );
+		Wait( 200 );
 		Assert.Contains( Facebook.Sent, sent => sent.Key == "me/battletowers:recruit" );
 		Assert.Empty( state.UnsentOpenGraphMessages );
 
@@ -120,15 +112,15 @@ public class SocialTests
 		LogOut();
 		OptionsTests.Wrappers.Use();
 		PlayerTests.Boot( "StoryOrderMap0" );
-		for( int n = 0; n < 1000 && ( n == 0 || !IncomeTests.Shows( "Play" ) ); ++n )
-			Run( 1 );
-		Run( 60 );
+		for( int n = 0; n < 1000 && ( n == 0 || !Shows( "Play" ) ); ++n )
+			Wait( 1 );
+		Wait( 60 );
 		Tap( 690, 415, 200 );
 		// a close-up hides the battle's panels and shows the screenshot button
 		Input.SetAxis( "Mouse ScrollWheel", 0.6f );
-		Run( 1 );
+		Wait( 1 );
 		Input.SetAxis( "Mouse ScrollWheel", 0 );
-		Run( 60 );
+		Wait( 60 );
 		Tap( 740, 420, 60 );
 		Tap( 295, 300, 10 );
 		string strFile = Directory.GetFiles( Application.persistentDataPath, "Screenshot_Order_*.png" ).Single();

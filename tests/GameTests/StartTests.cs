@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Specialized;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -14,49 +14,65 @@ using Xunit;
 [Collection( "Engine" )]
 public class StartTests
 {
-	/// <summary> The main server stand-in, keeping the bodies of the messages it was sent. </summary>
+	/// <summary> The main server stand-in, with the messages it has kept (one a line). </summary>
 	public class Server : MainServer
 	{
-		public string Messages = "";
-
 		public Server( int nPort ) : base( nPort, new Servers.ActionServer( 0 ) )
 		{
 		}
 
-		protected override string Answer( string strPath, NameValueCollection query, string strBody )
+		public string Messages
 		{
-			if( strPath == "/messages" )
+			get
+			{
 				lock( this )
-					Messages += strBody + "\n";
-			return base.Answer( strPath, query, strBody );
+					return string.Join( "\n", m_players.Values.SelectMany( p => p.m_astrMessages ) );
+			}
 		}
 	}
 
-	/// <summary> A main server on a free port, where the game is told to send. </summary>
-	public static Server StartServer()
+	/// <summary> A free port, where the game is told to find the main server. </summary>
+	public static int UseFreePort()
 	{
 		TcpListener listener = new TcpListener( IPAddress.Loopback, 0 );
 		listener.Start();
 		int nPort = ( (IPEndPoint)listener.LocalEndpoint ).Port;
 		listener.Stop();
 		Environment.SetEnvironmentVariable( "MAIN_SERVER_URL", "http://127.0.0.1:" + nPort + "/" );
-		return new Server( nPort );
+		return nPort;
+	}
+
+	/// <summary> A main server on a free port, where the game is told to send. </summary>
+	public static Server StartServer()
+	{
+		return new Server( UseFreePort() );
+	}
+
+	public static SharedState State { get { return Player.Program.Game.SharedState; } }
+
+	public static bool Shows( string strText )
+	{
+		foreach( Entity2D entity in Player.Program.Game.World.AllRenderableEntities2D() )
+			if( entity.Rendering && entity is Text text && text.Value == strText )
+				return true;
+		return false;
 	}
 
 	/// <summary> Runs frames (in real time, for the server's answers) until the condition holds. </summary>
-	public static bool RunUntil( Func<bool> isDone, int nMaxFrames )
+	public static bool RunUntil( Func<bool> isDone, int nMaxFrames, int nSleep = 5 )
 	{
 		for( int n = 0; n < nMaxFrames && !isDone(); ++n )
 		{
 			Player.Program.Step();
-			Thread.Sleep( 5 );
+			Thread.Sleep( nSleep );
 		}
 		return isDone();
 	}
 
-	public static void Tap( int nX, int nY, int nFramesAfter )
+	/// <summary> A touch held for nHoldFrames, then nFramesAfter frames. </summary>
+	public static void Tap( int nX, int nY, int nFramesAfter, int nHoldFrames = 1 )
 	{
-		Player.Program.Touch( nX, nY, nX, nY, 1 );
+		Player.Program.Touch( nX, nY, nX, nY, nHoldFrames );
 		Wait( nFramesAfter );
 	}
 

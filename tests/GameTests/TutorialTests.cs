@@ -2,6 +2,7 @@ using System.Linq;
 using Engine;
 using UnityEngine;
 using Xunit;
+using static StartTests;
 
 /// <summary> Issue 13: the tutorial battle's steps, finishing it, skipping it and replaying it. </summary>
 [Collection( "Engine" )]
@@ -11,12 +12,12 @@ public class TutorialTests
 	static Battle Start()
 	{
 		PlayerTests.Boot( "TutorialOrderMap" );
-		StartTests.Wait( 200 );
-		StartTests.Tap( 690, 415, 100 );
+		Wait( 200 );
+		Tap( 690, 415, 100 );
 		return (Battle)Player.Program.Game.StageManager.StageCurrent;
 	}
 
-	static string[] Steps( StartTests.Server server )
+	static string[] Steps( Server server )
 	{
 		return server.Messages.Split( '\n' ).Where( s => s.Contains( "type=Tutorial" ) ).Select( s => s.Substring( s.IndexOf( "step=" ) + 5 ) ).Distinct().ToArray();
 	}
@@ -34,7 +35,7 @@ public class TutorialTests
 	[Fact]
 	public void TheStepsAdvanceWithTapsAndTheBattlesEventsAndEachReachesTheMainServer()
 	{
-		StartTests.Server server = StartTests.StartServer();
+		Server server = StartServer();
 		PlayerTests.Boot( "TutorialOrderMap" );
 		for( int nFrame = 1; nFrame <= 2700; ++nFrame )
 		{
@@ -42,7 +43,7 @@ public class TutorialTests
 				Player.Program.Apply( strLine, nFrame );
 			Player.Program.Step();
 		}
-		Assert.True( StartTests.RunUntil( () => Steps( server ).Length == 13, 500 ) );
+		Assert.True( RunUntil( () => Steps( server ).Length == 13, 500 ) );
 		Assert.Equal( new[] { "01.Welcome", "02.OurCastle", "03.EnemyCamp", "04.Resources", "05.BuyKnights", "06.GoodKnights", "07.Attack",
 			"08.FollowKnights", "09.Defend", "10.BuildTower", "11.TowerBuilt", "12.TargetTower", "13.BuyPaladins" }, Steps( server ) );
 		server.Stop();
@@ -52,13 +53,13 @@ public class TutorialTests
 	[Fact]
 	public void TheEnemyMainCampFallingCompletesTheTutorialAndLeadsToTheCampaignMap()
 	{
-		StartTests.Server server = StartTests.StartServer();
+		Server server = StartServer();
 		Battle battle = Start();
 		LevelObjModel camp = battle.Game.World.LevelObjs.FindFirstLevelObj( ELevelObj.MainCamp );
 		camp.Soul.TakeDamage( camp.Position, camp.HealthNow );
 		Assert.True( PlayerTests.RunUntilStage( "CampaignMapOrder", 300 ) );
 		Assert.True( Player.Program.Game.SharedState.CompletedTutorial );
-		Assert.True( StartTests.RunUntil( () => Steps( server ).Contains( "20.Completed" ), 500 ) );
+		Assert.True( RunUntil( () => Steps( server ).Contains( "20.Completed" ), 500 ) );
 		server.Stop();
 	}
 
@@ -67,10 +68,10 @@ public class TutorialTests
 	{
 		Battle battle = Start();
 		for( int n = 0; n < 4; ++n )
-			StartTests.Tap( 400, 200, 100 );
+			Tap( 400, 200, 100 );
 		battle.GameResourcesCurrent.SetResource( EBattleResource.OrderFood, 0 );
 		Player.Program.Touch( 400, 412, 400, 240, 20 );
-		StartTests.Wait( 60 );
+		Wait( 60 );
 		Assert.True( battle.GUI.InGamePurchasePanel.Visible );
 		Assert.Equal( 0, battle.BattleStatistics.PurchasedKnights );
 		Assert.Empty( FrameLoop.Exceptions );
@@ -81,19 +82,19 @@ public class TutorialTests
 	{
 		Battle battle = Start();
 		// The strip's skip button, then the question's close button; again, then Leave.
-		StartTests.Tap( 753, 28, 60 );
+		Tap( 753, 28, 60 );
 		Assert.True( battle.Tutorial.DialogSkip.Visible && battle.IsGameFrozen() );
-		StartTests.Tap( 562, 180, 60 );
-		StartTests.Tap( 400, 200, 100 );
+		Tap( 562, 180, 60 );
+		Tap( 400, 200, 100 );
 		Assert.False( battle.Tutorial.DialogSkip.Visible );
 		Assert.Equal( battle.Game.SharedState.Texts.GetText( "TutorialOurCastle" ), battle.StoryManager.Text );
 
-		StartTests.Tap( 753, 28, 60 );
-		StartTests.Tap( 400, 300, 0 );
+		Tap( 753, 28, 60 );
+		Tap( 400, 300, 0 );
 		Assert.True( PlayerTests.RunUntilStage( "CampaignMapOrder", 200 ) );
 		Assert.True( Player.Program.Game.SharedState.CompletedTutorial );
 		Assert.Equal( 1, Player.Program.Game.SharedState.WonOrderMaps );
-		StartTests.Restart( "OSLogo" );
+		Restart( "OSLogo" );
 		Assert.True( PlayerTests.RunUntilStage( "CampaignMapOrder", 300 ) );
 		Assert.Empty( FrameLoop.Exceptions );
 	}
@@ -102,11 +103,11 @@ public class TutorialTests
 	public void TheMapsFirstBattleButtonReplaysTheTutorialAfterTheConfirmation()
 	{
 		PlayerTests.Boot( "CampaignMapOrder" );
-		StartTests.Wait( 150 );
+		Wait( 150 );
 		// The one-time offer's close button, the first battle's marker, then Replay.
-		StartTests.Tap( 642, 160, 100 );
-		StartTests.Tap( 284, 341, 100 );
-		StartTests.Tap( 400, 300, 0 );
+		Tap( 642, 160, 100 );
+		Tap( 284, 341, 100 );
+		Tap( 400, 300, 0 );
 		Assert.True( PlayerTests.RunUntilStage( "TutorialOrder", 100 ) );
 		Assert.Equal( "TutorialOrderMap", Application.loadedLevelName );
 	}
