@@ -45,6 +45,9 @@ public class ClientConnectionUDP : ConnectionUDP
 				}
 				IPEndPoint endPoint = new IPEndPoint(IPAddress.Any, 0);
 				byte[] aBytes = udpClient.Receive(ref endPoint);
+				// A client closed by a reconnect returns nothing, from no address.
+				if (aBytes.Length == 0)
+					continue;
 				m_lastReceiveTime = DateTime.UtcNow;
 				Received(new MessageUDP(Encoding.ASCII.GetString(aBytes)), endPoint);
 			}

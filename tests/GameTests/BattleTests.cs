@@ -17,7 +17,10 @@ public class BattleTests
 		void Start()
 		{
 			if( m_nSeed != 0 )
+			{
 				UnityEngine.Random.seed = m_nSeed;
+				Global.NetRandom.Seed = 0;
+			}
 			State.PlayerDiamonds.Set( m_nDiamonds );
 			foreach( EMarketplaceItem eSpell in m_aSpells )
 			{
