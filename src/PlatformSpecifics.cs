@@ -84,6 +84,6 @@ public static class PlatformSpecifics
 	public static string GetTwitterPostTagsAndLink()
 	{
 		string strLink = Platform.IsUnityIPhone ? "http://short.example/battle_twpost" : "http://short.example/twpost_tower";
-		return "#BattleTowers " + strLink;
+		return "#TwoSides " + strLink;
 	}
 }

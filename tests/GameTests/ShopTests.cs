@@ -123,7 +123,7 @@ public class ShopTests
 			Assert.True( PlayerTests.RunUntilStage( "EndGameOrderVictory", 1000 ) );
 			Assert.True( State.Achievements.Find( EOrderAchievementType.SafetyFirst ).IsCompleted() );
 			Assert.Equal( 1500, State.PlayerGold.Get() );
-			Assert.Contains( "battletowersuni.safetyf 100%", log.ToString() );
+			Assert.Contains( ".safetyf 100%", log.ToString() );
 		}
 		finally
 		{

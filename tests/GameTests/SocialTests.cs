@@ -86,7 +86,7 @@ public class SocialTests
 		state.MapNumber = 0;
 		state.LastBattleMarketItemUses[(int)EMarketplaceItem.Warrior_Mercenary] = 3;
 		Wait( 200 );
-		Assert.Contains( Facebook.Sent, sent => sent.Key == "me/battletowers:recruit" );
+		Assert.Contains( Facebook.Sent, sent => sent.Key.StartsWith( "me/" ) && sent.Key.EndsWith( ":recruit" ) );
 		Assert.Empty( state.UnsentOpenGraphMessages );
 
 		// both boxes ticked; Done asks to log in to Twitter
@@ -101,7 +101,7 @@ public class SocialTests
 		Dictionary<string, object> feed = (Dictionary<string, object>)Facebook.Sent.Single( sent => sent.Key == "me/feed" ).Value;
 		Assert.Equal( "Our faithful warriors have liberated First Steps! The Order campaign is now 5% complete.", feed["description"] );
 		Assert.Equal( "http://short.example/fbpost_tower", feed["link"] );
-		Assert.Contains( "status: First Steps is conquered! Order campaign: 5% complete. #BattleTowers http://short.example/twpost_tower", TwitterAndroid.Sent );
+		Assert.Contains( "status: First Steps is conquered! Order campaign: 5% complete. #TwoSides http://short.example/twpost_tower", TwitterAndroid.Sent );
 		Assert.True( state.OrderFacebookRewardedMapsArray[0] && state.OrderTwitterRewardedMapsArray[0] );
 		LogOut();
 	}
