@@ -64,7 +64,7 @@ public class SharedState : MonoBehaviour
 	public FixedPoint MasterMusicVolume = Global.Consts.Audio.Volume.DefaultMasterMusic;
 	public FixedPoint MasterSoundVolume = Global.Consts.Audio.Volume.DefaultMasterSound;
 	// One count per marketplace item, as LastBattleMarketItemUses.
-	public int[] TotalMarketplaceItemUses = new int[34];
+	public int[] TotalMarketplaceItemUses = new int[(int)EMarketplaceItem.MAX];
 	public long LastSpecialOfferTime = 0;
 	public string PendingPurchaseNotifications = string.Empty;
 	public string ReceivedGifts = string.Empty;
@@ -123,7 +123,7 @@ public class SharedState : MonoBehaviour
 	public List<int> CompletedMissionsList = new List<int>();
 	public MaskedInt RewardGold = new MaskedInt();
 	public MaskedInt RewardDiamonds = new MaskedInt();
-	public int[] LastBattleMarketItemUses = new int[34];
+	public int[] LastBattleMarketItemUses = new int[(int)EMarketplaceItem.MAX];
 	public FixedPoint TotalSecondsPlayed = 0;
 	public FixedPoint TotalSecondsMainMenu = 0;
 	public FixedPoint TotalSecondsStory = 0;
