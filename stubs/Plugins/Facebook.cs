@@ -1,6 +1,8 @@
 // Stand-in for Prime31's Facebook plug-in: its session (as IFacebookBinding) and Graph API helper (Facebook, HTTPVerb).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
 
 namespace Prime31
 {
@@ -19,14 +21,15 @@ namespace Prime31
 	}
 
 	/// <summary>
-	/// The session and the Graph API calls. Not logged in, and a login attempt fails, unless a test
-	/// has set LoginSucceeds. Every request that reaches it is kept in Sent; without a session it
-	/// answers "not logged in", with one the object's id ("me" is "1", a new post gets a new id).
+	/// The session and the Graph API calls. Not logged in, and a login attempt fails, unless the
+	/// setting SOCIAL_LOGIN is 1 or a test has set LoginSucceeds. Every request that reaches it is
+	/// kept in Sent and printed; without a session it answers "not logged in", with one the object's
+	/// id ("me" is "1", a new post gets a new id).
 	/// </summary>
 	public class Facebook : IFacebookBinding
 	{
-		/// Test setting: a login attempt succeeds.
-		public static bool LoginSucceeds;
+		/// A login attempt succeeds: from the setting SOCIAL_LOGIN=1 (a user who logs in), or set by a test.
+		public static bool LoginSucceeds = Environment.GetEnvironmentVariable( "SOCIAL_LOGIN" ) == "1";
 		/// Each request as its path and its parameters (an image post: "me/photos" and the PNG bytes).
 		public static readonly List<KeyValuePair<string, object>> Sent = new List<KeyValuePair<string, object>>();
 
@@ -58,6 +61,7 @@ namespace Prime31
 		void Answer( string path, object content, Action<string, object> completionHandler )
 		{
 			Sent.Add( new KeyValuePair<string, object>( path, content ) );
+			Debug.Log( "Facebook " + path + " " + ( content is byte[] image ? image.Length + " bytes" : string.Join( "&", ( (Dictionary<string, object>)content ).Select( pair => pair.Key + "=" + pair.Value ) ) ) );
 			if( completionHandler == null )
 				return;
 			if( m_bSessionValid )

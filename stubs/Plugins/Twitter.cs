@@ -1,17 +1,18 @@
 // Stand-in for Prime31's Twitter plug-in for Android (TwitterAndroid, TwitterManager).
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Prime31
 {
 	/// <summary>
-	/// The Twitter calls. Not logged in, and a login attempt fails, unless a test has set
-	/// LoginSucceeds; posts and requests are kept in Sent.
+	/// The Twitter calls. Not logged in, and a login attempt fails, unless the setting SOCIAL_LOGIN
+	/// is 1 or a test has set LoginSucceeds; posts and requests are kept in Sent and printed.
 	/// </summary>
 	public static class TwitterAndroid
 	{
-		/// Test setting: a login attempt succeeds.
-		public static bool LoginSucceeds;
+		/// A login attempt succeeds: from the setting SOCIAL_LOGIN=1 (a user who logs in), or set by a test.
+		public static bool LoginSucceeds = Environment.GetEnvironmentVariable( "SOCIAL_LOGIN" ) == "1";
 		/// Each status update ("status: text") and request ("METHOD path key=value&...") that reached the plug-in.
 		public static readonly List<string> Sent = new List<string>();
 
@@ -37,7 +38,7 @@ namespace Prime31
 
 		public static void postStatusUpdate( string status )
 		{
-			Sent.Add( "status: " + status );
+			Send( "status: " + status );
 		}
 
 		public static void performRequest( string methodType, string path, Dictionary<string, string> parameters )
@@ -46,7 +47,13 @@ namespace Prime31
 			if( parameters != null )
 				foreach( KeyValuePair<string, string> pair in parameters )
 					list.Add( pair.Key + "=" + pair.Value );
-			Sent.Add( methodType + " " + path + " " + string.Join( "&", list ) );
+			Send( methodType + " " + path + " " + string.Join( "&", list ) );
+		}
+
+		static void Send( string strSent )
+		{
+			Sent.Add( strSent );
+			Debug.Log( "Twitter " + strSent );
 		}
 	}
 
