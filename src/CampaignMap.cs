@@ -205,8 +205,9 @@ public partial class CampaignMap : Stage
 			SharedState.BattleStartType = EBattleStartType.Unknown;
 		}
 
-		// A Global multiplayer game still marked on entry is refunded a flat 5 diamonds, then the
-		// type is reset so it happens only once.
+		// A Global multiplayer game still marked on entry was left before it was played (EndGame
+		// unmarks a played one): its flat 5 diamonds are refunded, then the type is reset so it
+		// happens only once.
 		if (SharedState.MultiplayerGameType == EMultiplayerGameType.Global)
 		{
 			Game.MainServerCommunications.SendIngameTransactionMessage("Powerups", "Refund", "Global", "-", 5, "Diamonds");

@@ -1045,6 +1045,8 @@ public class EndGame : Stage
                     // Every exit pays any unpaid rewards before leaving, so skipping the animation
                     // never loses rewards.
                     ForceGiveAllRewardsRightNow();
+                    // The game was played, so a global game keeps its fee: the map refunds none.
+                    SharedState.MultiplayerGameType = EMultiplayerGameType.Unknown;
                     FixedPoint fixedPoint1 =  (FixedPoint)0.01f;
                     // A small fixed value here, unlike the play-time-based value in SetupWorld.
                     SharedState.ShopOffers.GenerateNewRandomOffer(SharedState.ItemManager, SharedState.Side, fixedPoint1);

@@ -146,6 +146,7 @@ public class SharedPanels {
 		BattlePanel.BtnClose.OnClickEvent += OnPanelCloseButtonClick;
 		BattlePanel.BtnCreateParty.OnClickEvent += OnCreatePartyButtonClick;
 		BattlePanel.BtnJoinParty.OnClickEvent += OnJoinPartyButtonClick;
+		BattlePanel.BtnMultiplayer.OnClickEvent += OnNormalStartButtonClick;
 		BattlePanel.RelatedButtons.DefaultClickSound = m_sndMenuClick;
 
 		PasswordDialog = new PasswordDialog( m_stage, commonElements, m_nDepth + 12 );

@@ -64,6 +64,7 @@ public class MultiplayerTests : IDisposable
 	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable( "LOCATION", null );
+		Environment.SetEnvironmentVariable( "GAME_VARIANT", null );
 		Global.NetRandom.Seed = m_nNetRandomSeed;
 	}
 
@@ -173,6 +174,20 @@ public class MultiplayerTests : IDisposable
 	}
 
 	[Fact]
+	public void InTheOtherVariantTheBattlePanelsMultiplayerButtonStartsAPublicDuel()
+	{
+		using Child servers = StartServers();
+		using Child chaos = StartOpponent( "600 tap 400 435" );
+		Environment.SetEnvironmentVariable( "GAME_VARIANT", "2" );
+		SharedState state = BootMap( false );
+		Assert.True( Play( "200 tap 400 402; 400 tap 510 420", () => Playing ) );
+		Assert.Equal( EMultiplayerGameType.Public, state.MultiplayerGameType );
+		// Order surrenders: the duel ends for both.
+		Assert.True( Play( "100 tap 322 9; 200 tap 400 300", () => Player.Program.CurrentStage() == "EndGameOrderDefeat" ) );
+		Assert.True( chaos.Prints( "Stage EndGameChaosVictory" ) );
+	}
+
+	[Fact]
 	public void CancellingTheWaitRefundsTheSpellsGoldAndTheGlobalGamesDiamonds()
 	{
 		using Child servers = StartServers();
@@ -196,7 +211,7 @@ public class MultiplayerTests : IDisposable
 	}
 
 	[Fact]
-	public void AGlobalGameCostsFiveDiamondsAndAWinAddsToThePlayersCountryAndCity()
+	public void AGlobalGameCostsFiveDiamondsThatAPlayedGameKeepsAndAWinAddsToThePlayersCountryAndCity()
 	{
 		using Child servers = StartServers();
 		using Child chaos = StartOpponent( "600 tap 400 435; 2000 tap 139 31; 2100 tap 400 300" );
@@ -209,9 +224,11 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal( "DuelOrderMapGlobalGame", Application.loadedLevelName );
 		Assert.Equal( 5, state.PlayerDiamonds.Get() );
 		Assert.True( Play( "", () => Player.Program.CurrentStage() == "EndGameOrderVictory" ) );
-		Assert.True( Play( "", () => servers.Out.Contains( "side=Order&game=Multiplayer&mode=Global&result=Victory&map=0&country=France&city=Paris" ) ) );
-		// Done, then the global game's panel again.
+		Assert.True( Play( "", () => servers.Out.Contains( "side=Order&game=Multiplayer&mode=Global&result=Victory&map=0&country=France&city=Paris" ) && state.RewardDiamonds.Get() == 0 ) );
+		int nDiamonds = state.PlayerDiamonds.Get();
+		// Done, then the global game's panel again: the map refunds no fee of a game that was played.
 		Assert.True( Play( "600 tap 670 401; 1000 tap 400 402; 1200 tap 615 435", () => ( Current as CampaignMap )?.SharedPanels.GlobalGamePanel.Visible == true ) );
+		Assert.Equal( nDiamonds, state.PlayerDiamonds.Get() );
 		Assert.Equal( 1, Player.Program.Game.GlobalScoreTracker.GetCountryScore( "France" ) );
 		Assert.Equal( 1, Player.Program.Game.GlobalScoreTracker.GetCityScore( "France", "Paris" ) );
 	}
