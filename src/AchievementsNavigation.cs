@@ -86,7 +86,7 @@ public class AchievementsNavigation {
 	/// TappedGroupIndex changes only on a hit; otherwise it keeps its previous value.
 	/// </summary>
 	public bool IsCloseToDots(FixedVector2 vTap) {
-		FixedPoint fNavigationDotSpacing = Global.Consts.Shop.NavigationDotSpacing * Stage.FixX;
+		FixedPoint fNavigationDotSpacing = Global.Consts.Shop.NavigationDotSpacing * Stage.FixNoStretch;
 		FixedPoint fRadiusFromCenterX = 2.5f * fNavigationDotSpacing;
 		FixedPoint fRadiusFromCenterY = 0.5f * fNavigationDotSpacing;
 		FixedPoint fDifferenceX = vTap.x - m_vCenterPos.x;
