@@ -493,7 +493,7 @@ public class ActionServer
 		// 2. Send id to the server and wait until it accepts us...
 		while(ActionServer.ms_eState == EState.Initializing) {
 			IEnumerator coroutineInitialize = InitializeActionServer();
-			while(coroutineInitialize.MoveNext()) {
+			while(coroutineInitialize.MoveNext() || m_bStopCommunications) {
 				if (m_bStopCommunications) {
 					m_connection.Disconnect();
 					m_connection = null;
