@@ -24,9 +24,10 @@ public class AndroidGeneralWrappers : IGeneralWrappers
     /// </summary>
     public static readonly int JNI_VERSION = 0x00010000;
     /// <summary>
-    /// Static, so all instances share one attached flag; detach only happens when this class did
-    /// the attaching itself.
+    /// Thread-static, so each thread keeps its own attached flag, shared by all instances; detach
+    /// only happens when this class did the attaching itself.
     /// </summary>
+    [System.ThreadStatic]
     private static bool ms_bJavaThreadAttached = false;
 
     /// <summary>
