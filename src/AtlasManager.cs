@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 // load of Unity serialized atlas JSON was creating unnecessary overhead
@@ -55,7 +56,11 @@ public class AtlasManager
             {
                 // The scale keeps 1 if parsing fails; a value of 0 would divide texture sizes by
                 // zero later.
-                float.TryParse(m_strWords[i + 2], out m_fAtlasScale);
+                float fScale;
+                if (float.TryParse(m_strWords[i + 2], NumberStyles.Float, CultureInfo.InvariantCulture, out fScale))
+                {
+                    m_fAtlasScale = fScale;
+                }
             }
             else if (m_strWords[i] == "h")
             {
