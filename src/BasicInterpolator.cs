@@ -58,11 +58,11 @@ public class BasicInterpolator
             // returns that step's value.
             if (iStep.m_fPhaseValue >= phaseValue)
             {
-                // A zero distance (the phase equal to the previous step's phase) divides by zero.
+                // A phase at the step itself (including a zero distance) gives a ratio of 1.
                 FixedPoint totalDistance = iStep.m_fPhaseValue - previousPhaseValue;
                 FixedPoint phaseDistance = phaseValue - previousPhaseValue;
 
-                FixedPoint phaseRatio = phaseDistance / totalDistance;
+                FixedPoint phaseRatio = phaseDistance >= totalDistance ? (FixedPoint)1 : phaseDistance / totalDistance;
 
                 FixedPoint phaseMult = iStep.m_fMult;
                 // A non-negative mult eases out: with mult 1 and ratio 0.5 the result is 1 - 0.5^2
