@@ -363,6 +363,7 @@ public class BattleGUI
     protected PurchasePanel m_goldPurchasePanel;
     protected PurchasePanel m_diamondsPurchasePanel;
     protected RewardMessageBox m_messageReward;
+    private bool m_bRewardPausedGame;
     protected AudioClip m_sndMenuClick;
 
     public RewardMessageBox MessageReward
@@ -1078,18 +1079,19 @@ public class BattleGUI
         // again.
         m_game.OnIngameResourcesIncomeGiven();
 
-        // With no panels hidden behind the reward box, the game resumes and the top GUI flags are
-        // restored; otherwise the panel beneath is brought back instead.
+        // With no panels hidden behind the reward box, a game paused for the reward resumes and
+        // the top GUI flags are restored; otherwise the panel beneath is brought back instead.
         if (m_panelManager.GetHiddenPanelsCount() == 0)
         {
             m_panelManager.PushCurrentPanelByItself();
-            if (m_battle.GameState == EGameState.Paused)
+            if (m_bRewardPausedGame && m_battle.GameState == EGameState.Paused)
             {
                 m_battle.ResumeGame();
                 m_bTopGuiCanBeVisible = true;
                 m_bMarketplaceCanBeVisible = true;
                 m_bScreenshotBtnCanBeVisible = true;
             }
+            m_bRewardPausedGame = false;
         }
         else
         {
@@ -1733,6 +1735,7 @@ public class BattleGUI
                 if (m_battle.GameState != EGameState.Paused && m_battle.GameState != EGameState.Frozen)
                 {
                     m_battle.PauseGame();
+                    m_bRewardPausedGame = true;
                     m_bTopGuiCanBeVisible = false;
                     m_bMarketplaceCanBeVisible = false;
                     m_bScreenshotBtnCanBeVisible = false;

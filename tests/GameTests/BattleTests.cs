@@ -179,6 +179,12 @@ public class BattleTests
 		Play();
 		Tap( 322, 9, 30 );
 		Assert.True( Battle.IsGamePaused() && Battle.GUI.PauseMissionsPanel.Visible );
+		// A purchase credited while paused: taking it from the reward box leaves the game paused.
+		State.PendingPurchaseNotifications = "G:100";
+		Wait( 120 );
+		Tap( 400, 377, 60 );
+		Assert.Equal( 100, State.PlayerGold.Get() );
+		Assert.True( Battle.IsGamePaused() && Battle.GUI.PauseMissionsPanel.Visible );
 		Tap( 495, 381, 30 );
 		Assert.Equal( EGameState.Playing, Battle.GameState );
 		Input.QueueKey( KeyCode.Escape );
