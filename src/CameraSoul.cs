@@ -139,6 +139,7 @@ public class CameraSoul : Soul
         {
             m_fMoveOverTime = fOverTime;
             m_vMoveOverTime = MoveRequiredToLookAt(entity.Position);
+            m_bBendMovement = false;
             m_movePhase.Value = Phase.MIN;
         }
     }
@@ -188,6 +189,7 @@ public class CameraSoul : Soul
         {
             m_fMoveOverTime = fOverTime;
             m_vMoveOverTime = MoveRequiredToLookAt(vPos);
+            m_bBendMovement = false;
             m_movePhase.Value = Phase.MIN;
         }
     }
