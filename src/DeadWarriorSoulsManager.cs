@@ -94,15 +94,24 @@ public class DeadWarriorSoulsManager
     }
 
     /// <summary>
-    /// Souls dropped here are taken out without RemoveSoulFromLists, so their strength and counts
-    /// stay in the totals.
+    /// Souls dropped here are taken out through RemoveSoulFromLists, so their strength and counts
+    /// leave the totals.
     /// </summary>
     public void MakeSureToNotUse(LevelObjModel building)
     {
         if (m_soulsForResurrect.ContainsKey(building))
+        {
+            RemoveSoulFromLists(m_soulsForResurrect[building]);
             m_soulsForResurrect.Remove(building);
+        }
 
-        m_allSouls.RemoveAll(soul => soul.WarriorData.Home == building);
+        m_allSouls.RemoveAll(soul =>
+        {
+            if (soul.WarriorData.Home != building)
+                return false;
+            RemoveSoulFromLists(soul);
+            return true;
+        });
     }
 
     public WarriorInBuilding GetWarriorAboutToResurrect(LevelObjModel building)
