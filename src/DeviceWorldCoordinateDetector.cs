@@ -73,7 +73,7 @@ public class DeviceWorldCoordinateDetector
 
 			fRemainingWaitTime = MathFixed.Max(0, fRemainingWaitTime - SingleWaitDurationInSeconds);
 
-			CoordinateDetectionProgressTick(fRemainingWaitTime);
+			CoordinateDetectionProgressTick.SafeRaise(fRemainingWaitTime);
 		}
 
 		Logger.Log("LocationService --> Stopped waiting. Location service status: " + locationService.status);
@@ -82,6 +82,7 @@ public class DeviceWorldCoordinateDetector
 		// tick.
 		if (fRemainingWaitTime == 0)
 		{
+			locationService.Stop();
 			EndSearchWithError(EDeviceWorldCoordinateDetectionError.DetectionTimedOut);
 			yield break;
 		}
