@@ -264,6 +264,8 @@ public abstract class Entity2D : Entity
         m_nRotation      = 0;
         m_colour         = new Color(1.0f, 1.0f, 1.0f, 1.0f);
         m_fScale         = 1;
+        m_fScaledHalfWidth  = m_fWidth * 0.5f * m_fScale;
+        m_fScaledHalfHeight = m_fHeight * 0.5f * m_fScale;
         m_bActivated     = true;
         CheckVisibility();
     }
@@ -284,6 +286,12 @@ public abstract class Entity2D : Entity
     /// </summary>
     protected void CheckVisibility()
     {
+        if (!m_bActivated)
+        {
+            Rendering = false;
+            return;
+        }
+
         if (Alpha <= 0.0f)
         {
             Rendering = false;
@@ -392,9 +400,9 @@ public abstract class Entity2D : Entity
         }
         else
         {
-            // This extra is computed from the ratio alone, not in pixels, so it adds only a
-            // fraction of a pixel at the top and bottom.
-            FixedPoint fHalfExtraHeight = (fScreenRatio - TARGET_ASPECT_RATIO) * 0.5f / TARGET_ASPECT_RATIO;
+            // Screens wider than 5:3 have the height extended evenly, in pixels, past the top
+            // and bottom edges.
+            FixedPoint fHalfExtraHeight = (fScreenRatio - TARGET_ASPECT_RATIO) * 0.5f / TARGET_ASPECT_RATIO * nScreenHeight;
 
             fTop    -= fHalfExtraHeight;
             fBottom += fHalfExtraHeight;
