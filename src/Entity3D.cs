@@ -17,6 +17,7 @@ public abstract class Entity3D : Entity
     {
         m_gameObject = new GameObject();
         m_gameObject.name = "Dummy Entity3D() gameObject";
+        m_transform = m_gameObject.transform;
     }
 
     public virtual GameObject GameObject
