@@ -224,7 +224,8 @@ public class InfoText
     {
         m_fRotation = fRotation;
 
-        // Throws if no text has been set yet, since the row array is still null.
+        // Before any text is set there are no rows; the stored value is used for rows created later.
+        if (m_textRows != null)
         foreach (Text row in m_textRows)
            row.Rotation = fRotation;
 	}
@@ -234,8 +235,10 @@ public class InfoText
     /// </summary>
     protected void UpdatePositionAndScale()
     {
-        // Called from the CenterPos and OverallScale setters, so those also need SetText to have
-        // run first.
+        // Called from the CenterPos and OverallScale setters, which may run before SetText has
+        // created any rows.
+        if (m_textRows == null)
+            return;
         for (int i = 0; i < m_textRows.Length; i++)
         {
             var row = m_textRows[i];
@@ -264,7 +267,7 @@ public class InfoText
                 // Scaled width is width * scale
 				return row.Width * (row.Scale / 2);
 			case EHorizontalAlignment.Right:
-				return row.Width * (row.Scale / 2);
+				return -row.Width * (row.Scale / 2);
 			default:
 				return 0;
 		}
@@ -281,7 +284,7 @@ public class InfoText
     {
 	    m_fAlpha = fAlpha;
 
-	    for (int i = 0; i < m_textRows.Length; i++)
+	    for (int i = 0; m_textRows != null && i < m_textRows.Length; i++)
 	    {
 		    m_textRows[i].Alpha = GetModifiedRowAlpha(i, fAlpha);
 	    }
@@ -295,6 +298,7 @@ public class InfoText
 	public void SetColour(UnityEngine.Color colour)
 	{
         m_colour = colour;
+		if (m_textRows != null)
 		foreach (Text row in m_textRows)
 			row.Colour = colour;
 	}
