@@ -69,7 +69,7 @@ public class LockedEntitiesManager {
             var offsetMasterPos = m_masterEntity.CenterPos - m_vOriginalMasterPos;
             var relScale = m_masterEntity.Scale / m_fOriginalMasterScale;
         
-            var offsetMasterScale = m_masterEntity.Scale - m_fOriginalMasterScale;
+            var offsetMasterScale = (m_masterEntity.Scale - m_fOriginalMasterScale) / m_fOriginalMasterScale;
             // The slave moves by the master's displacement, plus its original offset from the
             // master times the scale change. Example: offset (10,0), master scale 1 to 2, master
             // not moved; the slave shifts another (10,0), so the offset becomes (20,0).
