@@ -96,6 +96,7 @@ public class NameWithScoreListBox : Control
     // Update the range of values Y can have.
     FixedPoint fMinY = namesWithScores.Count <= 0 ? 0 : -(m_fElementHeight * (namesWithScores.Count - m_visibleNamesWithScores.Length + 1) - m_fRemainder);
     FixedPoint fMaxY = 0;
+    if (fMinY > fMaxY) fMinY = fMaxY;
     m_autoScroller.SetYValueRange(fMinY, fMaxY);
     
     UpdateNamesWithScores(vCenterPos, namesWithScores, strSelectedName);
