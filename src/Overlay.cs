@@ -353,9 +353,12 @@ public class Overlay
 	public void Hide()
 	{
 		m_eType = EType.None;
-		// Visibility is not recalculated here and Update is not called, so Visible and the overlay
-		// alphas stay as they were until the next Update.
+		// Visibility is recalculated and Update is called so Visible and the overlay alphas follow.
 		m_spriteOverlay.Texture = null;
+
+		RecalculateVisibility();
+
+		Update();
 	}
 
 	protected FixedPoint GetPauseOverlayAlpha()
