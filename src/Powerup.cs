@@ -129,7 +129,7 @@ public class Powerup
 
         m_textNowPrice               = m_world.Texts.Create();
         m_textNowPrice.Font          = commonElements.FontSmall;
-        m_textNowPrice.Value         = nCostGold.ToString();
+        m_textNowPrice.Value         = CostGold.ToString();
         m_textNowPrice.Scale         = Global.Consts.Campaign.PowerupsPanel.GoldTextScale;
         m_textNowPrice.Colour        = Global.Consts.UI.FontColour.OrderGoldCurrency;
         m_textNowPrice.ResizeToFitTextFixNoStretch();
@@ -234,6 +234,9 @@ public class Powerup
                                 : nItemGoldCost * ((nTimeTillFree - MathFixed.Min(fSecondsSinceLastUse, nTimeTillFree)) / (FixedPoint)nTimeTillFree));
 
         CostGold = MathFixed.FloorToInt(fCostGold);
+        m_textNowPrice.Value = CostGold.ToString();
+        m_textNowPrice.ResizeToFitTextFixNoStretch();
+        UpdateGoldPricePositionsWithRelock();
 
         m_priceDropPhase.Value = 1f - (fCostGold - CostGold);
         // This uses the refreshed time and cost, so a timer update also changes how fast the price
