@@ -222,9 +222,10 @@ public class QuickInfo
 
 		public void DestroyImages()
 		{
-			// The flag sprite is not destroyed here.
 			m_world.Sprites.Destroy(m_spriteIcon);
 			m_spriteIcon = null;
+			m_world.Sprites.Destroy(m_spriteFlag);
+			m_spriteFlag = null;
 			m_world.Texts.Destroy(m_textMessage);
 			m_textMessage = null;
 		}
