@@ -55,7 +55,7 @@ public abstract class ReverseGeocoder
 			yield return new WaitForSeconds(SingleWaitDurationInSeconds.ToFloat());
 			fRemainingWaitTime = MathFixed.Max(0, fRemainingWaitTime - SingleWaitDurationInSeconds);
 
-			LocationResolutionProgressTick(fRemainingWaitTime);
+			LocationResolutionProgressTick.SafeRaise(fRemainingWaitTime);
 		}
 
 		// The timeout is checked before the request error. A request that finishes on the final
