@@ -313,6 +313,8 @@ public class SharedPanels {
 		PowerupsPanelForCampaign.BtnNormalStart.OnClickEvent -= OnNormalStartButtonClick;
 		PowerupsPanelForCampaign.BtnBetterStart.OnClickEvent -= OnBetterStartButtonClick;
 		PowerupsPanelForCampaign.BtnBestStart.OnClickEvent -= OnBestStartButtonClick;
+		PowerupsPanelForMultiplayer.BtnPublicStart.OnClickEvent -= OnNormalStartButtonClick;
+		BattlePanel.BtnMultiplayer.OnClickEvent -= OnNormalStartButtonClick;
 		PasswordDialog.BtnConfirm.OnClickEvent -= OnPasswordDialogConfirmClick;
 		GlobalGamePanel.BtnPlay.OnClickEvent -= OnGlobalGamePlayButtonClick;
 	}
@@ -653,6 +655,10 @@ public class SharedPanels {
 
 			// Update acquired items, which appear on player warrior/avatar...
 			m_game.MainServerCommunications.SendProgressUpdate();
+		}
+
+		if( m_panelManager.CurrentPanel == m_upgradesPanel ) {
+			CurrencyBoxes.AnimateUpgradesButton = true;
 		}
 
 		var activePowerupsPanel = GetActivePowerupsPanel();

@@ -61,6 +61,9 @@ public class ShopTests
 			BootRichPlayerOnMap();
 			Tap( 57, 39, 100 );
 			Assert.True( Shows( "Warriors" ) );
+			Tap( 692, 85, 100 );						// closed with X, the button opens it again
+			Tap( 57, 39, 100 );
+			Assert.True( Shows( "Warriors" ) );
 			Tap( 265, 270, 100 );						// the first warrior: the mercenary
 			Tap( 564, 405, 40 );						// its health, with diamonds
 			Assert.Equal( 1, ( (UpgradableItemData)State.ItemManager.GetItemData( EMarketplaceItem.Warrior_Mercenary ) ).GetStat( EStatType.WarriorHealth ).Level );
