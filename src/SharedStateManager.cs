@@ -481,6 +481,7 @@ public partial class SharedStateManager
         if( eOperation == EOperation.Load )
         {
             string strDataWithoutMd5;
+            m_dictSaveData.Clear();
             if (!Global.Helper.FailedChecksumCheck(m_strSave, out strDataWithoutMd5))
             {
                 string[] arrstrVariableValuePairs = strDataWithoutMd5.Split(new string[] { m_strMarker }, StringSplitOptions.None);
