@@ -1118,12 +1118,11 @@ public class TargetingManager
         FixedPoint fDistanceBasedTargetSelectionWeight =
           DistanceBasedTargetSelectionWeight(targetModel, attackingModel);
         fTotalTargetWeight += fDistanceBasedTargetSelectionWeight;
-        // The draw is compared against the raw TargetSelectionWeight, while the running total is
-        // built from distance-divided weights. A late target can win even when its share of the
-        // total is small.
+        // The draw is compared against the distance-divided weight, the same measure used for the
+        // running total. Each target replaces the choice with probability weight / running total.
         bool bWasTargetSelected =
           Global.NetRandom.Range(0f, fTotalTargetWeight, "TargetingManager(856).TryFindBetterTarget()") <
-          targetModel.TargetSelectionWeight;
+          fDistanceBasedTargetSelectionWeight;
         if (bWasTargetSelected)
         {
           selectedTargetModel = targetModel;
