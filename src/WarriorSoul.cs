@@ -490,7 +490,7 @@ public class WarriorSoul : ModelSoul
                 // barely moves it (0.05).
                 FixedPoint fObstacleMassMult = fObstacleWarriorMass / (fThisWarriorMass + fObstacleWarriorMass);
 
-                FixedPoint fWarriorPushLerp = MathFixed.Lerp(0.5f, 0.05f, fObstacleMassMult);
+                FixedPoint fWarriorPushLerp = MathFixed.Lerp(0.05f, 0.5f, fObstacleMassMult);
                 rvWarriorPosition = FixedVector2.Lerp(rvWarriorPosition, vNewWarriorPosition, fWarriorPushLerp);
 
                 // The other warrior only gets a push when it is active. Idle warriors at Home or
@@ -1793,7 +1793,7 @@ public class WarriorSoul : ModelSoul
         MakeSureWeAreVisible();
 
         // can we can capture the enemy building?
-        if (buildingSoul.Model.CanCapturePrisoner && !buildingSoul.Model.HasAPrisoner && buildingSoul.LevelObjState == ELevelObjState.Normal && m_target.IsAlive && Model.IsAlive)
+        if (buildingSoul.Model.CanCapturePrisoner && !buildingSoul.Model.HasAPrisoner && buildingSoul.LevelObjState == ELevelObjState.Normal && Model.IsAlive && m_target.IsAlive)
         {
             buildingSoul.GUI.SlaveInCage.Show();
             buildingSoul.GUI.SlaveInCage.Health = Model.HealthNow / Model.HealthMax;
@@ -1968,7 +1968,7 @@ public class WarriorSoul : ModelSoul
 
         FixedPoint fMaxSightRange = fEnemyWarriorSightRange;
         FixedPoint fMinDistance = fMaxSightRange * fMaxSightRange;
-        FixedPoint fClosestEnemyWarriorDistanceToAttack = fMinDistance;
+        FixedPoint fClosestEnemyWarriorDistanceToAttack = fMaxSightRange;
 
         WarriorModel closestWarriorModel = null;
 
