@@ -6,6 +6,7 @@ class WayQueue
 {
 	Waypoint[] m_WayQueue;
 	uint m_NextPosition;
+	uint m_ReadPosition;
 	bool m_Finalised;
 	public WayQueue()
 	{
@@ -36,15 +37,15 @@ class WayQueue
 	public void Clear()
 	{
 		m_NextPosition = 0;
+		m_ReadPosition = 0;
 		m_Finalised = false;
 	}
 	
 	/// <summary>
-	/// Returns the slot at the write position without advancing, so this is the slot after the last
-	/// one enqueued.
+	/// Returns the oldest waypoint not yet dequeued and advances the read position.
 	/// </summary>
 	public Waypoint Dequeue()
 	{
-		return m_WayQueue[m_NextPosition];
+		return m_WayQueue[m_ReadPosition++];
 	}
 }
