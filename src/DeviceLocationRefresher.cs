@@ -143,11 +143,10 @@ public class DeviceLocationRefresher
 		WorldCoordinates oldCoordinates = m_sharedState.LastKnownDeviceCoordinates;
 		// Compares against the coordinates stored with the last resolved location, not against the
 		// previous detection.
-		FixedPoint fDistance = WorldCoordinates.DistanceInMeters(oldCoordinates, newCoordinates);
+		FixedPoint fDistance = WorldCoordinates.DistanceInKilometers(oldCoordinates, newCoordinates);
 
-		// The value is compared with 5000 in the units DistanceInMeters returns. Only a result
-		// strictly greater counts as significant.
-		bool bChangeSignificant = fDistance > (FixedPoint)5000f;
+		// Only a move of strictly more than 5 km counts as significant.
+		bool bChangeSignificant = fDistance > (FixedPoint)5f;
 
 		Logger.Log("IsCoordChangeLarge => old: " + oldCoordinates + ", new: " + newCoordinates);
 		Logger.Log("IsCoordChangeLarge => fDistance: " + fDistance + ", bChangeSignificant: " + bChangeSignificant);

@@ -17,9 +17,10 @@ public class WorldCoordinates
 	/// <summary>
 	/// Haversine great-circle distance on a sphere of radius EarthRadiusInKilometers. The result
 	/// scales with that radius. Example: (0, 0) to (0, 1) gives c ≈ 0.017453 rad, and 6371 ×
-	/// 0.017453 ≈ 111.19.
+	/// 0.017453 ≈ 111.19. Kilometres, since a FixedPoint holds at most 524,287: metres would
+	/// overflow past 524 km.
 	/// </summary>
-	public static FixedPoint DistanceInMeters(WorldCoordinates coordinates1, WorldCoordinates coordinates2)
+	public static FixedPoint DistanceInKilometers(WorldCoordinates coordinates1, WorldCoordinates coordinates2)
 	{
 		FixedPoint fLat1 = MathFixed.Deg2Rad * coordinates1.Latitude;
 		FixedPoint fLat2 = MathFixed.Deg2Rad * coordinates2.Latitude;

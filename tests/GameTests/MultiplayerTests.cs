@@ -234,6 +234,19 @@ public class MultiplayerTests : IDisposable
 	}
 
 	[Fact]
+	public void AMoveOfMoreThan5KmIsLookedUpAgainWhenTheMapOpens()
+	{
+		using Child servers = StartServers();
+		SharedState state = BootMap( true );
+		Assert.True( Play( "", () => state.LastKnownDeviceLocationCity == "Paris" ) );
+		Environment.SetEnvironmentVariable( "LOCATION", "51.51,-0.13" );	// London, 340 km away
+		state.NextStageName = "CampaignMapOrder";
+		Player.Program.Game.LoadLevel( "CampaignMapOrder" );
+		Assert.True( Play( "", () => state.LastKnownDeviceLocationCity == "London" ) );
+		Assert.Equal( "United Kingdom", state.LastKnownDeviceLocationCountry );
+	}
+
+	[Fact]
 	public void WithTheLocationOffTheWrappersShowTheLocationSettingsAndNoGlobalGameStarts()
 	{
 		using Child servers = StartServers();
