@@ -98,7 +98,7 @@ public class ShopNavigation
     /// </summary>
     public bool IsCloseToDots(FixedVector2 vTap)
     {
-        FixedPoint fDotWidth = Global.Consts.Shop.NavigationDotSpacing * Stage.FixX;
+        FixedPoint fDotWidth = Global.Consts.Shop.NavigationDotSpacing * Stage.FixNoStretch;
         FixedPoint fHalfWidth = m_dots.Count * 0.5f * fDotWidth;
         FixedPoint fHalfHeight = 0.5f * fDotWidth;
         FixedPoint fX = vTap.x - m_vCenterPos.x;
