@@ -8,7 +8,7 @@ using Xunit;
 using static StartTests;
 
 /// <summary>
-/// Issue 19: the daily reward, pending income in the reward box, the new-version prompt, buying
+/// The daily reward, pending income in the reward box, the new-version prompt, buying
 /// gold from the campaign map and the one-time offer.
 /// </summary>
 [Collection( "Engine" )]

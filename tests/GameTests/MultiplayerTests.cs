@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 22: duels. The player under test (Order) runs in this process; the server stand-ins run
+/// Duels. The player under test (Order) runs in this process; the server stand-ins run
 /// in a process of their own (so that killing it loses the connection) and the opponent (Chaos, a
 /// new player) in a second player process, each driven by its own taps and drags.
 /// </summary>

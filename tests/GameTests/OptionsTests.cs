@@ -6,7 +6,7 @@ using Xunit;
 using static StartTests;
 
 /// <summary>
-/// Issue 20: the options of both variants, quitting from the map with what it saves and sends,
+/// The options of both variants, quitting from the map with what it saves and sends,
 /// the back key, and the reminders scheduled when the game loses the focus.
 /// </summary>
 [Collection( "Engine" )]

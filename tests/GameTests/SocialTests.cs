@@ -8,7 +8,7 @@ using Xunit;
 using static StartTests;
 
 /// <summary>
-/// Issue 21: the Facebook and Twitter log-ins and their bonus, sharing a victory, the battle
+/// The Facebook and Twitter log-ins and their bonus, sharing a victory, the battle
 /// screenshot and the maker's button, on Android.
 /// </summary>
 [Collection( "Engine" )]

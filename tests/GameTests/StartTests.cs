@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 12: the splash tells the main server, a tap shortens a fade, a later start goes to the
+/// The splash tells the main server, a tap shortens a fade, a later start goes to the
 /// campaign map, and the variant with the choose-side screen.
 /// </summary>
 [Collection( "Engine" )]

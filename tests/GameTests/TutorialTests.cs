@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static StartTests;
 
-/// <summary> Issue 13: the tutorial battle's steps, finishing it, skipping it and replaying it. </summary>
+/// <summary> The tutorial battle's steps, finishing it, skipping it and replaying it. </summary>
 [Collection( "Engine" )]
 public class TutorialTests
 {
