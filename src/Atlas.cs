@@ -1,30 +1,29 @@
-using Texture = UnityEngine.Texture2D;
-using TextGen = UnityEngine.TextAsset;
+using UnityEngine;
 
 public class Atlas : UnityEngine.MonoBehaviour
 {
     #region member variables
 
-    public Texture m_texAtlas;
-    public TextGen m_texData;
+    public Texture2D m_texAtlas;
+    public TextAsset m_texData;
 
-    public Texture m_texAtlasLT;
-    public TextGen m_texDataLT;
+    public Texture2D m_texAtlasLT;
+    public TextAsset m_texDataLT;
 
-    public Texture m_texAtlasRU;
-    public TextGen m_texDataRU;
+    public Texture2D m_texAtlasRU;
+    public TextAsset m_texDataRU;
 
-    public Texture m_texAtlasFR;
-    public TextGen m_texDataFR;
+    public Texture2D m_texAtlasFR;
+    public TextAsset m_texDataFR;
 
-    public Texture m_texAtlasDE;
-    public TextGen m_texDataDE;
+    public Texture2D m_texAtlasDE;
+    public TextAsset m_texDataDE;
 
-    public Texture m_texAtlasIT;
-    public TextGen m_texDataIT;
+    public Texture2D m_texAtlasIT;
+    public TextAsset m_texDataIT;
 
-    public Texture m_texAtlasES;
-    public TextGen m_texDataES;
+    public Texture2D m_texAtlasES;
+    public TextAsset m_texDataES;
 
     public bool m_bDualTexture = true;
 
@@ -37,7 +36,7 @@ public class Atlas : UnityEngine.MonoBehaviour
     /// Keeps the first manager built; the locale-specific pair is used only if both texture and
     /// data are assigned.
     /// </summary>
-    protected void SetupManagerForLocate(Texture atlas, TextGen data)
+    protected void SetupManagerForLocate(Texture2D atlas, TextAsset data)
     {
         if (null == m_manager && null != atlas && null != data)
         {
