@@ -39,14 +39,14 @@ public class CinematicStrips
 			}
 		}
 
-		public ProgressBar(World world, Texts m_texts, AngelFont m_fontSmall, int nDepth)
+		public ProgressBar(World world, Texts texts, AngelFont fontSmall, int nDepth)
 		{
 			m_textTutorial = world.Texts.Create();
-			m_textTutorial.Font = m_fontSmall;
+			m_textTutorial.Font = fontSmall;
 			m_textTutorial.Colour = Color.white;
 			m_textTutorial.Depth = nDepth + 1;
 			m_textTutorial.Scale = 0.5f;
-			m_textTutorial.Value = m_texts.GetText("Tutorial");
+			m_textTutorial.Value = texts.GetText("Tutorial");
 			m_textTutorial.ResizeToFitTextFix();
 			m_rectBackground = world.Rectangles.Create();
 			m_rectBackground.Width = 100f * Stage.FixNoStretch;

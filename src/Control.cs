@@ -10,7 +10,7 @@ public class Control
 	/// <summary>
 	/// Only one control at a time holds the stylus; this static field is shared by all controls.
 	/// </summary>
-	private static Control m_activeControl;
+	private static Control ms_activeControl;
 
 	protected readonly Stylus m_stylus;
 
@@ -57,7 +57,7 @@ public class Control
 		}
 	}
 
-	protected bool IsActive => m_activeControl == this;
+	protected bool IsActive => ms_activeControl == this;
 
 	public bool Visible
 	{
@@ -72,9 +72,9 @@ public class Control
 			// hidden control cannot keep blocking the others.
 			if (!m_visible)
 			{
-				if (m_activeControl == this)
+				if (ms_activeControl == this)
 				{
-					m_activeControl = null;
+					ms_activeControl = null;
 				}
 				m_eStylusDownReason = EStylusDownReason.None;
 			}
@@ -102,14 +102,14 @@ public class Control
 		if (bWithinArea)
 		{
 			// A control inside the area never takes over from another active control.
-			if (m_activeControl == null)
+			if (ms_activeControl == null)
 			{
-				m_activeControl = this;
+				ms_activeControl = this;
 			}
 		}
-		else if (m_activeControl == this && m_eStylusDownReason == EStylusDownReason.None)
+		else if (ms_activeControl == this && m_eStylusDownReason == EStylusDownReason.None)
 		{
-			m_activeControl = null;
+			ms_activeControl = null;
 		}
 	}
 

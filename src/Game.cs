@@ -52,11 +52,11 @@ public class Game : MonoBehaviour
 	/// Static, so the last gameplay scene name survives scene loads even though each scene gets a
 	/// fresh Game instance.
 	/// </summary>
-	private static string m_strFirstSceneName = string.Empty;
+	private static string ms_strLastGameplaySceneName = string.Empty;
 	public string LastGameplaySceneName
 	{
-		get { return m_strFirstSceneName; }
-		set { m_strFirstSceneName = value; }
+		get { return ms_strLastGameplaySceneName; }
+		set { ms_strLastGameplaySceneName = value; }
 	}
 
 	protected bool m_bIgnoreFirstUpdate = true;

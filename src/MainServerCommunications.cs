@@ -38,7 +38,7 @@ public class MainServerCommunications
 	/// <summary>
 	/// Set by OpenGraph when the post of the message sent last has ended.
 	/// </summary>
-	public static bool m_bOpenGraphMessageDelivered = false;
+	public static bool ms_bOpenGraphMessageDelivered = false;
 
 	// What the server told is kept across scenes, as each scene's Game makes a new instance.
 	protected static string ms_strGifts = string.Empty;
@@ -199,7 +199,7 @@ public class MainServerCommunications
 	protected void SendOpenGraphMessages()
 	{
 		List<OpenGraphMessage> messages = m_game.SharedState.UnsentOpenGraphMessages;
-		if( m_bOpenGraphMessageSent && m_bOpenGraphMessageDelivered )
+		if( m_bOpenGraphMessageSent && ms_bOpenGraphMessageDelivered )
 		{
 			messages.RemoveAt( 0 );
 			m_bOpenGraphMessageSent = false;
@@ -207,7 +207,7 @@ public class MainServerCommunications
 		if( !m_bOpenGraphMessageSent && messages.Count > 0 && CanPublishOnFacebook() )
 		{
 			m_bOpenGraphMessageSent = true;
-			m_bOpenGraphMessageDelivered = false;
+			ms_bOpenGraphMessageDelivered = false;
 			m_game.OpenGraph.SendMessage( messages[0] );
 		}
 	}

@@ -23,10 +23,10 @@ public class Militarist : Strategist
 		m_marketplace = match.GUI.Marketplace;
 
 		// How often to make a decision (don't update too often so that if there's a window of opportunity, the AI will have to decide to take it rather than just instantly purchase it)?
-		FixedPoint m_fMinInterval = MathFixed.Lerp(20f, 10f, fStrengthOfAI) * (FixedPoint)Random.Range(0.9f, 1.1f);
+		FixedPoint fMinInterval = MathFixed.Lerp(20f, 10f, fStrengthOfAI) * (FixedPoint)Random.Range(0.9f, 1.1f);
 
 		// Finally call the base method.
-		Init(match, fStrengthOfAI, m_fMinInterval);
+		Init(match, fStrengthOfAI, fMinInterval);
 	}
 
 	/* Warriors */

@@ -227,7 +227,7 @@ public class RealOpenGraph : IOpenGraph
     /// </summary>
     private void OnGraphRequestCompleted(string str, object obj)
     {
-        MainServerCommunications.m_bOpenGraphMessageDelivered = true;
+        MainServerCommunications.ms_bOpenGraphMessageDelivered = true;
     }
 
     /// <summary>
