@@ -95,16 +95,16 @@ public class AchievementsPanel : Panel {
     var padRight = 0.05f;
     var padTop = 0.07f;
     var padBottom = 0.07f;
-    var paddingX = 0.03f;
-    var paddingY = 0.02f;
+    var paddingY = 0.03f;
+    var paddingX = 0.02f;
 
     // Two columns share the width left after the side pads and one gap; five rows share the height
     // after top, bottom and four gaps.
-    var innerW = w*(1 - padLeft - padRight - paddingY)/2;
-    var innerH = h*(1 - padTop - padBottom - paddingX*4)/5;
+    var innerW = w*(1 - padLeft - padRight - paddingX)/2;
+    var innerH = h*(1 - padTop - padBottom - paddingY*4)/5;
 
-    var innerOffsetY = innerH + h*paddingX;
-    var innerOffsetX = innerW + w*paddingY;
+    var innerOffsetY = innerH + h*paddingY;
+    var innerOffsetX = innerW + w*paddingX;
 
     var innerLeftTopPos = new FixedVector2(w*(padLeft - 0.5f) + innerW*0.5f, h*(padTop - 0.5f) + innerH*0.5f);
 

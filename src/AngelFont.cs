@@ -92,7 +92,7 @@ public class AngelFont
 		float customBaseY = 0.0F;
 		float customOffsetX = 0.0F;
 		float customOffsetY = 0.0F;
-		float snowOffsetY;
+		float uvScaleY;
 		// An offset is applied only when both textures are given, both are in an atlas and share
 		// the same main texture; otherwise the error is logged and the offsets stay zero.
 		if(texMain != null && texToLoad != null)
@@ -110,8 +110,8 @@ public class AngelFont
 			    customBaseX = (texToLoad.UVRect.xMin - texMain.UVRect.xMin) * texMain.Texture.width;
 			    // For the AlphaShift shader the vertical UV distance counts half, so a 0.1 UV
 			    // difference on a 512-high texture gives 25.6 pixels instead of 51.2.
-			    snowOffsetY = (texToLoad.Shader == EShader.AlphaShift ? 0.5F : 1.0F);
-			    customBaseY = (texToLoad.UVRect.yMax - texMain.UVRect.yMax) * texMain.Texture.height * snowOffsetY + texMain.Height - texToLoad.Height;
+			    uvScaleY = (texToLoad.Shader == EShader.AlphaShift ? 0.5F : 1.0F);
+			    customBaseY = (texToLoad.UVRect.yMax - texMain.UVRect.yMax) * texMain.Texture.height * uvScaleY + texMain.Height - texToLoad.Height;
 			}
 		}
 		

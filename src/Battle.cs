@@ -1815,8 +1815,8 @@ public class Battle : Stage
     {
       return;
     }
-    var bLevelObjModel = God.BuildAtGivenPlace(vGroundPosition, prfbLevelObj);
-    bLevelObjModel.Soul.ShowGUI();
+    var levelObjModel = God.BuildAtGivenPlace(vGroundPosition, prfbLevelObj);
+    levelObjModel.Soul.ShowGUI();
   }
 
   /// <summary>
@@ -2320,8 +2320,8 @@ public class Battle : Stage
       if (!m_endGameBeforeFadePhase.IsAtMax())
       {
         // The fade-out starts FadeOutTime before the animation ends, so both finish together.
-        FixedPoint fFadeInStart = Global.Consts.UI.EndGameTexture.TotalDuration - Global.Consts.Fade.FadeOutTime.Default;
-        m_endGameBeforeFadePhase.Increment(fDeltaTime, fFadeInStart);
+        FixedPoint fFadeOutStart = Global.Consts.UI.EndGameTexture.TotalDuration - Global.Consts.Fade.FadeOutTime.Default;
+        m_endGameBeforeFadePhase.Increment(fDeltaTime, fFadeOutStart);
         if (m_endGameBeforeFadePhase.IsAtMax())
         {
           // A pending NextSide sets the fade colour over the current side.
@@ -2343,9 +2343,8 @@ public class Battle : Stage
 
   public bool IsPausedMenuVisible()
   {
-    bool PauseMenuVisible = !m_bIsTutorialEnabled &&
+    return !m_bIsTutorialEnabled &&
       (GUI.PauseMissionsPanel.Visible || GUI.MessageBoxSurrender.Visible);
-    return PauseMenuVisible;
   }
 
   protected void AutoSpawnWarriors(FixedPoint fDeltaTime)
@@ -3543,7 +3542,7 @@ public class Battle : Stage
     bool bEnemySlain = enemyMainBuilding == null || !enemyMainBuilding.IsAlive;
     LevelObjModel mainBuilding = World.LevelObjs.FindFirstLevelObj((ELevelObj)(eSide == ESide.Order ? ELevelObj.Castle : ELevelObj.MainCamp));
     // True when the player's main building is missing or not alive.
-    bool bMainBuildingIntact = mainBuilding == null || !mainBuilding.IsAlive;
+    bool bMainBuildingLost = mainBuilding == null || !mainBuilding.IsAlive;
     bool bNoEnemyBuildings = !World.LevelObjs.AnyBuildingsStanding(eEnemySide);
     bool bVictory = SharedState.LastGame == ELastGame.Victory;
     bool bNoMercenariesLeft = GetTotalWarriorsCount(EWarrior.Mercenary) == 0;
@@ -3583,8 +3582,8 @@ public class Battle : Stage
 
     if (bEnemySlain)
     {
-      bool bOnlyOneMap = SharedState.MapNumber == Global.Consts.Campaign.BattleMap.LastMapIndex; /* Last campaign map */
-      if (bOnlyOneMap)
+      bool bLastMap = SharedState.MapNumber == Global.Consts.Campaign.BattleMap.LastMapIndex; /* Last campaign map */
+      if (bLastMap)
       {
         SharedState.Achievements.Find(EOrderAchievementType.Victor).Progress += 1;
         SharedState.Achievements.Find(EChaosAchievementType.Conqueror).Progress += 1;
@@ -3719,7 +3718,7 @@ public class Battle : Stage
     }
     // Braveheart and Veteran are checked after every battle, won or lost.
     SharedState.Achievements.Find(EOrderAchievementType.Braveheart).Progress += 1;
-    if (bMainBuildingIntact || bEnemySlain)
+    if (bMainBuildingLost || bEnemySlain)
     {
       SharedState.Achievements.Find(EOrderAchievementType.Veteran).Progress += 1;
     }

@@ -561,12 +561,12 @@ public class BattleGUI
     /// </summary>
     protected FixedPoint AcceleratedMove(FixedPoint fTime, FixedPoint fFromTime, FixedPoint fToTime, FixedPoint fFromY, FixedPoint fToY)
     {
-        FixedPoint dd = (fTime - fToTime) / (fFromTime - fToTime);
-        dd = 1f - (1f - dd) * (1f - dd);
+        FixedPoint fMoveRatio = (fTime - fToTime) / (fFromTime - fToTime);
+        fMoveRatio = 1f - (1f - fMoveRatio) * (1f - fMoveRatio);
 
-        FixedPoint ddY = fToY + (fFromY - fToY) * dd;
+        FixedPoint fResultY = fToY + (fFromY - fToY) * fMoveRatio;
 
-        return ddY;
+        return fResultY;
     }
 
     /// <summary>
@@ -574,12 +574,12 @@ public class BattleGUI
     /// </summary>
     protected FixedPoint InvAcceleratedMove(FixedPoint fTime, FixedPoint fFromTime, FixedPoint fToTime, FixedPoint fFromY, FixedPoint fToY)
     {
-        FixedPoint dd = (fTime - fToTime) / (fFromTime - fToTime);
-        dd *= dd;
+        FixedPoint fMoveRatio = (fTime - fToTime) / (fFromTime - fToTime);
+        fMoveRatio *= fMoveRatio;
 
-        FixedPoint ddY = fToY + (fFromY - fToY) * dd;
+        FixedPoint fResultY = fToY + (fFromY - fToY) * fMoveRatio;
 
-        return ddY;
+        return fResultY;
     }
 
     /// <summary>
@@ -587,10 +587,10 @@ public class BattleGUI
     /// </summary>
     protected FixedPoint NormalMove(FixedPoint fTime, FixedPoint fFromTime, FixedPoint fToTime, FixedPoint fFromY, FixedPoint fToY)
     {
-        FixedPoint dd = (fTime - fToTime) / (fFromTime - fToTime);
-        FixedPoint ddY = fToY + (fFromY - fToY) * dd;
+        FixedPoint fMoveRatio = (fTime - fToTime) / (fFromTime - fToTime);
+        FixedPoint fResultY = fToY + (fFromY - fToY) * fMoveRatio;
 
-        return ddY;
+        return fResultY;
     }
 
     /// <summary>

@@ -211,9 +211,9 @@ public class BattleInput
   {
     m_lastSelectedModel = m_selectedModel;
     m_selectedModel = null;
-    // Despite the name, the distance compared is linear, not squared. The selectable whose
-    // bounding shape touches the camera-to-ground ray and lies nearest the ground hit wins.
-    FixedPoint fSqrMinDistance = FixedPoint.MaxValue;
+    // The selectable whose bounding shape touches the camera-to-ground ray and lies nearest the
+    // ground hit wins.
+    FixedPoint fMinDistance = FixedPoint.MaxValue;
     SmartCamera camera = m_world.ActiveCamera;
     if ( camera != null )
     {
@@ -230,11 +230,11 @@ public class BattleInput
         if ( selectableModel.BoundingShape.IsInContact( camera.Position,
           vGroundPos, fDistance ) )
         {
-          FixedPoint fSqrDist = ( selectableModel.Position - vGroundPos ).Magnitude();
-          if ( fSqrDist < fSqrMinDistance )
+          FixedPoint fDist = ( selectableModel.Position - vGroundPos ).Magnitude();
+          if ( fDist < fMinDistance )
           {
             m_selectedModel = selectableModel;
-            fSqrMinDistance = fSqrDist;
+            fMinDistance = fDist;
           }
         }
       }
@@ -608,13 +608,13 @@ public class BattleInput
                 SmartCamera camera = m_world.ActiveCamera;
                 if ( camera != null )
                 {
-                  // The names are swapped on purpose: old minus new gives a camera move opposite
-                  // to the finger, so the ground follows it.
-                  FixedVector3? maybeNewPos = camera.FindPointOnGround( m_vStylusSlowScreenPosOld );
-                  FixedVector3? maybeOldPos = camera.FindPointOnGround( m_vStylusSlowScreenPosNew );
-                  if ( ( maybeOldPos != null ) && ( maybeNewPos != null ) )
+                  // Old minus new gives a camera move opposite to the finger, so the ground
+                  // follows it.
+                  FixedVector3? maybeOldGroundPos = camera.FindPointOnGround( m_vStylusSlowScreenPosOld );
+                  FixedVector3? maybeNewGroundPos = camera.FindPointOnGround( m_vStylusSlowScreenPosNew );
+                  if ( ( maybeNewGroundPos != null ) && ( maybeOldGroundPos != null ) )
                   {
-                    FixedVector3 vMove = maybeNewPos.Value - maybeOldPos.Value;
+                    FixedVector3 vMove = maybeOldGroundPos.Value - maybeNewGroundPos.Value;
                     if ( fDeltaTime > FixedPoint.Zero )
                     {
                       FixedPoint distanceLength = vMove.Magnitude();

@@ -766,12 +766,12 @@ public class BattleIntro
 
 					m_battle.Overlay.Hide();
 					LevelObjModel targetCastle	=	m_world.LevelObjs.List(ELevelObj.Castle).First.Value;
-					LevelObjModel targetButchery=	m_world.LevelObjs.List(ELevelObj.Cottage).First.Value;
+					LevelObjModel targetCottage=	m_world.LevelObjs.List(ELevelObj.Cottage).First.Value;
 					// Borders are ignored so the camera can reach the midpoint between castle and
 					// cottage. The later steps turn them back on.
 					m_battle.CameraSoul.IgnoreBorders	=	true;
 					// Aims halfway between the two buildings, raised by half the castle height.
-					focusPoint					=		(FixedVector2)((targetCastle.Position + targetButchery.Position) / 2 + new FixedVector3(0, targetCastle.Height / 2, 0));
+					focusPoint					=		(FixedVector2)((targetCastle.Position + targetCottage.Position) / 2 + new FixedVector3(0, targetCastle.Height / 2, 0));
 					FixedVector3	moveNeeded	=		m_battle.CameraSoul.MoveRequiredToLookAt((FixedVector3)focusPoint);
 					Duration					=		moveNeeded.Magnitude() / 12;
 					m_battle.CameraSoul.MoveToLookAtPos((FixedVector3)focusPoint, Duration);
@@ -942,8 +942,8 @@ public class BattleIntro
 				m_HandPickReleasePhase.Decrement(			fDeltaTime,				Global.Consts.Tutorial.Demo.ReleaseDuration);
 				m_vHandPos									=						m_marketplace.TargetDragPos;
 				// Stays pressed while the release phase is above 0.3, so it lifts near the end.
-				bool release =								(m_HandPickReleasePhase.Value > 0.3f);
-				MoveHand(release);
+				bool bIsDown =								(m_HandPickReleasePhase.Value > 0.3f);
+				MoveHand(bIsDown);
 			}
 			else if (!m_HandMovementPhase.IsAtMax())
 			{

@@ -56,9 +56,9 @@ public class BattleScreenshot
 	{
 		// The scene object named "Game" must exist and carry a Game component, otherwise this
 		// throws.
-		UnityEngine.GameObject LoadSaveGameObject = UnityEngine.GameObject.Find("Game");
-		Game LoadSaveGame = LoadSaveGameObject.GetComponent<Game>();
-		string fileName = PlatformSpecifics.GetScreenshotFileName(LoadSaveGame);
+		UnityEngine.GameObject goGame = UnityEngine.GameObject.Find("Game");
+		Game game = goGame.GetComponent<Game>();
+		string fileName = PlatformSpecifics.GetScreenshotFileName(game);
 
 		// The web player and Metro builds skip the file write, but the gallery scan is still
 		// requested for the same name.

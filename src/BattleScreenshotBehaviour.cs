@@ -25,14 +25,14 @@ public class BattleScreenshotBehaviour : UnityEngine.MonoBehaviour
 
 	public void Setup (Game game,
 					   UnityEngine.Camera mainCamera,
-					   FastTexture texSplashScreen,
+					   FastTexture texFrame,
 					   FastTexture texGameLogo,
 					   FastTexture texQRcode,
 					   AngelFont fontSmall)
 	{
 		m_game 			= game;
 		m_mainCamera 	= mainCamera;
-		m_texFrame		= texSplashScreen;
+		m_texFrame		= texFrame;
 		m_texGameLogo	= texGameLogo;
 		m_texQRcode 	= texQRcode;
 		m_fontSmall		= fontSmall;

@@ -70,14 +70,14 @@ public class BenefitsInfo
 			m_vCenterPos = value;
 			// The 2-unit gap is scaled by FixNoStretch and used between plus and icon and between
 			// icon and number.
-			FixedPoint fYBorderOffset = 2f * Stage.FixNoStretch;
+			FixedPoint fMargin = 2f * Stage.FixNoStretch;
 			FixedPoint fPlusWidth = m_textPlus.Width * m_textPlus.Scale;
 			FixedPoint fIconWidth = m_spriteIcon.Width * m_spriteIcon.Scale;
 			FixedPoint fNumberWidth = m_textNumber.Width * m_textNumber.Scale;
 
 			// Layout uses scaled widths, so changing IconScale needs CenterPos set again to
 			// respace the row.
-			FixedPoint fTotalWidth = fPlusWidth + fYBorderOffset + fIconWidth + fYBorderOffset + fNumberWidth;
+			FixedPoint fTotalWidth = fPlusWidth + fMargin + fIconWidth + fMargin + fNumberWidth;
 			m_textPlus.CenterPos = m_vCenterPos + new FixedVector2((fPlusWidth - fTotalWidth)   / 2f, 0f);
 			// Icon offset (plus - number)/2 puts it in the gap centre; it is raised 3 units to
 			// line up with the text.

@@ -1192,11 +1192,10 @@ public partial class CampaignMap : Stage
 	{
 		SharedState gameSharedState = Game.SharedState;
 
-		// Despite its name, firstTime holds whether the last battle of the current side was
-		// completed; Impossible is kept only in that case.
-		bool firstTime = gameSharedState.Side != ESide.Order ? gameSharedState.CompletedLastChaosBattle : gameSharedState.CompletedLastOrderBattle;
+		// Impossible is kept only when the last battle of the current side was completed.
+		bool bCompletedLastBattle = gameSharedState.Side != ESide.Order ? gameSharedState.CompletedLastChaosBattle : gameSharedState.CompletedLastOrderBattle;
 
-		if ((gameSharedState.LastDifficulty == EDifficulty.Impossible) && !firstTime)
+		if ((gameSharedState.LastDifficulty == EDifficulty.Impossible) && !bCompletedLastBattle)
 		{
 			gameSharedState.LastDifficulty = EDifficulty.Easy;
 		}		

@@ -266,8 +266,8 @@ public class Enchanter : Strategist
 	{
 		// m_eSide is taken as the enchanting side; this passes its enemy to the territory check as
 		// it stands.
-		ESide eMySide = ItemDataManager.GetEnemySide(m_eSide);
-		bool bAreThereEnemyWarriorsInOurTerritory = m_battle.Game.World.Warriors.HaveEnemyWarriorsInOurTerritory(eMySide);
+		ESide eEnemySide = ItemDataManager.GetEnemySide(m_eSide);
+		bool bAreThereEnemyWarriorsInOurTerritory = m_battle.Game.World.Warriors.HaveEnemyWarriorsInOurTerritory(eEnemySide);
 
 		List<ImprovementOption> improvementList = new List<ImprovementOption>();
 

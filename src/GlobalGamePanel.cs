@@ -428,9 +428,9 @@ public class GlobalGamePanel : Panel
 		m_spriteVerticalDashedLine.CenterPos = CenterPos + new FixedVector2(0, (FixedPoint)(-30) * Stage.FixNoStretch);
 
 		//Countries and cities info
-		FixedPoint fHalfPanelWidth = SpritePanelBackground.Width / 4;
-		m_textLoadingCountries.CenterPos =	CenterPos + new FixedVector2(-fHalfPanelWidth, (FixedPoint)(-20) * Stage.FixNoStretch);
-		m_textLoadingCities.CenterPos =		CenterPos + new FixedVector2(fHalfPanelWidth, (FixedPoint)(-20) * Stage.FixNoStretch);
+		FixedPoint fQuarterPanelWidth = SpritePanelBackground.Width / 4;
+		m_textLoadingCountries.CenterPos =	CenterPos + new FixedVector2(-fQuarterPanelWidth, (FixedPoint)(-20) * Stage.FixNoStretch);
+		m_textLoadingCities.CenterPos =		CenterPos + new FixedVector2(fQuarterPanelWidth, (FixedPoint)(-20) * Stage.FixNoStretch);
 		m_textLoadingCountries.Alpha = AreCountriesAvailable() ? FixedPoint.Zero : FixedPoint.One;
 		m_textLoadingCities.Alpha = AreSelectedCountryCitiesAvailable() ? FixedPoint.Zero : FixedPoint.One;
 

@@ -48,11 +48,11 @@ public class God {
             World.ActiveCamera = new SmartCamera();
             World.ActiveCamera.GameObject = UnityEngine.GameObject.Find("Main Camera");
 
-            CameraSoul camSpell = new CameraSoul();
-            camSpell.Camera = World.ActiveCamera;
-            camSpell.Game = m_game;
+            CameraSoul cameraSoul = new CameraSoul();
+            cameraSoul.Camera = World.ActiveCamera;
+            cameraSoul.Game = m_game;
 
-            World.ActiveCamera.Soul = camSpell;
+            World.ActiveCamera.Soul = cameraSoul;
         }
         return World.ActiveCamera;
     }

@@ -840,17 +840,17 @@ public class ItemDataManager
             return 0;
         }
 
-        int nOrderFoodValue = 0;
+        int nChaosFoodValue = 0;
 
         ESide eSide = GetLevelObjSide(eLevelObj);
 
         if (eSide == ESide.Order)
         {
             FixedPoint fCost = GetBuildingCost(eLevelObj) * nLevel;
-            nOrderFoodValue = MathFixed.RoundToInt(fCost * Global.Consts.Battle.LevelObjs.FoodOnDestructionCostMult);
+            nChaosFoodValue = MathFixed.RoundToInt(fCost * Global.Consts.Battle.LevelObjs.FoodOnDestructionCostMult);
         }
 
-        return nOrderFoodValue;
+        return nChaosFoodValue;
     }
 
     // ------------------------------------------------------------------------------------ //

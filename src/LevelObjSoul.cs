@@ -373,7 +373,7 @@ public class LevelObjSoul : ModelSoul
     FixedPoint resourceProductionTime = GetEffectiveResourceProductionTime();
     if (resourceProductionTime > 0)
       m_resourceProductionPhase.Decrement(productivityPenalty, resourceProductionTime);
-    bool bIsOwnedByPlayer = Model.Side == ESide.Order;
+    bool bIsOrderSide = Model.Side == ESide.Order;
 
     // The death branch runs at most once, because the IsDead check at the top returns early on
     // later hits.
@@ -412,7 +412,7 @@ public class LevelObjSoul : ModelSoul
         }
       }
 
-      AudioClip clip = bIsOwnedByPlayer ? Battle.m_sndOrderBuildingDestroyed : Battle.m_sndChaosBuildingDestroyed;
+      AudioClip clip = bIsOrderSide ? Battle.m_sndOrderBuildingDestroyed : Battle.m_sndChaosBuildingDestroyed;
       Game.SoundPlayer.PlayOneShot(clip);
 
       // Prisoners are uncounted before Collapse, which force-spawns them, so the trapped-warrior
@@ -431,7 +431,7 @@ public class LevelObjSoul : ModelSoul
     }
     else
     {
-      AudioClip snd = bIsOwnedByPlayer ? Battle.m_sndOrderBuildingDamageList[Random.Range(0, Battle.m_sndOrderBuildingDamageList.Length)] : Battle.m_sndChaosBuildingDamageList[Random.Range(0, Battle.m_sndChaosBuildingDamageList.Length)];
+      AudioClip snd = bIsOrderSide ? Battle.m_sndOrderBuildingDamageList[Random.Range(0, Battle.m_sndOrderBuildingDamageList.Length)] : Battle.m_sndChaosBuildingDamageList[Random.Range(0, Battle.m_sndChaosBuildingDamageList.Length)];
       FixedPoint effectVolume;
       if (fOriginalDamage <= Global.Consts.Audio.Volume.BuildingDamageForEffectsMin)
         effectVolume = Global.Consts.Audio.Volume.BuildingDamageEffectsMin;
@@ -786,8 +786,8 @@ public class LevelObjSoul : ModelSoul
     // Summoned duplicates count extra damage based on this building's max health and the interval.
     if (warrior.Summoned)
     {
-      FixedPoint healAmount = Global.Consts.Battle.Spells.Effect.DuplicateHeathLoss * Model.HealthMax * interval;
-      damage += healAmount;
+      FixedPoint duplicateHealthLoss = Global.Consts.Battle.Spells.Effect.DuplicateHeathLoss * Model.HealthMax * interval;
+      damage += duplicateHealthLoss;
     }
 
     int roundedDamage = MathFixed.RoundToInt(damage);
@@ -1035,8 +1035,8 @@ public class LevelObjSoul : ModelSoul
       // Update levelObj
       Model.DamageShadingStrength = fStrength;
       // This is the remaining health fraction. Full health picks DamageShakeStrengthMax.
-      FixedPoint lostHealthFraction = Model.HealthNow / Model.HealthMax;
-      Model.ShakeStrength = fStrength * MathFixed.Lerp(Global.Consts.Battle.LevelObjs.Damage.Shake.DamageShakeStrengthMin, Global.Consts.Battle.LevelObjs.Damage.Shake.DamageShakeStrengthMax, lostHealthFraction);
+      FixedPoint remainingHealthFraction = Model.HealthNow / Model.HealthMax;
+      Model.ShakeStrength = fStrength * MathFixed.Lerp(Global.Consts.Battle.LevelObjs.Damage.Shake.DamageShakeStrengthMin, Global.Consts.Battle.LevelObjs.Damage.Shake.DamageShakeStrengthMax, remainingHealthFraction);
     }
     else
     {
@@ -1273,19 +1273,19 @@ public class LevelObjSoul : ModelSoul
 
   private void TakeDamageFromOverwork(FixedPoint fDeltaTime)
   {
-    FixedPoint damage = Model.HealthNow;
-    if (damage > 0)
+    FixedPoint healthNow = Model.HealthNow;
+    if (healthNow > 0)
     {
       FixedPoint healthDrain = Global.Consts.Battle.Enchantments.Effect.OverworkDamageMult * Model.HealthMax * fDeltaTime;
       // A drain that would reach zero goes through TakeDamage, so the death and collapse logic
       // runs. Otherwise health is lowered directly, without shake or statistics.
-      if (healthDrain >= damage)
+      if (healthDrain >= healthNow)
       {
         SharedState.Achievements.Find(EChaosAchievementType.DeadTired).Progress += 1;
         TakeDamage(Model.Position, healthDrain);
       }
       else
-        Model.HealthNow = damage - healthDrain;
+        Model.HealthNow = healthNow - healthDrain;
     }
   }
 

@@ -9,17 +9,17 @@ public static class NetworkFunctions
 
     public static string GetLocalIP()
     {
-        string strGatewayIPs = "?";
+        string strLocalIP = "?";
         IPHostEntry host;
         host = Dns.GetHostEntry(Dns.GetHostName());
         foreach (IPAddress ip in host.AddressList)
         {
             if (ip.AddressFamily == AddressFamily.InterNetwork)
             {
-                strGatewayIPs = ip.ToString();
+                strLocalIP = ip.ToString();
             }
         }
-        return strGatewayIPs;
+        return strLocalIP;
     }
 
     #endregion
@@ -66,14 +66,14 @@ public static class NetworkFunctions
         public string GetServerIP()
         {
             var toRemove = new List<string>();
-            foreach (var strNewIP in allPings)
+            foreach (var kvpPing in allPings)
             {
-                if (strNewIP.Value.isDone)
+                if (kvpPing.Value.isDone)
                 {
-                    String strThisIP = strNewIP.Key;
+                    String strThisIP = kvpPing.Key;
                     toRemove.Add(strThisIP);
                     
-                    UnityEngine.Debug.Log("Ping done at " + strNewIP.Value.time + "ms. Test connection to IP: " + strThisIP);
+                    UnityEngine.Debug.Log("Ping done at " + kvpPing.Value.time + "ms. Test connection to IP: " + strThisIP);
                     
                     TcpClient client = new TcpClient();
                     client.BeginConnect(strThisIP,

@@ -156,8 +156,8 @@ public class NetworkManager
                         FixedPoint fEnchantDistance = lomClosest.Radius + Global.Consts.Battle.LevelObjs.LevelUp.IconDropDistance;
                         if (fDistanceSqr <= (fEnchantDistance * fEnchantDistance))
                         {
-                            UnityEngine.GameObject ogCastleObject = m_battle.GetLevelObjPrefab(eBuildingType);
-                            Boolean bSuccessfulBuild = m_battle.TryBuild(ogCastleObject, lomClosest);
+                            UnityEngine.GameObject prfbLevelObj = m_battle.GetLevelObjPrefab(eBuildingType);
+                            Boolean bSuccessfulBuild = m_battle.TryBuild(prfbLevelObj, lomClosest);
 
                             if (bSuccessfulBuild)
                             {

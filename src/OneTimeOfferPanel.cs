@@ -24,7 +24,7 @@ public class OneTimeOfferPanel: Panel
 		m_textOneTimeOfferTimer.ResizeToFitTextFixNoStretch();
 		m_textOneTimeOfferTimer.Depth = nDepth + 3;
 		m_textOneTimeOfferTimer.Scale = 0.75f;
-		m_textOneTimeOfferTimerUpdater = new TimerTextUpdater(m_textOneTimeOfferTimer, TimerTextUpdater.TimeFormat.MinutesHours);
+		m_textOneTimeOfferTimerUpdater = new TimerTextUpdater(m_textOneTimeOfferTimer, TimerTextUpdater.TimeFormat.MinutesSeconds);
 
 		m_spriteMentor = stage.Game.World.Sprites.Create();
 		m_spriteMentor.Texture = texMentorPic;

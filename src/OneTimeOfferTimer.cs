@@ -62,7 +62,7 @@ public class OneTimeOfferTimer
     m_lockedEntitiesManager.Lock(m_spriteTimerBox,  m_spriteBtn);
     m_lockedEntitiesManager.Lock(m_textTimer,       m_spriteTimerBox);
 
-    m_textTimerUpdater = new TimerTextUpdater(m_textTimer, TimerTextUpdater.TimeFormat.MinutesHours);
+    m_textTimerUpdater = new TimerTextUpdater(m_textTimer, TimerTextUpdater.TimeFormat.MinutesSeconds);
 
     m_visibilityPhase = new Phase();
   }

@@ -179,7 +179,7 @@ public class ProjectilesManager
 		FixedPoint fDamage)
 	{
 		FixedPoint fTotalDamageDone = FixedPoint.Zero;
-		FixedPoint fSplashDamageDistanceSqr = Global.Consts.Battle.LevelObjs.Weapons.CannonBallSplashDamageDistance;
+		FixedPoint fSplashDamageDistance = Global.Consts.Battle.LevelObjs.Weapons.CannonBallSplashDamageDistance;
 
 		foreach (var pWarrior in m_battle.Game.World.Warriors.List(eToSide))
 		{
@@ -187,7 +187,7 @@ public class ProjectilesManager
 			{
 				// The constant is used as a plain distance here: a warrior is hit when its center
 				// is within that distance plus its own radius, compared in squares.
-				if ((pWarrior.Position - vTargetGroundPos).SqrMagnitude() < (fSplashDamageDistanceSqr + pWarrior.Radius) * (fSplashDamageDistanceSqr + pWarrior.Radius))
+				if ((pWarrior.Position - vTargetGroundPos).SqrMagnitude() < (fSplashDamageDistance + pWarrior.Radius) * (fSplashDamageDistance + pWarrior.Radius))
 				{
 					pWarrior.Soul.TakeDamage(vTargetGroundPos, fDamage);
 					fTotalDamageDone += fDamage;

@@ -181,7 +181,7 @@ public class PurchasePanel : Panel
 			m_textSpecialOfferTimer.Depth = nDepth+4;
 			m_textSpecialOfferTimer.Scale = (FixedPoint)0.75f;
 
-			m_textSpecialOfferTimerUpdater = new TimerTextUpdater(m_textSpecialOfferTimer, TimerTextUpdater.TimeFormat.DaysMinutesHours);
+			m_textSpecialOfferTimerUpdater = new TimerTextUpdater(m_textSpecialOfferTimer, TimerTextUpdater.TimeFormat.HoursMinutesSeconds);
 
 			m_textLimitedTimeOffer = World.Texts.Create();
 			m_textLimitedTimeOffer.Font = commonElements.FontSmall;

@@ -406,7 +406,7 @@ public class Shop : Panel
 		m_textShopOfferTimer.Depth = nDepth + 4;
 		m_textShopOfferTimer.Scale = 0.75f;
 
-		m_textShopOfferTimerUpdater = new TimerTextUpdater(m_textShopOfferTimer, TimerTextUpdater.TimeFormat.DaysMinutesHours);
+		m_textShopOfferTimerUpdater = new TimerTextUpdater(m_textShopOfferTimer, TimerTextUpdater.TimeFormat.HoursMinutesSeconds);
 
 		// Old price
 		m_textOldGold = World.Texts.Create();
@@ -1012,7 +1012,7 @@ public class Shop : Panel
 			int nPriceDiamonds = m_selectedItemUpgrades.UnlockPriceDiamonds;
 			int nDiscountedGoldPrice = nPriceGold;
 			int nDiscountedDiamondsPrice = nPriceDiamonds;
-			bool bWithDiamondsBought = false;
+			bool bPriceDiscounted = false;
 
 			if (m_shopOffer != null)
 			{
@@ -1021,7 +1021,7 @@ public class Shop : Panel
 
 				// The unlock hint is hidden whenever an offer changes either price, so the
 				// discount banner and crossed-out prices are not covered by it.
-				bWithDiamondsBought = nPriceDiamonds != nDiscountedDiamondsPrice || nPriceGold != nDiscountedGoldPrice;
+				bPriceDiscounted = nPriceDiamonds != nDiscountedDiamondsPrice || nPriceGold != nDiscountedGoldPrice;
 			}
 			if (nPriceGold != nDiscountedGoldPrice)
 			{
@@ -1059,7 +1059,7 @@ public class Shop : Panel
 				m_textOldDiamonds.Alpha = 0;
 			}
 
-			m_spriteUnlockNow.Alpha = bWithDiamondsBought ? 0 : 1;
+			m_spriteUnlockNow.Alpha = bPriceDiscounted ? 0 : 1;
 
 
 			m_btnBuyWithGold.Price = nPriceGold;
@@ -1372,9 +1372,8 @@ public class Shop : Panel
 
 	private void UpdateSpecialOfferTimer(FixedPoint fDeltaTime)
 	{
-		// Despite its name, this is the time remaining until the offer ends; negative once the
-		// offer has expired.
-		var elapsedTime = m_shopOffer.TimeValidUntil - DateTime.Now;
+		// Negative once the offer has expired.
+		var remainingTime = m_shopOffer.TimeValidUntil - DateTime.Now;
 		// The banner is shown and laid out only while the panel is not fully hidden; an expired
 		// offer is dropped only while it is hidden, so a discount never vanishes in front of the
 		// player.
@@ -1384,7 +1383,7 @@ public class Shop : Panel
 			m_textShopOfferDiscount.Value = "-" + m_shopOffer.PercentDiscount + "%";
 			m_textShopOfferDiscount.ResizeToFitTextFix();
 			m_spriteShopOfferBanner.Alpha = 1;
-			m_textShopOfferTimerUpdater.Update(elapsedTime, fDeltaTime);
+			m_textShopOfferTimerUpdater.Update(remainingTime, fDeltaTime);
 			m_textShopOfferTimer.ResizeToFitTextFix();
 			m_spriteShopOfferCurrency.Alpha = m_shopOffer.Currency == EShopOfferCurrency.All ? 0 : 1;
 			m_textShopOfferDiscount.Alpha = 1;
@@ -1423,7 +1422,7 @@ public class Shop : Panel
 		}
 		else
 		{
-			if (elapsedTime.TotalMilliseconds < 0.0)
+			if (remainingTime.TotalMilliseconds < 0.0)
 			{
 				m_shopOffer = null;
 			}

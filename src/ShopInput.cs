@@ -183,15 +183,15 @@ public class ShopInput
 			{
 				// A swipe must pass 25 units scaled by Stage.FixX to change items; shorter drags
 				// snap the panel back from where it was let go.
-				FixedPoint fPanelWidth = (FixedPoint)25 * Stage.FixX;
+				FixedPoint fSwipeThreshold = (FixedPoint)25 * Stage.FixX;
 
 				FixedPoint fAwayFromInitialDownX = (FixedPoint)(vStylusScreenPos.x - m_vStylusDownScreenPos.x);
-				if (fAwayFromInitialDownX < -fPanelWidth)
+				if (fAwayFromInitialDownX < -fSwipeThreshold)
 				{
 					ScrollShopRight();
 					MarkCurrentMarketItemAsShown();
 				}
-				else if (fAwayFromInitialDownX > fPanelWidth)
+				else if (fAwayFromInitialDownX > fSwipeThreshold)
 				{
 					ScrollShopLeft();
 					MarkCurrentMarketItemAsShown();

@@ -16,11 +16,11 @@ public class SmartCamera : Entity3D
     // cameraHeight = Stage.ScreenWidth * Stage.ScreenHeight / Stage.ScreenWidth units
     // From this:
     protected static readonly FixedPoint    CAMERA_DEFAULT_HORISONTAL_ANGLE = (FixedPoint)90.0f;
-    protected static readonly FixedPoint    m_fHorisontalFOV = CAMERA_DEFAULT_HORISONTAL_ANGLE * MathFixed.Deg2Rad;
+    protected static readonly FixedPoint    ms_fHorisontalFOV = CAMERA_DEFAULT_HORISONTAL_ANGLE * MathFixed.Deg2Rad;
     /// <summary>
     /// Vertical FOV is 2*atan(tan(45°)*H/W). For example, 800x480 gives about 61.9°.
     /// </summary>
-    protected static readonly FixedPoint    m_fVerticalFOV = (MathFixed.Atan(MathFixed.Tan(CAMERA_DEFAULT_HORISONTAL_ANGLE / (FixedPoint)2.0f * (FixedPoint)Mathf.Deg2Rad) / (FixedPoint)Stage.ScreenWidth * (FixedPoint)Stage.ScreenHeight) * (FixedPoint)2.0f);
+    protected static readonly FixedPoint    ms_fVerticalFOV = (MathFixed.Atan(MathFixed.Tan(CAMERA_DEFAULT_HORISONTAL_ANGLE / (FixedPoint)2.0f * (FixedPoint)Mathf.Deg2Rad) / (FixedPoint)Stage.ScreenWidth * (FixedPoint)Stage.ScreenHeight) * (FixedPoint)2.0f);
 
     protected CameraSoul    m_soul = null;
     protected FixedPoint    m_fClipPlaneNear = (FixedPoint)0.1f;
@@ -290,10 +290,10 @@ public class SmartCamera : Entity3D
         FixedVector3    vForward = GetForwardVector();
 
         FixedPoint      fScale = GetEffectiveScale();
-        FixedPoint      fTangentVert = MathFixed.Tan(m_fVerticalFOV / (FixedPoint)2.0f) / fScale;
+        FixedPoint      fTangentVert = MathFixed.Tan(ms_fVerticalFOV / (FixedPoint)2.0f) / fScale;
         vForward -= GetUpVector() * fTangentVert * (screenPos.y / ((FixedPoint)Stage.ScreenHeight - (FixedPoint)1.0f) * (FixedPoint)2.0f - (FixedPoint)1.0f);
 
-        FixedPoint      fTangentHoriz = MathFixed.Tan(m_fHorisontalFOV / (FixedPoint)2.0f) / fScale;
+        FixedPoint      fTangentHoriz = MathFixed.Tan(ms_fHorisontalFOV / (FixedPoint)2.0f) / fScale;
         vForward += GetRightVector() * fTangentHoriz * (screenPos.x / ((FixedPoint)Stage.ScreenWidth - (FixedPoint)1.0f) * (FixedPoint)2.0f - (FixedPoint)1.0f);
 
         vForward *= m_fClipPlaneNear;
@@ -308,11 +308,11 @@ public class SmartCamera : Entity3D
 
     public Vector3? FindPointOnGroundAtHeight(FixedVector2 screenPos, float fHeight)
     {
-        UnityEngine.Camera kunityCamera = m_gameObject.GetComponent<UnityEngine.Camera>();
+        UnityEngine.Camera unityCamera = m_gameObject.GetComponent<UnityEngine.Camera>();
 
         // This takes a point at depth 1 under the cursor. The vector from the camera through it is
         // extended until it reaches the plane z = fHeight.
-        Vector3     vWorldPointUnderScreenPoint = kunityCamera.ScreenToWorldPoint(new Vector3(screenPos.x.ToFloat(), ((FixedPoint)Stage.ScreenHeight - screenPos.y).ToFloat(), 1.0f));
+        Vector3     vWorldPointUnderScreenPoint = unityCamera.ScreenToWorldPoint(new Vector3(screenPos.x.ToFloat(), ((FixedPoint)Stage.ScreenHeight - screenPos.y).ToFloat(), 1.0f));
         Global.Helper.SwapYZ(ref vWorldPointUnderScreenPoint);
 
         Vector3     vWorldRay = vWorldPointUnderScreenPoint - Position.ToVector3();

@@ -59,8 +59,8 @@ public class StageManager
 	public void Update()
 	{
 		// Frames shorter than 1/120 s are accumulated until at least that much time has passed.
-		FixedPoint fLowestSupportedFramerate = 0.008333334f;
-		FixedPoint fHighestAllowedFramerate = 1.0f;
+		FixedPoint fMinFrameTime = 0.008333334f;
+		FixedPoint fMaxFrameTime = 1.0f;
 
 		float fRealDeltaTime = Time.deltaTime;
 		if( m_bSetDeltaTimeToZero )
@@ -70,9 +70,9 @@ public class StageManager
 		}
 		m_fDeltaTime += fRealDeltaTime;
 		// At most 1 s per update; any extra stays in m_fDeltaTime for later frames.
-		FixedPoint fDeltaTime = MathFixed.Min( m_fDeltaTime, fHighestAllowedFramerate ); // Clamp huge time gaps (e.g. when the app is launched).
+		FixedPoint fDeltaTime = MathFixed.Min( m_fDeltaTime, fMaxFrameTime ); // Clamp huge time gaps (e.g. when the app is launched).
 
-		if( StageCurrent != null  &&  fDeltaTime >= fLowestSupportedFramerate )
+		if( StageCurrent != null  &&  fDeltaTime >= fMinFrameTime )
 		{
 			// Subtracts only the time that was used, so a 2.5 s gap is spent over several frames.
 			m_fDeltaTime -= fDeltaTime.ToFloat();

@@ -148,8 +148,8 @@ public class SuperchargedOfferPanel : Panel
 		FixedPoint panelDistanceBetweenStats = SpritePanelBackground.Height / 7.5f;
 		// Rows step by a 7.5th of the background height. Stat 0 sits at 1.35/7.5 - 0.5 = -0.32 H
 		// from the centre, and stat 3 at 4.35/7.5 - 0.5 = +0.08 H.
-		FixedPoint anchorLeftPoint = panelDistanceBetweenStats * (nStatNum + 1.35f) - SpritePanelBackground.Height / 2;
-		FixedVector2 anchorPoint = SpritePanelBackground.CenterPos + new FixedVector2( 30 * Stage.FixNoStretch, anchorLeftPoint - 10 * Stage.FixNoStretch );
+		FixedPoint fUpgradeYOffsetFromCenter = panelDistanceBetweenStats * (nStatNum + 1.35f) - SpritePanelBackground.Height / 2;
+		FixedVector2 anchorPoint = SpritePanelBackground.CenterPos + new FixedVector2( 30 * Stage.FixNoStretch, fUpgradeYOffsetFromCenter - 10 * Stage.FixNoStretch );
 		return anchorPoint;
 	}
 

@@ -169,10 +169,9 @@ public class Tactician
         LevelObjModel castle = m_battle.Game.World.LevelObjs.FindFirstLevelObj(eCastle);
         if (castle != null)
         {
-            // This is the remaining health fraction rather than the loss, for example 300 of 1000
-            // gives 0.3.
-            FixedPoint fLoss = castle.HealthNow / castle.HealthMax;
-            return (fLoss <= Global.Consts.Battle.AI.Tactician.HomeLowOnHP);
+            // The remaining health fraction, for example 300 of 1000 gives 0.3.
+            FixedPoint fHealthRatio = castle.HealthNow / castle.HealthMax;
+            return (fHealthRatio <= Global.Consts.Battle.AI.Tactician.HomeLowOnHP);
         }
         return true;
     }

@@ -51,19 +51,17 @@ public class TargetingManager
     }
     return targetList.First.Value;
   }
-  public bool IsAnyTargetParticipatingInFight(ESide eSide,
-                                              ETargetType eTargetType)
+  public bool IsAnyTargetNotYetFighting(ESide eSide,
+                                        ETargetType eTargetType)
   {
-    return ParticipatingInFightTargetsCount(eSide, eTargetType) > 0;
+    return NotYetFightingTargetsCount(eSide, eTargetType) > 0;
   }
-  private int ParticipatingInFightTargetsCount(ESide eSide,
-                                               ETargetType eTargetType)
+  private int NotYetFightingTargetsCount(ESide eSide,
+                                         ETargetType eTargetType)
   {
     int iCount = 0;
     foreach (Model model in TargetedModels(eSide))
     {
-      // Despite its name, this counts live targets that are not yet fighting. CreateTargetFilter
-      // depends on that meaning.
       if (model.IsAlive &&
           model.EffectiveTargetType == eTargetType &&
           !model.IsParticipatingInFight)
@@ -659,10 +657,10 @@ public class TargetingManager
                                                 ESide eEnemySide,
                                                 ref LevelObjModel badBuilding)
   {
-    LinkedList<Model> friendlyTargets = TargetedModels(eEnemySide);
+    LinkedList<Model> targetList = TargetedModels(eEnemySide);
     // With only one targeted model on that side, the excluded building no longer applies, so a
     // lone target is never ruled out just because it is the bad building.
-    if (friendlyTargets.Count == 1)
+    if (targetList.Count == 1)
     {
       badBuilding = null;
     }
@@ -673,7 +671,7 @@ public class TargetingManager
 
     TargetWeights targetWeights = new TargetWeights();
     Model selectedTargetModel = null;
-    foreach (Model targetModel in friendlyTargets)
+    foreach (Model targetModel in targetList)
     {
       if (CanTargetModel(
             targetModel, eWarriorSide, badBuilding, eTargetTypeFilter,
@@ -715,12 +713,12 @@ public class TargetingManager
   {
     // Regular targets take priority over Auto targets, and both restrict the choice to targets
     // with no attackers yet. When neither kind is left, every targeted model is eligible.
-    if (IsAnyTargetParticipatingInFight(eEnemySide, ETargetType.Regular))
+    if (IsAnyTargetNotYetFighting(eEnemySide, ETargetType.Regular))
     {
       eTargetTypeFilter = ETargetType.Regular;
       bCheckIfHasNoAttackers = true;
     }
-    else if (IsAnyTargetParticipatingInFight(eEnemySide, ETargetType.Auto))
+    else if (IsAnyTargetNotYetFighting(eEnemySide, ETargetType.Auto))
     {
       eTargetTypeFilter = ETargetType.Auto;
       bCheckIfHasNoAttackers = true;

@@ -13,11 +13,10 @@ public class TimerTextUpdater
 	public sealed class TimeFormat
 	{
 		/// <summary>
-		/// Despite the names, slot {0} is total hours (days folded in), {1} minutes and {2}
-		/// seconds.
+		/// Slot {0} is total hours (days folded in), {1} minutes and {2} seconds.
 		/// </summary>
-		public static readonly TimeFormat DaysMinutesHours = new TimeFormat("{0:00}:{1:00}:{2:00}");
-		public static readonly TimeFormat MinutesHours = new TimeFormat("{1:00}:{2:00}");
+		public static readonly TimeFormat HoursMinutesSeconds = new TimeFormat("{0:00}:{1:00}:{2:00}");
+		public static readonly TimeFormat MinutesSeconds = new TimeFormat("{1:00}:{2:00}");
 
 		private readonly string m_format;
 
@@ -62,8 +61,8 @@ public class TimerTextUpdater
 		m_flashPhase.IncrementCycled(fDeltaTime, Global.Consts.Battle.Resources.MaxLimit.FlashDuration);
 		// Phase is cycled over FlashDuration; if it runs 0..1, sin(phase*PI) rises 0 to 1 and
 		// back, one pulse per cycle.
-		FixedPoint f1 = MathFixed.Sin(m_flashPhase.Value * MathFixed.PI);
+		FixedPoint fSinAlpha = MathFixed.Sin(m_flashPhase.Value * MathFixed.PI);
 		// Alpha stays between FlashMinAlpha and 1, so the text dims but never fully vanishes.
-		m_textTimer.Alpha = MathFixed.Lerp(Global.Consts.Battle.Resources.MaxLimit.FlashMinAlpha, 1f, f1);
+		m_textTimer.Alpha = MathFixed.Lerp(Global.Consts.Battle.Resources.MaxLimit.FlashMinAlpha, 1f, fSinAlpha);
 	}
 }

@@ -816,7 +816,7 @@ public class WarriorSoul : ModelSoul
         // Health lerps run speed from WoundedRunSpeedSlowest at 0 HP to 1 at full HP.
         FixedPoint fHealthSpeedMultSq = MathFixed.Lerp(Consts.Battle.Warriors.WoundedRunSpeedSlowest, 1.0f, fHealth);
 
-        FixedPoint spliceHeroSpeedAddition = this.SpellsManager.GetSpellsEffect(ESpell.Sprint);
+        FixedPoint fSprintSpeedAddition = this.SpellsManager.GetSpellsEffect(ESpell.Sprint);
 
         FixedPoint fLevel = new FixedPoint(ItemDataManager.GetWarriorEffectiveLevel(Level)) / new FixedPoint(ItemDataManager.GetWarriorEffectiveLevel(Consts.Battle.Warriors.LevelCap));
         FixedPoint fEffectiveness = this.Battle.GetCombatEffectiveness(this.Model.Side, fLevel, this.Model.Summoned);
@@ -847,7 +847,7 @@ public class WarriorSoul : ModelSoul
         }
 
         // Sprint is added after all the multipliers, so it is a flat bonus.
-        this.Speed = this.Battle.ItemManager.GetWarriorSpeed(this.Model.Warrior) * fHealthSpeedMultSq * fPoisonRunSpeedMult * fLevelUpSpeedMult * fEffectivenessSpeedMult * fSpellsSpeedMult + spliceHeroSpeedAddition;
+        this.Speed = this.Battle.ItemManager.GetWarriorSpeed(this.Model.Warrior) * fHealthSpeedMultSq * fPoisonRunSpeedMult * fLevelUpSpeedMult * fEffectivenessSpeedMult * fSpellsSpeedMult + fSprintSpeedAddition;
     }
 
     public void UpdateScaleAndMass()
@@ -2344,8 +2344,8 @@ public class WarriorSoul : ModelSoul
             // Summoned warriors give no resource rewards on death.
             if (!Model.Summoned)
             {
-                bool isOrderTutorial = Battle.CanOrderUseFaith;
-                if (isOrderTutorial)
+                bool bCanOrderUseFaith = Battle.CanOrderUseFaith;
+                if (bCanOrderUseFaith)
                 {
                     int faithReward = MathFixed.RoundToInt(Battle.ItemManager.GetWarriorFaithOnKill(Model.Warrior)
                                                  * ItemDataManager.GetWarriorDeathRewardMult(Level));
