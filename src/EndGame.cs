@@ -148,13 +148,13 @@ public class EndGame : Stage
         base.SetupWorld(world);
 
         {
-            FixedPoint fixedPoint1 = SharedState.TotalSecondsPlayed / (FixedPoint) 60f;
+            FixedPoint fMinutesPlayed = SharedState.TotalSecondsPlayed / (FixedPoint) 60f;
             // Derives the value passed to the new shop offer from the minutes played in the
             // battle. It is floored at 1e-5 before the power and clamped to 0..0.25. For example,
             // 10 minutes gives (10 - 0.9) * 2 = 18.2, then 18.2^0.9 ≈ 13.6, then / 100 ≈ 0.136.
             // Anything under 0.9 minutes hits the floor and ends near zero.
-            FixedPoint fixedPoint2 = MathFixed.Clamp(MathFixed.Pow(MathFixed.Max((FixedPoint) 1E-05f, (fixedPoint1 - (FixedPoint) 0.899999976158142f) * (FixedPoint) 2), (FixedPoint) 0.899999976158142f) / (FixedPoint) 100f, (FixedPoint) 0.0f, (FixedPoint) 0.25f);
-            SharedState.ShopOffers.GenerateNewRandomOffer(SharedState.ItemManager, SharedState.Side, fixedPoint2);
+            FixedPoint fOfferProbability = MathFixed.Clamp(MathFixed.Pow(MathFixed.Max((FixedPoint) 1E-05f, (fMinutesPlayed - (FixedPoint) 0.899999976158142f) * (FixedPoint) 2), (FixedPoint) 0.899999976158142f) / (FixedPoint) 100f, (FixedPoint) 0.0f, (FixedPoint) 0.25f);
+            SharedState.ShopOffers.GenerateNewRandomOffer(SharedState.ItemManager, SharedState.Side, fOfferProbability);
         }
 
         SetupFastTextures();
@@ -178,15 +178,15 @@ public class EndGame : Stage
         SharedState.TotalSecondsStory = (FixedPoint) 0f;
         // Frame rate for this battle. It stays 0 when the battle took one second or less, which
         // avoids a division by a tiny time.
-        FixedPoint a = SharedState.TotalSecondsPlayed <= (FixedPoint) 1 ? (FixedPoint) 0 : (FixedPoint) SharedState.TotalFramesRendered / SharedState.TotalSecondsPlayed;
+        FixedPoint fFramesPerSecond = SharedState.TotalSecondsPlayed <= (FixedPoint) 1 ? (FixedPoint) 0 : (FixedPoint) SharedState.TotalFramesRendered / SharedState.TotalSecondsPlayed;
         // The weight this battle gets grows linearly with its length, capped at 7 minutes. For
         // example, 210 s gives 0.05 and 420 s or more gives 0.1.
         FixedPoint analyticsFPSRelevance = MathFixed.Lerp((FixedPoint) 0, (FixedPoint) 0.1f, MathFixed.Clamp(SharedState.TotalSecondsPlayed, (FixedPoint) 0, (FixedPoint) 420) / (FixedPoint) 420);
         // The blend factor into the running average. When almost no weight has built up yet (under
         // 0.01), this battle's frame rate replaces the average outright. Otherwise its share is
         // relevance / accumulated weight, capped at 1.
-        FixedPoint b = SharedState.AverageFPSWeight < (FixedPoint) 0.01f ? (FixedPoint) 1 : MathFixed.Clamp01(analyticsFPSRelevance / SharedState.AverageFPSWeight);
-        SharedState.AverageFramesPerSecond = a * b + SharedState.AverageFramesPerSecond * ((FixedPoint) 1 - b);
+        FixedPoint fBlendFactor = SharedState.AverageFPSWeight < (FixedPoint) 0.01f ? (FixedPoint) 1 : MathFixed.Clamp01(analyticsFPSRelevance / SharedState.AverageFPSWeight);
+        SharedState.AverageFramesPerSecond = fFramesPerSecond * fBlendFactor + SharedState.AverageFramesPerSecond * ((FixedPoint) 1 - fBlendFactor);
         // The accumulated weight is capped at 1, so the share of later battles settles near
         // relevance / 1.
         SharedState.AverageFPSWeight = MathFixed.Clamp01(SharedState.AverageFPSWeight + analyticsFPSRelevance);
@@ -203,10 +203,10 @@ public class EndGame : Stage
         SharedPanels = new SharedPanels(this, m_panelManager, m_sndMenuClick, 4);
         SharedPanels.OnFadeEvent += OnFadeOutToReplay;
         {
-            SharedPanels setupSharedPanels = SharedPanels;
-            CommonElements commonElements1 = CommonElements;
-            MissionsPanelElements missionsPanelElements1 = m_missionsPanelElements;
-            setupSharedPanels.SetupSharedPanels(commonElements1, missionsPanelElements1);
+            SharedPanels sharedPanels = SharedPanels;
+            CommonElements commonElements = CommonElements;
+            MissionsPanelElements missionsPanelElements = m_missionsPanelElements;
+            sharedPanels.SetupSharedPanels(commonElements, missionsPanelElements);
         }
         // Shared panels slide out to the left half-screen offscreen here, keeping their visible y.
         SharedPanels.PowerupsPanelForCampaign.HiddenPanelPos = new FixedVector2((FixedPoint) (-Stage.ScreenWidth / 2), SharedPanels.PowerupsPanelForCampaign.VisiblePanelPos.y);
@@ -481,15 +481,15 @@ public class EndGame : Stage
     {
         // The hit area is the entity's half-size scaled by the sensitivity multipliers, so a touch
         // can land slightly outside the sprite and still count.
-        FixedPoint fx = entity.Width * (FixedPoint)(0.5f) * (FixedPoint)Global.Consts.Campaign.CurrencyBox.SensitivityAreaWidthMult;
-        FixedPoint fy = entity.Height * (FixedPoint)(0.5f) * (FixedPoint)Global.Consts.Campaign.CurrencyBox.SensitivityAreaHeightMult;
+        FixedPoint fHalfWidth = entity.Width * (FixedPoint)(0.5f) * (FixedPoint)Global.Consts.Campaign.CurrencyBox.SensitivityAreaWidthMult;
+        FixedPoint fHalfHeight = entity.Height * (FixedPoint)(0.5f) * (FixedPoint)Global.Consts.Campaign.CurrencyBox.SensitivityAreaHeightMult;
 
         FixedVector2 diff;
         {
             FixedVector2 itemCenter = entity.CenterPos;
             diff = new FixedVector2(MathFixed.Abs(itemCenter.x - (FixedPoint)Game.Stylus.PosX), MathFixed.Abs(entity.CenterPos.y - (FixedPoint)Game.Stylus.PosY));
         }
-        if (diff.x < fx && diff.y < fy)
+        if (diff.x < fHalfWidth && diff.y < fHalfHeight)
         {
             FixedVector2 pos = entity.CenterPos + new FixedVector2((FixedPoint)0, (FixedPoint)70 * Stage.FixNoStretch);
             Helper.Show(new Helper.HelperStrings(SharedState.Texts, SharedState.Side, eHelper), pos, true);
@@ -995,18 +995,18 @@ public class EndGame : Stage
         // Jumps the animation straight past the gold stages, so nothing is paid twice by the
         // animation afterwards.
         SwitchToEndgameStage(EndGame.EEndGameStage.AfterGoldDelay);
-        int a = SharedState.RewardGold.Get();
-        if (a > 0)
-            RewardGold(a);
-        int num = 0;
+        int nGoldReward = SharedState.RewardGold.Get();
+        if (nGoldReward > 0)
+            RewardGold(nGoldReward);
+        int nDiamondsGiven = 0;
         // Pays diamonds one by one so each also gives its star and mission completion.
         while (SharedState.RewardDiamonds.Get() > 0)
         {
             RewardForNextDiamondAndStar();
-            ++num;
+            ++nDiamondsGiven;
         }
         // A progress update is sent only if something was actually paid here.
-        if (a <= 0 && num <= 0)
+        if (nGoldReward <= 0 && nDiamondsGiven <= 0)
             return;
         Game.MainServerCommunications.SendProgressUpdate();
     }
@@ -1047,9 +1047,9 @@ public class EndGame : Stage
                     ForceGiveAllRewardsRightNow();
                     // The game was played, so a global game keeps its fee: the map refunds none.
                     SharedState.MultiplayerGameType = EMultiplayerGameType.Unknown;
-                    FixedPoint fixedPoint1 =  (FixedPoint)0.01f;
+                    FixedPoint fOfferProbability =  (FixedPoint)0.01f;
                     // A small fixed value here, unlike the play-time-based value in SetupWorld.
-                    SharedState.ShopOffers.GenerateNewRandomOffer(SharedState.ItemManager, SharedState.Side, fixedPoint1);
+                    SharedState.ShopOffers.GenerateNewRandomOffer(SharedState.ItemManager, SharedState.Side, fOfferProbability);
                     SharedState.NextStageName = "CampaignMap" + SharedState.Side;
                     Game.WriteSharedState();
                     Game.LoadLevel("CampaignMap" + SharedState.Side);

@@ -295,12 +295,12 @@ public class MarketplaceItem
 		this.m_currentResource.Pay(this.m_eResource, this.m_nFinalPrice);
 		// A separate sprite copies the icon and flies toward vScreenPos as a ConsumedItem, so the
 		// slot's own m_itemPic can start its respawn or fade at its fixed place in the bar.
-		Sprite2D sprite2D = this.m_world.Sprites.Create();
-		sprite2D.Texture = this.m_itemPic.Texture;
-		sprite2D.ResizeToTextureFixNoStretch();
-		sprite2D.Depth = this.m_itemPic.Depth;
-		sprite2D.CenterPos = this.m_itemPic.CenterPos;
-		ConsumedItem consumedItem = new ConsumedItem(sprite2D, this.m_itemPic.CenterPos, vScreenPos);
+		Sprite2D spriteConsumedItem = this.m_world.Sprites.Create();
+		spriteConsumedItem.Texture = this.m_itemPic.Texture;
+		spriteConsumedItem.ResizeToTextureFixNoStretch();
+		spriteConsumedItem.Depth = this.m_itemPic.Depth;
+		spriteConsumedItem.CenterPos = this.m_itemPic.CenterPos;
+		ConsumedItem consumedItem = new ConsumedItem(spriteConsumedItem, this.m_itemPic.CenterPos, vScreenPos);
 		this.m_marketplace.AddConsumedItem(consumedItem);
 	}
 
@@ -315,10 +315,10 @@ public class MarketplaceItem
 
 	public bool DoesPlayerHaveEnoughResourceToBuy()
 	{
-		bool result = true;
-		FixedPoint fixedPoint = (FixedPoint)this.m_currentResource.GetResource(this.m_eResource);
-		result = (fixedPoint >= (FixedPoint)this.m_nFinalPrice);
-		return result;
+		bool bHasEnoughResource = true;
+		FixedPoint fCurrentResource = (FixedPoint)this.m_currentResource.GetResource(this.m_eResource);
+		bHasEnoughResource = (fCurrentResource >= (FixedPoint)this.m_nFinalPrice);
+		return bHasEnoughResource;
 	}
 
 	public int GetCurrentResource()
@@ -395,30 +395,30 @@ public class MarketplaceItem
 			// the item. If nothing matches, the previous radius stays. The last match wins.
 			if (this.m_battle.Game.SharedState.Side == ESide.Order)
 			{
-				foreach (GameObject current in this.m_battle.m_prfbOrderLevelObjs)
+				foreach (GameObject prfbLevelObj in this.m_battle.m_prfbOrderLevelObjs)
 				{
-					LevelObjData component = current.GetComponent<LevelObjData>();
-					if (!(null == component))
+					LevelObjData levelObjData = prfbLevelObj.GetComponent<LevelObjData>();
+					if (!(null == levelObjData))
 					{
-						ELevelObj levelObj = component.m_levelObj;
+						ELevelObj levelObj = levelObjData.m_levelObj;
 						if (levelObj == Marketplace.GetLevelObjType(eItem))
 						{
-							this.m_fLevelObjRadius = (FixedPoint)component.m_radius;
+							this.m_fLevelObjRadius = (FixedPoint)levelObjData.m_radius;
 						}
 					}
 				}
 			}
 			else
 			{
-				foreach (GameObject current2 in this.m_battle.m_prfbChaosLevelObjs)
+				foreach (GameObject prfbLevelObj in this.m_battle.m_prfbChaosLevelObjs)
 				{
-					LevelObjData component2 = current2.GetComponent<LevelObjData>();
-					if (!(null == component2))
+					LevelObjData levelObjData = prfbLevelObj.GetComponent<LevelObjData>();
+					if (!(null == levelObjData))
 					{
-						ELevelObj levelObj2 = component2.m_levelObj;
-						if (levelObj2 == Marketplace.GetLevelObjType(eItem))
+						ELevelObj levelObj = levelObjData.m_levelObj;
+						if (levelObj == Marketplace.GetLevelObjType(eItem))
 						{
-							this.m_fLevelObjRadius = (FixedPoint)component2.m_radius;
+							this.m_fLevelObjRadius = (FixedPoint)levelObjData.m_radius;
 						}
 					}
 				}
@@ -867,75 +867,76 @@ public class MarketplaceItem
 	{
 		// The bar's horizontal span, in the same units as ItemPosFromX/ToX. Dividing the pixel
 		// move by it gives the change in the normalised horizontal position.
-		float num = Global.Consts.UI.Marketplace.ItemPosToX - Global.Consts.UI.Marketplace.ItemPosFromX;
-		float num2 = fMovePx / num;
-		this.m_fHorizontalPosition += num2;
-		float num3 = this.m_marketplace.ItemSpacingSum + this.m_marketplace.GetTotalHolesSize();
-		if (this.m_fHorizontalPosition < 0f || this.m_fHorizontalPosition > num3)
+		float fDist = Global.Consts.UI.Marketplace.ItemPosToX - Global.Consts.UI.Marketplace.ItemPosFromX;
+		float fMove = fMovePx / fDist;
+		this.m_fHorizontalPosition += fMove;
+		float fAllHolesWidth = this.m_marketplace.ItemSpacingSum + this.m_marketplace.GetTotalHolesSize();
+		if (this.m_fHorizontalPosition < 0f || this.m_fHorizontalPosition > fAllHolesWidth)
 		{
 			// Wraps the position around the full loop of the bar, spacing plus holes. For example,
 			// with a sum of 3.0 and a position of 3.2, the result is 0.2; with -0.1, it is 2.9.
 			// The check is strict, so a value exactly equal to the sum stays as it is.
-			this.m_fHorizontalPosition = Mathf.Repeat(this.m_fHorizontalPosition, num3);
+			this.m_fHorizontalPosition = Mathf.Repeat(this.m_fHorizontalPosition, fAllHolesWidth);
 		}
 	}
 
 	public float GetItemPosX()
 	{
-		float num = Global.Consts.UI.Marketplace.ItemPosToX - Global.Consts.UI.Marketplace.ItemPosFromX;
-		float num2 = Global.Consts.UI.Marketplace.ItemPosFromX + num * this.m_fHorizontalPosition;
-		return num2 * Stage.FixX.ToFloat();
+		float fDist = Global.Consts.UI.Marketplace.ItemPosToX - Global.Consts.UI.Marketplace.ItemPosFromX;
+		float fPosX = Global.Consts.UI.Marketplace.ItemPosFromX + fDist * this.m_fHorizontalPosition;
+		return fPosX * Stage.FixX.ToFloat();
 	}
 
 	public FixedPoint GetItemPosXUnscaled()
 	{
-		FixedPoint a = (FixedPoint)(Global.Consts.UI.Marketplace.ItemPosToX - Global.Consts.UI.Marketplace.ItemPosFromX);
-		FixedPoint b = (FixedPoint)Global.Consts.UI.Marketplace.ItemPosFromX + a * (FixedPoint)this.m_fHorizontalPosition;
-		return b;
+		FixedPoint fDist = (FixedPoint)(Global.Consts.UI.Marketplace.ItemPosToX - Global.Consts.UI.Marketplace.ItemPosFromX);
+		FixedPoint fPosX = (FixedPoint)Global.Consts.UI.Marketplace.ItemPosFromX + fDist * (FixedPoint)this.m_fHorizontalPosition;
+		return fPosX;
 	}
 
 	public static FixedPoint GetItemPicPosY(FixedPoint fPosX, FixedPoint fMarketplaceOffsetY, bool bChaos)
 	{
-		FixedPoint a = (FixedPoint)(Global.Consts.UI.Marketplace.ItemPosToX - Global.Consts.UI.Marketplace.ItemPosFromX);
-		// a2 is the item's normalised position along the bar: 0 at ItemPosFromX and 1 at
+		FixedPoint fDist = (FixedPoint)(Global.Consts.UI.Marketplace.ItemPosToX - Global.Consts.UI.Marketplace.ItemPosFromX);
+		// fBarPos is the item's normalised position along the bar: 0 at ItemPosFromX and 1 at
 		// ItemPosToX. For Chaos it is shifted by a fixed phase offset, so that side's arc peaks at
 		// a different point.
-		FixedPoint a2 = (fPosX / Stage.FixX - (FixedPoint)Global.Consts.UI.Marketplace.ItemPosFromX) / a;
+		FixedPoint fBarPos = (fPosX / Stage.FixX - (FixedPoint)Global.Consts.UI.Marketplace.ItemPosFromX) / fDist;
 		if (bChaos)
 		{
-			a2 -= Global.Consts.UI.Marketplace.ChaosMarketplaceHorizontalPhaseOffset;
+			fBarPos -= Global.Consts.UI.Marketplace.ChaosMarketplaceHorizontalPhaseOffset;
 		}
-		// A triangle wave over a2. It is 0 at either end, 1 in the middle, and goes negative
-		// outside 0..1. For example, a2 = 0.25 gives (0.5 - 0.25) * 2 = 0.5.
-		FixedPoint b = (FixedPoint.Half - MathFixed.Abs(a2 - FixedPoint.Half)) * (FixedPoint)2f;
-		FixedPoint b2 = (FixedPoint)0.85f;
-		// This keeps 15% of the lift even at the ends. With b = 0, a3 = 0.15; with b = 1, a3 = 1.
-		// The sine of a3·π/2 then scales the height to at most 68 units at the centre, so items
+		// A triangle wave over fBarPos. It is 0 at either end, 1 in the middle, and goes negative
+		// outside 0..1. For example, fBarPos = 0.25 gives (0.5 - 0.25) * 2 = 0.5.
+		FixedPoint fTriangle = (FixedPoint.Half - MathFixed.Abs(fBarPos - FixedPoint.Half)) * (FixedPoint)2f;
+		FixedPoint fLiftShare = (FixedPoint)0.85f;
+		// This keeps 15% of the lift even at the ends. With fTriangle = 0, fLift = 0.15; with
+		// fTriangle = 1, fLift = 1.
+		// The sine of fLift·π/2 then scales the height to at most 68 units at the centre, so items
 		// form a curved arc.
-		FixedPoint a3 = FixedPoint.One - b2 + b2 * b;
-		FixedPoint b3 = MathFixed.Sin(a3 * MathFixed.PI / (FixedPoint)2) * (FixedPoint)68f;
+		FixedPoint fLift = FixedPoint.One - fLiftShare + fLiftShare * fTriangle;
+		FixedPoint fArcHeight = MathFixed.Sin(fLift * MathFixed.PI / (FixedPoint)2) * (FixedPoint)68f;
 		// Y is measured up from the bottom of the screen, plus the bar's current offset, minus the
 		// arc height scaled without stretch.
-		FixedPoint b4 = (FixedPoint)Stage.ScreenHeight + fMarketplaceOffsetY - b3 * Stage.FixNoStretch;
-		return b4;
+		FixedPoint fPosY = (FixedPoint)Stage.ScreenHeight + fMarketplaceOffsetY - fArcHeight * Stage.FixNoStretch;
+		return fPosY;
 	}
 
 	protected FixedVector2 GetItemPicPos(FixedPoint fMarketplaceOffsetY)
 	{
-		FixedPoint a = (FixedPoint)this.GetItemPosX();
-		FixedPoint b = MarketplaceItem.GetItemPicPosY(a, fMarketplaceOffsetY, this.m_game.SharedState.Side == ESide.Chaos);
-		return new FixedVector2(a, b);
+		FixedPoint fPosX = (FixedPoint)this.GetItemPosX();
+		FixedPoint fPosY = MarketplaceItem.GetItemPicPosY(fPosX, fMarketplaceOffsetY, this.m_game.SharedState.Side == ESide.Chaos);
+		return new FixedVector2(fPosX, fPosY);
 	}
 
 	public bool IsPointWithinItem(FixedPoint fMarketplaceOffsetY, int nX, int nY)
 	{
-		FixedVector2 a = this.GetItemPicPos(fMarketplaceOffsetY);
-		FixedVector2 b = new FixedVector2((FixedPoint)nX, (FixedPoint)nY);
-		FixedPoint fixedPoint = (a - b).Magnitude();
+		FixedVector2 vItemPicPos = this.GetItemPicPos(fMarketplaceOffsetY);
+		FixedVector2 vTouchPos = new FixedVector2((FixedPoint)nX, (FixedPoint)nY);
+		FixedPoint fDistance = (vItemPicPos - vTouchPos).Magnitude();
 		// The hit radius is a 48-unit circle around the icon centre, scaled by the sensitivity
 		// multiplier. A touch on the price tag also counts as a hit on the item.
-		FixedPoint fixedPoint2 = (FixedPoint)48 * Global.Consts.UI.Marketplace.ItemSensitiveAreaMult * Stage.FixNoStretch;
-		return fixedPoint < fixedPoint2 || this.PriceTagPic.IsPointWithinArea(nX, nY);
+		FixedPoint fHitRadius = (FixedPoint)48 * Global.Consts.UI.Marketplace.ItemSensitiveAreaMult * Stage.FixNoStretch;
+		return fDistance < fHitRadius || this.PriceTagPic.IsPointWithinArea(nX, nY);
 	}
 
 	protected FixedVector2 GetPriceTagPos(FixedPoint fMarketplaceOffsetY)
@@ -945,11 +946,11 @@ public class MarketplaceItem
 
 	protected FixedVector2 GetPriceTextPos(FixedPoint fMarketplaceOffsetY)
 	{
-		FixedVector2 b = FixedVector2.zero;
+		FixedVector2 vTextOffset = FixedVector2.zero;
 		// The text offset differs per side because the Order and Chaos price tags are laid out
 		// differently. The offset is scaled by FixNoStretch so it stays matched to the tag size.
-		b = ((this.m_battle.Game.SharedState.Side != ESide.Order) ? new FixedVector2((FixedPoint)(-11f), (FixedPoint)5f) : new FixedVector2((FixedPoint)12f, (FixedPoint)0f)) * Stage.FixNoStretch;
-		return this.GetPriceTagPos(fMarketplaceOffsetY) + b;
+		vTextOffset = ((this.m_battle.Game.SharedState.Side != ESide.Order) ? new FixedVector2((FixedPoint)(-11f), (FixedPoint)5f) : new FixedVector2((FixedPoint)12f, (FixedPoint)0f)) * Stage.FixNoStretch;
+		return this.GetPriceTagPos(fMarketplaceOffsetY) + vTextOffset;
 	}
 
 	public FixedPoint GetTextAlpha()
@@ -967,8 +968,8 @@ public class MarketplaceItem
 	public static int GetTier(EMarketplaceItem eItem)
 	{
 		// Every item currently returns tier 1, whatever eItem is.
-		int num = 1;
-		return num;
+		int nTier = 1;
+		return nTier;
 	}
 
 	public void UpdateCanUseWarriorsSpellItemInMap()
@@ -1001,12 +1002,12 @@ public class MarketplaceItem
 			ESide marketplaceItemSide = Marketplace.GetMarketplaceItemSide(this.m_eItem);
 			// Any free building place owned by this item's side makes a new building possible, so
 			// the item is usable without checking levels.
-			using (LinkedList<LevelObjModel>.Enumerator enumerator = this.m_game.World.LevelObjs.List(ELevelObj.BuildingPlace).GetEnumerator())
+			using (LinkedList<LevelObjModel>.Enumerator buildingPlaceEnumerator = this.m_game.World.LevelObjs.List(ELevelObj.BuildingPlace).GetEnumerator())
 			{
-				while (enumerator.MoveNext())
+				while (buildingPlaceEnumerator.MoveNext())
 				{
-					LevelObjModel current = enumerator.Current;
-					if (current.Side == marketplaceItemSide)
+					LevelObjModel buildingPlace = buildingPlaceEnumerator.Current;
+					if (buildingPlace.Side == marketplaceItemSide)
 					{
 						this.m_bCanUseInMap = true;
 						return;
@@ -1022,15 +1023,15 @@ public class MarketplaceItem
 		{
 			nMaxLevel = Global.Consts.Battle.LevelObjs.LevelUp.LevelCap;
 		}
-		using (LinkedList<LevelObjModel>.Enumerator enumerator2 = this.m_game.World.LevelObjs.List(levelObjType).GetEnumerator())
+		using (LinkedList<LevelObjModel>.Enumerator levelObjEnumerator = this.m_game.World.LevelObjs.List(levelObjType).GetEnumerator())
 		{
-			while (enumerator2.MoveNext())
+			while (levelObjEnumerator.MoveNext())
 			{
-				LevelObjModel current2 = enumerator2.Current;
+				LevelObjModel levelObj = levelObjEnumerator.Current;
 				// Otherwise the item stays usable only while some existing building of this type
 				// can still be levelled up. If there are none, or all are at the cap, it is
 				// unusable.
-				if (current2.Soul.Level < nMaxLevel)
+				if (levelObj.Soul.Level < nMaxLevel)
 				{
 					this.m_bCanUseInMap = true;
 					return;
@@ -1042,20 +1043,20 @@ public class MarketplaceItem
 
 	public void UpdateItemAvailability()
 	{
-		bool flag = this.m_eItemType == EMarketplaceItemType.Spell;
-		bool flag2 = this.m_eItemType == EMarketplaceItemType.Enchantment;
+		bool bIsSpell = this.m_eItemType == EMarketplaceItemType.Spell;
+		bool bIsEnchantment = this.m_eItemType == EMarketplaceItemType.Enchantment;
 		bool available = this.m_game.SharedState.ItemManager.GetItemData(this.m_eItem).Available;
 		// "Disabled spell" means a spell or enchantment that exists in the item data but is not in
 		// this battle's available list. It hides the tag, text and lock icon, unlike a locked
 		// item, which shows the lock.
-		this.m_bDisabledSpell = (available && !this.m_bAvailable && (flag || flag2));
+		this.m_bDisabledSpell = (available && !this.m_bAvailable && (bIsSpell || bIsEnchantment));
 		if (null != this.m_battle)
 		{
 			// Enabled textures need four things together: the item is available, the player can
 			// afford it, the bar is not locked (or this is the tutorial item), and the item can be
 			// used on the map.
-			bool flag3 = this.m_bAvailable && this.DoesPlayerHaveEnoughResourceToBuy() && (!this.m_battle.GUI.Marketplace.LockMarketplaceItems || this.m_bAvailableForTutorial);
-			if (flag3 && this.m_bCanUseInMap)
+			bool bCanBuy = this.m_bAvailable && this.DoesPlayerHaveEnoughResourceToBuy() && (!this.m_battle.GUI.Marketplace.LockMarketplaceItems || this.m_bAvailableForTutorial);
+			if (bCanBuy && this.m_bCanUseInMap)
 			{
 				this.m_itemPic.Texture = this.m_itemTexEnabled;
 				this.m_priceTagPic.Texture = this.m_priceTagTexEnabled;
@@ -1089,7 +1090,7 @@ public class MarketplaceItem
 			else
 			{
 				// Textures are set again here because the branch above may have chosen enabled
-				// textures from flag3. An unavailable item must always look disabled and show the
+				// textures from bCanBuy. An unavailable item must always look disabled and show the
 				// lock.
 				this.m_itemPic.Texture = this.m_itemTexDisabled;
 				this.m_priceTagPic.Texture = this.m_priceTagTexDisabled;
@@ -1137,8 +1138,8 @@ public class MarketplaceItem
 			this.m_animationPhase.Increment(fDeltaTime, Global.Consts.UI.Marketplace.ItemFadeOutTime);
 			// The fade is the square of the inverse phase, so alpha goes 1 → 0 quickly at first.
 			// For example, at phase 0.5 the alpha is 0.25.
-			FixedPoint fixedPoint = this.m_animationPhase.InvValue * this.m_animationPhase.InvValue;
-			this.UpdateImages(fMarketplaceOffsetY, fixedPoint, fixedPoint);
+			FixedPoint fAlpha = this.m_animationPhase.InvValue * this.m_animationPhase.InvValue;
+			this.UpdateImages(fMarketplaceOffsetY, fAlpha, fAlpha);
 			if (this.m_animationPhase.IsAtMax())
 			{
 				this.State = MarketplaceItem.EState.Dead;

@@ -31,79 +31,79 @@ public class Seller
 		m_eProductionBuilding = ((eSide != ESide.Order) ? ELevelObj.Slaughterhouse : ELevelObj.Cottage);
 		// Think interval grows with strength: 0 gives 10, 1 gives 20, 0.5 gives 15 (assuming Lerp
 		// interpolates linearly).
-		FixedPoint fixedPoint = MathFixed.Lerp((FixedPoint)10f, (FixedPoint)20f, fAIStrength);
-		m_fThinkDelay = fixedPoint;
+		FixedPoint fThinkDelay = MathFixed.Lerp((FixedPoint)10f, (FixedPoint)20f, fAIStrength);
+		m_fThinkDelay = fThinkDelay;
 	}
 
 	protected void ConsiderSellingSomeBuilding()
 	{
-		FixedPoint fixedPoint = 0;
-		m_battle.GetLevelObjTotalCount(ELevelObj.BuildingPlace, m_eSide, ref fixedPoint);
-		// Selling is only considered when the side's building place count is exactly one; any
-		// other count skips the cycle.
-		if (!(fixedPoint == 1))
+		FixedPoint fUsedBuildingSlots = 0;
+		m_battle.GetLevelObjTotalCount(ELevelObj.BuildingPlace, m_eSide, ref fUsedBuildingSlots);
+		// Selling is only considered when every building place of the side is in use; with a
+		// free place left the cycle is skipped.
+		if (!(fUsedBuildingSlots == 1))
 		{
 			return;
 		}
-		FixedPoint fixedPoint2 = 0;
-		System.Collections.Generic.List<BuildingForDemolition> list = new System.Collections.Generic.List<BuildingForDemolition>();
+		FixedPoint fTotalImportance = 0;
+		System.Collections.Generic.List<BuildingForDemolition> buildingsForDemolition = new System.Collections.Generic.List<BuildingForDemolition>();
 		WorldLevelObjManager levelObjs = m_battle.Game.World.LevelObjs;
-		System.Collections.Generic.LinkedList<LevelObjModel>.Enumerator enumerator = levelObjs.List(m_eSide).GetEnumerator();
+		System.Collections.Generic.LinkedList<LevelObjModel>.Enumerator buildingEnumerator = levelObjs.List(m_eSide).GetEnumerator();
 		try
 		{
-			while (enumerator.MoveNext())
+			while (buildingEnumerator.MoveNext())
 			{
-				LevelObjModel current = enumerator.Current;
+				LevelObjModel building = buildingEnumerator.Current;
 				// Skips the main castle, dead or non-Normal buildings, enchanted ones and any with
 				// warriors spawning or waiting.
-				if (current.LevelObj == ELevelObj.Unknown || current.LevelObj == m_eMainBuilding || !current.IsAlive || current.Soul.LevelObjState != ELevelObjState.Normal || current.Soul.Enchantment != EEnchantment.Unknown || current.Soul.AllWarriorsSpawning.List.Count + current.Soul.AllWarriorsWaiting.List.Count != 0)
+				if (building.LevelObj == ELevelObj.Unknown || building.LevelObj == m_eMainBuilding || !building.IsAlive || building.Soul.LevelObjState != ELevelObjState.Normal || building.Soul.Enchantment != EEnchantment.Unknown || building.Soul.AllWarriorsSpawning.List.Count + building.Soul.AllWarriorsWaiting.List.Count != 0)
 				{
 					continue;
 				}
-				FixedPoint x = (FixedPoint)0.3f;
+				FixedPoint fHealthThreshold = (FixedPoint)0.3f;
 				// With the 0.3 threshold, a building at 15% health gets importance 3 - 0.5*3 =
 				// 1.5, and one at 0% gets 3.
-				FixedPoint y = current.HealthNow / current.HealthMax;
-				if (current.LevelObj == m_eProductionBuilding || y <= x)
+				FixedPoint fHealthRatio = building.HealthNow / building.HealthMax;
+				if (building.LevelObj == m_eProductionBuilding || fHealthRatio <= fHealthThreshold)
 				{
 					BuildingForDemolition buildingForDemolition = new BuildingForDemolition();
-					buildingForDemolition.m_building = current;
+					buildingForDemolition.m_building = building;
 					// Production buildings always weigh 1; other buildings only qualify at or
 					// below 30% health, and weigh up to 3.
-					buildingForDemolition.m_fImportance = ((current.LevelObj != m_eProductionBuilding) ? ((FixedPoint)3 - y / x * (FixedPoint)3) : 1);
-					list.Add(buildingForDemolition);
-					fixedPoint2 += buildingForDemolition.m_fImportance;
+					buildingForDemolition.m_fImportance = ((building.LevelObj != m_eProductionBuilding) ? ((FixedPoint)3 - fHealthRatio / fHealthThreshold * (FixedPoint)3) : 1);
+					buildingsForDemolition.Add(buildingForDemolition);
+					fTotalImportance += buildingForDemolition.m_fImportance;
 				}
 			}
 		}
 		finally
 		{
-			((System.IDisposable)enumerator).Dispose();
+			((System.IDisposable)buildingEnumerator).Dispose();
 		}
-		if (!(fixedPoint2 > 0))
+		if (!(fTotalImportance > 0))
 		{
 			return;
 		}
 		// Roulette pick: the scaled total lands inside one candidate's share, so heavier
 		// candidates are sold more often.
-		fixedPoint2 *= (FixedPoint)UnityEngine.Random.value;
-		System.Collections.Generic.List<BuildingForDemolition>.Enumerator enumerator2 = list.GetEnumerator();
+		fTotalImportance *= (FixedPoint)UnityEngine.Random.value;
+		System.Collections.Generic.List<BuildingForDemolition>.Enumerator demolitionEnumerator = buildingsForDemolition.GetEnumerator();
 		try
 		{
-			while (enumerator2.MoveNext())
+			while (demolitionEnumerator.MoveNext())
 			{
-				BuildingForDemolition current2 = enumerator2.Current;
-				fixedPoint2 -= current2.m_fImportance;
-				if (fixedPoint2 <= 0)
+				BuildingForDemolition buildingForDemolition = demolitionEnumerator.Current;
+				fTotalImportance -= buildingForDemolition.m_fImportance;
+				if (fTotalImportance <= 0)
 				{
-					m_battle.SellBuilding(current2.m_building);
+					m_battle.SellBuilding(buildingForDemolition.m_building);
 					break;
 				}
 			}
 		}
 		finally
 		{
-			((System.IDisposable)enumerator2).Dispose();
+			((System.IDisposable)demolitionEnumerator).Dispose();
 		}
 	}
 

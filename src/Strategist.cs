@@ -41,73 +41,73 @@ public abstract class Strategist
 
 	protected bool ApplyEnchantAroundBuilding(LevelObjModel building, EEnchantment eEnchant)
 	{
-		ESide enchantmentSide = ItemDataManager.GetEnchantmentSide(eEnchant);
-		FixedPoint enchantmentArea = m_battle.ItemManager.GetEnchantmentArea(eEnchant);
+		ESide eEnchantmentSide = ItemDataManager.GetEnchantmentSide(eEnchant);
+		FixedPoint fEnchantmentArea = m_battle.ItemManager.GetEnchantmentArea(eEnchant);
 		// Buildings up to twice the enchant radius from the target (squared: 4r²) can fall inside
 		// a circle centred within one radius of it.
-		FixedPoint fixedPoint = enchantmentArea * enchantmentArea;
-		FixedPoint fixedPoint2 = 4 * fixedPoint;
+		FixedPoint fEnchantRangeSqr = fEnchantmentArea * fEnchantmentArea;
+		FixedPoint fDoubleEnchantRangeSqr = 4 * fEnchantRangeSqr;
 		// Probe points sit on a ring slightly inside the radius so the target building itself
 		// stays covered.
-		FixedPoint fixedPoint3 = enchantmentArea - Global.Consts.Battle.AI.Improver.ReduceEnchantRange;
-		FixedVector3 position = building.Position;
+		FixedPoint fProbeRadius = fEnchantmentArea - Global.Consts.Battle.AI.Improver.ReduceEnchantRange;
+		FixedVector3 vBestPosition = building.Position;
 		// Starts at 1, so a probe point replaces the building's own position only if it covers at
 		// least two buildings.
-		int num = 1;
-		System.Collections.Generic.List<LevelObjModel> list = new System.Collections.Generic.List<LevelObjModel>();
-		System.Collections.Generic.LinkedList<LevelObjModel>.Enumerator enumerator = m_battle.Game.World.LevelObjs.List(enchantmentSide).GetEnumerator();
+		int nMostBuildingsGoodForEnchant = 1;
+		System.Collections.Generic.List<LevelObjModel> allPotentialBuildings = new System.Collections.Generic.List<LevelObjModel>();
+		System.Collections.Generic.LinkedList<LevelObjModel>.Enumerator levelObjEnumerator = m_battle.Game.World.LevelObjs.List(eEnchantmentSide).GetEnumerator();
 		try
 		{
-			while (enumerator.MoveNext())
+			while (levelObjEnumerator.MoveNext())
 			{
-				LevelObjModel current = enumerator.Current;
-				if (current.Soul.CanApplyEnchantment(eEnchant) && (building.Position - current.Position).SqrMagnitude() <= fixedPoint2)
+				LevelObjModel levelObjModel = levelObjEnumerator.Current;
+				if (levelObjModel.Soul.CanApplyEnchantment(eEnchant) && (building.Position - levelObjModel.Position).SqrMagnitude() <= fDoubleEnchantRangeSqr)
 				{
-					list.Add(current);
+					allPotentialBuildings.Add(levelObjModel);
 				}
 			}
 		}
 		finally
 		{
-			((System.IDisposable)enumerator).Dispose();
+			((System.IDisposable)levelObjEnumerator).Dispose();
 		}
 		// Random angle steps average half the configured step and vary each call, so probing
 		// differs between calls.
-		for (FixedPoint fixedPoint4 = (FixedPoint)UnityEngine.Random.value * Global.Consts.Battle.AI.Improver.EnchantProbingAngleStepDeg; fixedPoint4 < 360; fixedPoint4 += (FixedPoint)UnityEngine.Random.value * Global.Consts.Battle.AI.Improver.EnchantProbingAngleStepDeg)
+		for (FixedPoint fAngleDeg = (FixedPoint)UnityEngine.Random.value * Global.Consts.Battle.AI.Improver.EnchantProbingAngleStepDeg; fAngleDeg < 360; fAngleDeg += (FixedPoint)UnityEngine.Random.value * Global.Consts.Battle.AI.Improver.EnchantProbingAngleStepDeg)
 		{
-			FixedPoint a = fixedPoint4 * MathFixed.Deg2Rad;
-			FixedVector3 fixedVector = building.Position + new FixedVector3(MathFixed.Sin(a) * fixedPoint3, MathFixed.Cos(a) * fixedPoint3, 0);
-			int buildingsGoodForEnchant = GetBuildingsGoodForEnchant(list, fixedPoint, fixedVector, eEnchant);
-			if (buildingsGoodForEnchant > num)
+			FixedPoint fAngleRad = fAngleDeg * MathFixed.Deg2Rad;
+			FixedVector3 vTestPosition = building.Position + new FixedVector3(MathFixed.Sin(fAngleRad) * fProbeRadius, MathFixed.Cos(fAngleRad) * fProbeRadius, 0);
+			int nBuildingsGoodForEnchant = GetBuildingsGoodForEnchant(allPotentialBuildings, fEnchantRangeSqr, vTestPosition, eEnchant);
+			if (nBuildingsGoodForEnchant > nMostBuildingsGoodForEnchant)
 			{
-				num = buildingsGoodForEnchant;
-				position = fixedVector;
+				nMostBuildingsGoodForEnchant = nBuildingsGoodForEnchant;
+				vBestPosition = vTestPosition;
 			}
 		}
-		bool result = m_battle.ApplyEnchantAtPosition(position, eEnchant);
-		return result;
+		bool bApplied = m_battle.ApplyEnchantAtPosition(vBestPosition, eEnchant);
+		return bApplied;
 	}
 
 	protected int GetBuildingsGoodForEnchant(System.Collections.Generic.List<LevelObjModel> allPotentialBuildings, FixedPoint fEnchantRangeSqr, FixedVector3 vTestPosition, EEnchantment eEnchant)
 	{
-		int num = 0;
-		System.Collections.Generic.List<LevelObjModel>.Enumerator enumerator = allPotentialBuildings.GetEnumerator();
+		int nBuildingsGoodForEnchant = 0;
+		System.Collections.Generic.List<LevelObjModel>.Enumerator buildingEnumerator = allPotentialBuildings.GetEnumerator();
 		try
 		{
-			while (enumerator.MoveNext())
+			while (buildingEnumerator.MoveNext())
 			{
 				// Strict less-than: a building exactly on the edge of the radius is not counted.
-				if ((enumerator.Current.Position - vTestPosition).SqrMagnitude() < fEnchantRangeSqr)
+				if ((buildingEnumerator.Current.Position - vTestPosition).SqrMagnitude() < fEnchantRangeSqr)
 				{
-					num++;
+					nBuildingsGoodForEnchant++;
 				}
 			}
 		}
 		finally
 		{
-			((System.IDisposable)enumerator).Dispose();
+			((System.IDisposable)buildingEnumerator).Dispose();
 		}
-		return num;
+		return nBuildingsGoodForEnchant;
 	}
 
 	protected void TryToBuyNextItem()
@@ -120,35 +120,35 @@ public abstract class Strategist
 		}
 		if (m_keyLevelObj != null)
 		{
-			bool flag = false;
+			bool bPurchased = false;
 			switch (Marketplace.GetMarketplaceItemType(m_eNextItemToBuy))
 			{
 			case EMarketplaceItemType.Building:
 			{
-				ELevelObj levelObjType = Marketplace.GetLevelObjType(m_eNextItemToBuy);
-				flag = m_battle.TryBuild(m_battle.GetLevelObjPrefab(levelObjType), m_keyLevelObj);
+				ELevelObj eLevelObjType = Marketplace.GetLevelObjType(m_eNextItemToBuy);
+				bPurchased = m_battle.TryBuild(m_battle.GetLevelObjPrefab(eLevelObjType), m_keyLevelObj);
 				break;
 			}
 			case EMarketplaceItemType.Warrior:
 				switch (m_eNextItemToBuy)
 				{
 				case EMarketplaceItem.Warrior_Mercenary:
-					flag = m_battle.TryPurchaseWarriorInBuilding(m_keyLevelObj, EWarrior.Mercenary);
+					bPurchased = m_battle.TryPurchaseWarriorInBuilding(m_keyLevelObj, EWarrior.Mercenary);
 					break;
 				case EMarketplaceItem.Warrior_Knight:
-					flag = m_battle.TryPurchaseWarriorInBuilding(m_keyLevelObj, EWarrior.Knight);
+					bPurchased = m_battle.TryPurchaseWarriorInBuilding(m_keyLevelObj, EWarrior.Knight);
 					break;
 				case EMarketplaceItem.Warrior_Paladin:
-					flag = m_battle.TryPurchaseWarriorInBuilding(m_keyLevelObj, EWarrior.Paladin);
+					bPurchased = m_battle.TryPurchaseWarriorInBuilding(m_keyLevelObj, EWarrior.Paladin);
 					break;
 				case EMarketplaceItem.Warrior_Goblin:
-					flag = m_battle.TryPurchaseWarriorInBuilding(m_keyLevelObj, EWarrior.Goblin);
+					bPurchased = m_battle.TryPurchaseWarriorInBuilding(m_keyLevelObj, EWarrior.Goblin);
 					break;
 				case EMarketplaceItem.Warrior_Orc:
-					flag = m_battle.TryPurchaseWarriorInBuilding(m_keyLevelObj, EWarrior.Orc);
+					bPurchased = m_battle.TryPurchaseWarriorInBuilding(m_keyLevelObj, EWarrior.Orc);
 					break;
 				case EMarketplaceItem.Warrior_Mutant:
-					flag = m_battle.TryPurchaseWarriorInBuilding(m_keyLevelObj, EWarrior.Mutant);
+					bPurchased = m_battle.TryPurchaseWarriorInBuilding(m_keyLevelObj, EWarrior.Mutant);
 					break;
 				}
 				break;
@@ -158,34 +158,34 @@ public abstract class Strategist
 					switch (m_eNextItemToBuy)
 					{
 					case EMarketplaceItem.Enchantment_Armour:
-						flag = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.Armour);
+						bPurchased = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.Armour);
 						break;
 					case EMarketplaceItem.Enchantment_Repair:
-						flag = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.Repair);
+						bPurchased = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.Repair);
 						break;
 					case EMarketplaceItem.Enchantment_Explosives:
-						flag = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.Explosives);
+						bPurchased = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.Explosives);
 						break;
 					case EMarketplaceItem.Enchantment_DoubleEffort:
-						flag = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.DoubleEffort);
+						bPurchased = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.DoubleEffort);
 						break;
 					case EMarketplaceItem.Enchantment_Fear:
-						flag = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.Fear);
+						bPurchased = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.Fear);
 						break;
 					case EMarketplaceItem.Enchantment_Overwork:
-						flag = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.Overwork);
+						bPurchased = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.Overwork);
 						break;
 					case EMarketplaceItem.Enchantment_PatchUp:
-						flag = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.PatchUp);
+						bPurchased = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.PatchUp);
 						break;
 					case EMarketplaceItem.Enchantment_Spikes:
-						flag = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.Spikes);
+						bPurchased = ApplyEnchantAroundBuilding(m_keyLevelObj, EEnchantment.Spikes);
 						break;
 					}
 				}
 				break;
 			}
-			if (flag)
+			if (bPurchased)
 			{
 				// Resources are spent only after a purchase succeeds; a failed attempt costs
 				// nothing.

@@ -28,49 +28,49 @@ public class SubStrategy
 		/// </summary>
 		public bool IsMoreThanValue(Battle match, ESide eSide)
 		{
-			int num = 0;
+			int nValue = 0;
 			switch (m_eMeasurementType)
 			{
 			case EMeasurementType.TowerDefenseValue:
 				if (eSide == ESide.Order)
 				{
-					num += match.Game.World.LevelObjs.List(ELevelObj.GuardTower).Count;
-					num += match.Game.World.LevelObjs.List(ELevelObj.CannonTower).Count * 2;
+					nValue += match.Game.World.LevelObjs.List(ELevelObj.GuardTower).Count;
+					nValue += match.Game.World.LevelObjs.List(ELevelObj.CannonTower).Count * 2;
 				}
 				else
 				{
-					num += match.Game.World.LevelObjs.List(ELevelObj.ScoutTower).Count;
-					num += match.Game.World.LevelObjs.List(ELevelObj.PoisonTower).Count * 2;
+					nValue += match.Game.World.LevelObjs.List(ELevelObj.ScoutTower).Count;
+					nValue += match.Game.World.LevelObjs.List(ELevelObj.PoisonTower).Count * 2;
 				}
 				break;
 			case EMeasurementType.ProductionBuildingsValue:
 				if (eSide == ESide.Order)
 				{
-					num += match.Game.World.LevelObjs.List(ELevelObj.Cottage).Count;
+					nValue += match.Game.World.LevelObjs.List(ELevelObj.Cottage).Count;
 				}
 				else
 				{
-					num += match.Game.World.LevelObjs.List(ELevelObj.Slaughterhouse).Count;
+					nValue += match.Game.World.LevelObjs.List(ELevelObj.Slaughterhouse).Count;
 				}
 				break;
 			case EMeasurementType.WarriorsCombatValue:
 				if (eSide == ESide.Order)
 				{
-					num += match.God.GetWarriorsTotalCount(EWarrior.Mercenary);
-					num += match.God.GetWarriorsTotalCount(EWarrior.Knight) * 2;
-					num += match.God.GetWarriorsTotalCount(EWarrior.Paladin) * 4;
+					nValue += match.God.GetWarriorsTotalCount(EWarrior.Mercenary);
+					nValue += match.God.GetWarriorsTotalCount(EWarrior.Knight) * 2;
+					nValue += match.God.GetWarriorsTotalCount(EWarrior.Paladin) * 4;
 				}
 				else
 				{
-					num += match.God.GetWarriorsTotalCount(EWarrior.Goblin);
-					num += match.God.GetWarriorsTotalCount(EWarrior.Orc) * 2;
-					num += match.God.GetWarriorsTotalCount(EWarrior.Mutant) * 4;
+					nValue += match.God.GetWarriorsTotalCount(EWarrior.Goblin);
+					nValue += match.God.GetWarriorsTotalCount(EWarrior.Orc) * 2;
+					nValue += match.God.GetWarriorsTotalCount(EWarrior.Mutant) * 4;
 				}
-				num += match.Game.World.DeadWarriorSoulsManager.GetSoulStrength(eSide);
+				nValue += match.Game.World.DeadWarriorSoulsManager.GetSoulStrength(eSide);
 				break;
 			}
 			// Strictly greater: a value equal to the minimum still keeps the strategy valid.
-			return num > m_nMinValue;
+			return nValue > m_nMinValue;
 		}
 	}
 
@@ -143,13 +143,13 @@ public class SubStrategy
 
 	public bool IsValid()
 	{
-		System.Collections.Generic.List<Measurement>.Enumerator enumerator = m_allMeasurementsList.GetEnumerator();
+		System.Collections.Generic.List<Measurement>.Enumerator measurementEnumerator = m_allMeasurementsList.GetEnumerator();
 		try
 		{
-			while (enumerator.MoveNext())
+			while (measurementEnumerator.MoveNext())
 			{
-				Measurement current = enumerator.Current;
-				if (current.IsMoreThanValue(m_battle, m_eSide))
+				Measurement measurement = measurementEnumerator.Current;
+				if (measurement.IsMoreThanValue(m_battle, m_eSide))
 				{
 					return false;
 				}
@@ -157,7 +157,7 @@ public class SubStrategy
 		}
 		finally
 		{
-			((System.IDisposable)enumerator).Dispose();
+			((System.IDisposable)measurementEnumerator).Dispose();
 		}
 		// A strategy with no options is invalid, since choosing from it would have nothing to
 		// return.
@@ -170,53 +170,53 @@ public class SubStrategy
 
 	protected FixedPoint UpdateImportancesAndGetTotal()
 	{
-		FixedPoint fixedPoint = 0;
-		System.Collections.Generic.List<Option>.Enumerator enumerator = m_allOptionsList.GetEnumerator();
+		FixedPoint fTotalImportance = 0;
+		System.Collections.Generic.List<Option>.Enumerator optionEnumerator = m_allOptionsList.GetEnumerator();
 		try
 		{
-			while (enumerator.MoveNext())
+			while (optionEnumerator.MoveNext())
 			{
-				Option current = enumerator.Current;
-				EMarketplaceItem marketplaceItem = current.m_eMarketplaceItem;
-				current.m_fLastImportance = (FixedPoint)0f;
-				int num = 0;
-				switch (current.m_eStrategicOption)
+				Option option = optionEnumerator.Current;
+				EMarketplaceItem marketplaceItem = option.m_eMarketplaceItem;
+				option.m_fLastImportance = (FixedPoint)0f;
+				int nCount = 0;
+				switch (option.m_eStrategicOption)
 				{
 				case EStrategicOption.ConstructBuilding:
 				{
 					ELevelObj levelObjType = Marketplace.GetLevelObjType(marketplaceItem);
-					FixedPoint count = 0;
-					num = m_battle.GetLevelObjTotalCount(levelObjType, m_eSide, ref count);
-					// A building is only weighted while fewer than one of it exists; importance is
-					// then indexed by the count the call returns.
-					if (count < (FixedPoint)1f)
+					FixedPoint fUsedBuildingSlots = 0;
+					nCount = m_battle.GetLevelObjTotalCount(levelObjType, m_eSide, ref fUsedBuildingSlots);
+					// A building is only weighted while the side has a free building place;
+					// importance is then indexed by the count the call returns.
+					if (fUsedBuildingSlots < (FixedPoint)1f)
 					{
-						if (num < current.m_importanceList.Count)
+						if (nCount < option.m_importanceList.Count)
 						{
-							current.m_fLastImportance = current.m_importanceList[num];
+							option.m_fLastImportance = option.m_importanceList[nCount];
 						}
-						else if (current.m_importanceList.Count > 0)
+						else if (option.m_importanceList.Count > 0)
 						{
-							current.m_fLastImportance = current.m_importanceList[current.m_importanceList.Count - 1];
+							option.m_fLastImportance = option.m_importanceList[option.m_importanceList.Count - 1];
 						}
 					}
 					break;
 				}
 				case EStrategicOption.UpgradeBuilding:
 				{
-					ELevelObj levelObjType2 = Marketplace.GetLevelObjType(marketplaceItem);
-					num = m_battle.GetUpgradableLevelObjTotalCount(levelObjType2, m_eSide);
-					if (num > 0)
+					ELevelObj levelObjType = Marketplace.GetLevelObjType(marketplaceItem);
+					nCount = m_battle.GetUpgradableLevelObjTotalCount(levelObjType, m_eSide);
+					if (nCount > 0)
 					{
-						if (num <= current.m_importanceList.Count)
+						if (nCount <= option.m_importanceList.Count)
 						{
 							// Indexed by count-1 because there must be at least one upgradable
 							// building; with 2 upgradable, entry 1 is used.
-							current.m_fLastImportance = current.m_importanceList[num - 1];
+							option.m_fLastImportance = option.m_importanceList[nCount - 1];
 						}
-						else if (current.m_importanceList.Count > 0)
+						else if (option.m_importanceList.Count > 0)
 						{
-							current.m_fLastImportance = current.m_importanceList[current.m_importanceList.Count - 1];
+							option.m_fLastImportance = option.m_importanceList[option.m_importanceList.Count - 1];
 						}
 					}
 					break;
@@ -226,26 +226,26 @@ public class SubStrategy
 					EWarrior warriorType = Marketplace.GetWarriorType(marketplaceItem);
 					// Dead warriors awaiting revival count too, so recruits don't pile up after
 					// losses.
-					num = m_battle.God.GetWarriorsTotalCount(warriorType) + m_battle.Game.World.DeadWarriorSoulsManager.GetSoulsCount(warriorType);
-					if (num < current.m_importanceList.Count)
+					nCount = m_battle.God.GetWarriorsTotalCount(warriorType) + m_battle.Game.World.DeadWarriorSoulsManager.GetSoulsCount(warriorType);
+					if (nCount < option.m_importanceList.Count)
 					{
-						current.m_fLastImportance = current.m_importanceList[num];
+						option.m_fLastImportance = option.m_importanceList[nCount];
 					}
-					else if (current.m_importanceList.Count > 0)
+					else if (option.m_importanceList.Count > 0)
 					{
-						current.m_fLastImportance = current.m_importanceList[current.m_importanceList.Count - 1];
+						option.m_fLastImportance = option.m_importanceList[option.m_importanceList.Count - 1];
 					}
 					break;
 				}
 				}
-				fixedPoint += current.m_fLastImportance;
+				fTotalImportance += option.m_fLastImportance;
 			}
 		}
 		finally
 		{
-			((System.IDisposable)enumerator).Dispose();
+			((System.IDisposable)optionEnumerator).Dispose();
 		}
-		return fixedPoint;
+		return fTotalImportance;
 	}
 
 	public void ChooseRandomOption(ref EMarketplaceItem reMarketplaceItem, ref LevelObjModel rLevelObj)
@@ -257,21 +257,21 @@ public class SubStrategy
 		}
 		reMarketplaceItem = EMarketplaceItem.Unknown;
 		rLevelObj = null;
-		FixedPoint b = UpdateImportancesAndGetTotal();
+		FixedPoint fTotalImportance = UpdateImportancesAndGetTotal();
 		Option option = null;
 		// When every importance is 0 the draw is 0, so the first option is taken; options with
 		// zero weight can still be chosen.
-		FixedPoint a = (FixedPoint)UnityEngine.Random.Range(0f, b.ToFloat());
-		System.Collections.Generic.List<Option>.Enumerator enumerator = m_allOptionsList.GetEnumerator();
+		FixedPoint fRemainingImportance = (FixedPoint)UnityEngine.Random.Range(0f, fTotalImportance.ToFloat());
+		System.Collections.Generic.List<Option>.Enumerator optionEnumerator = m_allOptionsList.GetEnumerator();
 		try
 		{
-			while (enumerator.MoveNext())
+			while (optionEnumerator.MoveNext())
 			{
-				Option current = enumerator.Current;
-				option = current;
-				reMarketplaceItem = current.m_eMarketplaceItem;
-				a -= current.m_fLastImportance;
-				if (a <= (FixedPoint)0f)
+				Option candidateOption = optionEnumerator.Current;
+				option = candidateOption;
+				reMarketplaceItem = candidateOption.m_eMarketplaceItem;
+				fRemainingImportance -= candidateOption.m_fLastImportance;
+				if (fRemainingImportance <= (FixedPoint)0f)
 				{
 					break;
 				}
@@ -279,7 +279,7 @@ public class SubStrategy
 		}
 		finally
 		{
-			((System.IDisposable)enumerator).Dispose();
+			((System.IDisposable)optionEnumerator).Dispose();
 		}
 		// Assumes at least one option; an empty list leaves option null here. IsValid rejects
 		// empty strategies.
@@ -287,8 +287,8 @@ public class SubStrategy
 		{
 		case EStrategicOption.ConstructBuilding:
 		{
-			ELevelObj levelObjType2 = Marketplace.GetLevelObjType(reMarketplaceItem);
-			rLevelObj = m_battle.Game.World.LevelObjs.FindNiceBuildingPlaceFor(levelObjType2, m_eSide);
+			ELevelObj levelObjType = Marketplace.GetLevelObjType(reMarketplaceItem);
+			rLevelObj = m_battle.Game.World.LevelObjs.FindNiceBuildingPlaceFor(levelObjType, m_eSide);
 			break;
 		}
 		case EStrategicOption.UpgradeBuilding:

@@ -104,12 +104,12 @@ public class UpgradableItemData : ItemData
 
 	public int GetTotalUpgradesCount()
 	{
-		int num = 0;
+		int nTotalUpgrades = 0;
 		foreach (Stat stat in m_stats)
 		{
-			num += stat.Level;
+			nTotalUpgrades += stat.Level;
 		}
-		return num;
+		return nTotalUpgrades;
 	}
 
 	/// <summary>
@@ -118,13 +118,13 @@ public class UpgradableItemData : ItemData
 	/// </summary>
 	public override string GetDataString()
 	{
-		string text = string.Empty;
+		string strData = string.Empty;
 		foreach (Stat stat in m_stats)
 		{
-			text = text + ":" + stat.Type;
-			text = text + "," + stat.Level;
+			strData = strData + ":" + stat.Type;
+			strData = strData + "," + stat.Level;
 		}
-		return text;
+		return strData;
 	}
 
 	public override void SetItemData(string strData)
@@ -133,15 +133,15 @@ public class UpgradableItemData : ItemData
 		// before the first colon.
 		for (int i = 0; i < 4; i++)
 		{
-			string[] array = strData.Split(':');
-			string text = array[i + 1];
+			string[] aStatStrings = strData.Split(':');
+			string strStat = aStatStrings[i + 1];
 			// Only the single character after the last comma is read, so a level of 10 or more
 			// cannot be restored from the string.
-			int num = text.LastIndexOf(',') + 1;
-			string value = text.Substring(0, num - 1);
+			int nSeparator = strStat.LastIndexOf(',') + 1;
+			string strStatType = strStat.Substring(0, nSeparator - 1);
 			// The stored type overwrites the one set by the constructor, so the saved order wins.
-			m_stats[i].Type = (EStatType)Enum.Parse(typeof(EStatType), value);
-			m_stats[i].Level = int.Parse(string.Empty + text[num]);
+			m_stats[i].Type = (EStatType)Enum.Parse(typeof(EStatType), strStatType);
+			m_stats[i].Level = int.Parse(string.Empty + strStat[nSeparator]);
 		}
 	}
 }
