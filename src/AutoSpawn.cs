@@ -83,7 +83,7 @@ public class AutoSpawn
 				newSpawnData.m_vSpawnTo.y = 0; // Project the "to" point onto the ground.
 				// Level is clamped to 1..4 before rounding, so an editor value of 0 or 7 still
 				// yields a valid level.
-				newSpawnData.m_nLevel = Mathf.RoundToInt(Mathf.Clamp(autoSpawnWarriorsScript.m_Level, 1, 4));
+				newSpawnData.m_nLevel = Mathf.RoundToInt(Mathf.Clamp(autoSpawnWarriorsScript.m_Level, 1, Global.Consts.Battle.Warriors.LevelCap));
 				newSpawnData.m_fScaleMult = autoSpawnWarriorsScript.m_ScaleMult;
 				newSpawnData.m_fHealthMult = autoSpawnWarriorsScript.m_HealthMult;
 				newSpawnData.m_fDamageMult = autoSpawnWarriorsScript.m_DamageMult;

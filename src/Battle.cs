@@ -768,7 +768,7 @@ public class Battle : Stage
     SetupFastTextures();
     SharedState.BattleFramesRendered  = 0;
     // One counter per marketplace item, indexed by its int value in TryBuild.
-    SharedState.LastBattleMarketItemUses = new int[34];
+    SharedState.LastBattleMarketItemUses = new int[(int)EMarketplaceItem.MAX];
 
     // The sound manager volume is only on or off: any master volume above zero becomes 1.
     FrequentSoundsManager.MasterVolume = (FixedPoint)(SharedState.MasterSoundVolume > 0 ? 1.0f : 0.0f);
@@ -1029,12 +1029,12 @@ public class Battle : Stage
       warriorModel.Soul.Update(0);
     }
 
-    // At tier 3 the main building cannot be upgraded further, so it is taken off the marketplace.
-    if ((GetTier(ESide.Order) == 3) && SharedState.Side == ESide.Order)
+    // At the top tier the main building cannot be upgraded further, so it is taken off the marketplace.
+    if ((GetTier(ESide.Order) == Global.Consts.Battle.LevelObjs.LevelUp.LevelCap) && SharedState.Side == ESide.Order)
     {
       GUI.Marketplace.Remove(EMarketplaceItem.Building_Castle);
     }
-    if ((GetTier(ESide.Chaos) == 3) && SharedState.Side == ESide.Chaos)
+    if ((GetTier(ESide.Chaos) == Global.Consts.Battle.LevelObjs.LevelUp.LevelCap) && SharedState.Side == ESide.Chaos)
     {
       GUI.Marketplace.Remove(EMarketplaceItem.Building_MainCamp);
     }
@@ -1779,7 +1779,7 @@ public class Battle : Stage
         // Upgrading the castle or main camp raises that side's tier, which unlocks higher levels
         // for its other buildings.
         IncTier(eSide);
-        if ((GetTier(eSide) == 3) && SharedState.Side == eSide)
+        if ((GetTier(eSide) == Global.Consts.Battle.LevelObjs.LevelUp.LevelCap) && SharedState.Side == eSide)
         {
 #pragma warning disable 168
           var eBuildingItemToRemove = Marketplace.GetMarketplaceItem(eNewLevelObjType); 

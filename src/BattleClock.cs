@@ -73,7 +73,7 @@ public class BattleClock {
 
 		// Phase 0 to 1 becomes a full turn in radians plus a 0.125-turn offset; for example, phase
 		// 0 gives π/4.
-		FixedPoint fRotation = (m_battle.BattleTime.GetDayPhase().Value + 0.125f) * 3.1415927f * 2;
+		FixedPoint fRotation = (m_battle.BattleTime.GetDayPhase().Value + 0.125f) * MathFixed.PI * 2;
 		m_spriteCurrentIndicator.Rotation = fRotation;
 		m_spriteNextIndicator.Rotation = fRotation;
 	}

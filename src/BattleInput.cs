@@ -327,7 +327,7 @@ public class BattleInput
         {
           FixedVector3 v = mbGroundPos1.Value - mbGroundPos2.Value;
           metrics.Distance = v.Magnitude();
-          metrics.Angle = -Global.Math.CalcHeading( ( FixedVector2 )v ) * 57.29578f;
+          metrics.Angle = -Global.Math.CalcHeading( ( FixedVector2 )v ) * MathFixed.Rad2Deg;
           metrics.TouchesDistance = ( m_currentFrameTouchesList[ 0 ] - m_currentFrameTouchesList[ 1 ] ).Magnitude();
         }
       }

@@ -122,9 +122,7 @@ public class BattleIntro
 	}
 
 	/// <summary>
-	/// Step order of the temple unlock mission (map 2). ClickUnlock jumps back to WaitForPanel by
-	/// its literal value 8, so members before WaitForPanel must not be added or removed without
-	/// updating that jump.
+	/// Step order of the temple unlock mission (map 2); ClickUnlock jumps back to WaitForPanel.
 	/// </summary>
 	protected enum ETempleUnlockPart
 	{
@@ -686,7 +684,7 @@ public class BattleIntro
 							// back to WaitForPanel, so the player cannot leave this step without
 							// unlocking.
 							m_battle.GUI.InGamePurchasePanel.Visible	=	true;
-							m_nIntroPart	=	8;
+							m_nIntroPart	=	(int)ETempleUnlockPart.WaitForPanel;
 						}
 					}
 					break;

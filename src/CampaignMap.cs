@@ -751,7 +751,7 @@ public partial class CampaignMap : Stage
 			return true;
 		}
 
-		if (nDaysCompleted > 5)
+		if (nDaysCompleted > Global.Consts.DailyRewards.DayCount)
 		{
 			return true;
 		}
@@ -1183,7 +1183,7 @@ public partial class CampaignMap : Stage
 		Game.SharedState.ShowSelectDifficulty = false;
 
 		// Cycles through difficulty values 0 to 3 and wraps from 3 back to 0.
-		gameSharedState.LastDifficulty = (EDifficulty)(((int)gameSharedState.LastDifficulty + 1) >= 4 ? 0 : (int)gameSharedState.LastDifficulty + 1);
+		gameSharedState.LastDifficulty = (EDifficulty)(((int)gameSharedState.LastDifficulty + 1) >= (int)EDifficulty.MAX ? 0 : (int)gameSharedState.LastDifficulty + 1);
 
 		UpdateDifficultyLevel();
 	}

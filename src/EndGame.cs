@@ -433,7 +433,7 @@ public class EndGame : Stage
         // Walks the first 34 marketplace item ids, adding this battle's uses to the lifetime
         // totals. The totals are updated only when Facebook publishing is possible, because of the
         // early return above.
-        for (int i = 0; i < 34; ++i)
+        for (int i = 0; i < (int)EMarketplaceItem.MAX; ++i)
         {
             if (SharedState.LastBattleMarketItemUses[i] != 0)
             {

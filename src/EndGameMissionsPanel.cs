@@ -15,9 +15,8 @@ public abstract class EndGameMissionsPanel : MissionsPanel
 
 		//Training reward text
 		m_spriteRewardBar = World.Sprites.Create();
-		// Index 11 of the missions panel pictures is the reward bar background; the lobby panel
-		// reads the same index.
-		m_spriteRewardBar.Texture = missionPanelElements.m_texMissionsPanelPics[11];
+		// The reward bar background; the lobby panel uses the same picture.
+		m_spriteRewardBar.Texture = missionPanelElements.m_texMissionsPanelPics[(int)EMissionsPanelPic.RewardBar];
 		m_spriteRewardBar.ResizeToTextureFixNoStretch();
 		m_spriteRewardBar.Width = SpritePanelBackground.Width * (FixedPoint)0.9f;
 		m_spriteRewardBar.Depth = nDepth + 4 /* depth */;

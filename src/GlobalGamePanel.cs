@@ -85,7 +85,7 @@ public class GlobalGamePanel : Panel
 
 		// Reward bar
 		m_spriteRewardsBar = World.Sprites.Create();
-		m_spriteRewardsBar.Texture = missionsPanelElements.m_texMissionsPanelPics[11];
+		m_spriteRewardsBar.Texture = missionsPanelElements.m_texMissionsPanelPics[(int)EMissionsPanelPic.RewardBar];
 		m_spriteRewardsBar.ResizeToTextureFixNoStretch();
 		m_spriteRewardsBar.Width *= (FixedPoint)1.3f;
 		m_spriteRewardsBar.Depth = nDepth + 2;

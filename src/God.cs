@@ -25,7 +25,7 @@ public class God {
 
         // Both counters are preset for the eight warrior types so lookups and increments never
         // miss a key.
-        for (int i = 0; i < 8; i++) {
+        for (int i = 0; i < (int)EWarrior.MAX; i++) {
             m_warriorsInBuildingsCount[(EWarrior)i] = 0;
             m_warriorsTotalCount[(EWarrior)i] = 0;
         }

@@ -34,9 +34,8 @@ public class ItemDataManager
         ItemsData = new List<ItemData>();
 
         // Enum values 0 to 33 are walked in order, so the position of each entry in ItemsData
-        // follows enum order. SetItemsData depends on that order, and adding a market item means
-        // raising this count.
-        int nTotalItems = 34;
+        // follows enum order. SetItemsData depends on that order.
+        int nTotalItems = (int)EMarketplaceItem.MAX;
         
         for (int i = 0; i < nTotalItems; i++)
         {
@@ -1524,8 +1523,8 @@ public class ItemDataManager
 
         FixedPoint fMaxRadius = 0;
 
-        // The loop assumes the first 8 EWarrior values are the eight warrior types.
-        for (int i = 0; i < 8; i++)
+        // The loop assumes the first EWarrior values up to MAX are the eight warrior types.
+        for (int i = 0; i < (int)EWarrior.MAX; i++)
         {
             if (fMaxRadius <= ItemDataManager.GetWarriorDefaultRadius((EWarrior)i))
             {

@@ -208,7 +208,7 @@ public class Lights
             // At night the yaw swings back from -60 to 40 degrees, eased by a cosine, so it meets
             // the daytime start at 0.95.
             FixedPoint elpasedTimeRatio = (fDayPhase - fSunsetMidHour) / (fMorningMinHour - fSunsetMidHour);
-            FixedPoint evnTimeProgressRatio = ((FixedPoint)1 - MathFixed.Cos(elpasedTimeRatio * (FixedPoint)3.1415927f)) * (FixedPoint)0.5f;
+            FixedPoint evnTimeProgressRatio = ((FixedPoint)1 - MathFixed.Cos(elpasedTimeRatio * MathFixed.PI)) * (FixedPoint)0.5f;
 
             fTheta1 = fTheta1NightMin;
             fTheta2 = MathFixed.Lerp(fTheta2DayMin, fTheta2NightMax, evnTimeProgressRatio);

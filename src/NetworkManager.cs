@@ -115,7 +115,7 @@ public class NetworkManager
             FixedVector3 vPosition = new FixedVector3(vPos.x, vPos.y, 0);
 
             // Find what warrior to spawn
-            for (Int32 i = 0; i < 8; i++)
+            for (Int32 i = 0; i < (int)EWarrior.MAX; i++)
             {
                 EWarrior eWarrior = (EWarrior)i;
                 if (strWarriorType.Equals(eWarrior.ToString()))
@@ -141,7 +141,7 @@ public class NetworkManager
             String strPosition = strCommand.Substring(nSepPos + 1);
 
             // Find what building to spawn
-            for (Int32 i = 0; i < 12; i++)
+            for (Int32 i = 0; i < (int)ELevelObj.MAX; i++)
             {
                 ELevelObj eBuildingType = (ELevelObj)i;
                 if (strBuildingType.Equals(eBuildingType.ToString()))
@@ -194,7 +194,7 @@ public class NetworkManager
             String strEnchantType = strCommand.Substring(7, nSepPos - 7);
             String strPosition = strCommand.Substring(nSepPos + 1);
 
-            for (Int32 i = 0; i < 8; i++)
+            for (Int32 i = 0; i < (int)EEnchantment.MAX; i++)
             {
                 EEnchantment eEnchantType = (EEnchantment)i;
                 if (strEnchantType.Equals(eEnchantType.ToString()))
@@ -214,7 +214,7 @@ public class NetworkManager
             String strSpellType = strCommand.Substring(5, nSepPos - 5);
             String strPosition = strCommand.Substring(nSepPos + 1);
 
-            for (Int32 i = 0; i < 9; i++)
+            for (Int32 i = 0; i < (int)ESpell.MAX; i++)
             {
                 ESpell eSpellType = (ESpell)i;
                 if (strSpellType.Equals(eSpellType.ToString()))

@@ -21,7 +21,7 @@ public class Overlay
 
 	protected Lights m_lights;
 
-	protected FastTexture[] m_texTutorialOverlays = new FastTexture[10];
+	protected FastTexture[] m_texTutorialOverlays = new FastTexture[(int)EType.MAX];
 
 	protected bool m_bVisible;
 
@@ -243,7 +243,7 @@ public class Overlay
 
 		// Index i is cast to EType, so textures are stored in enum order from OrderCombat (0) to
 		// Repair (9), and Show indexes this array by the same value.
-		for (int i = 0; i < 10; ++i)
+		for (int i = 0; i < (int)EType.MAX; ++i)
 		{
 			switch ((Overlay.EType) i)
 			{

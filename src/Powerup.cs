@@ -337,7 +337,7 @@ public class Powerup
         // angle is driven by the drop phase.
         FixedPoint fCurrScale = m_spritePowerup.Scale * 1.1f;
 
-        FixedPoint fCurrAngle = m_priceDropPhase.Value * 3.1415927f * 2;
+        FixedPoint fCurrAngle = m_priceDropPhase.Value * MathFixed.PI * 2;
 
         // Setup the glowy outline
         m_spriteSelectionGlowyOutline.CenterPos = m_spritePowerup.CenterPos + new FixedVector2(0 * Stage.FixNoStretch,  0 * Stage.FixNoStretch);
@@ -355,11 +355,11 @@ public class Powerup
 
         // Setup the glowy particles
         m_spriteSelectionParticle1.CenterPos = vParticlePos;
-        m_spriteSelectionParticle1.Rotation = m_priceDropPhase.Value * 3.1415927f * 10;
+        m_spriteSelectionParticle1.Rotation = m_priceDropPhase.Value * MathFixed.PI * 10;
         m_spriteSelectionParticle1.Scale = fCurrScale;
 
         m_spriteSelectionParticle2.CenterPos = vParticlePos;
-        m_spriteSelectionParticle2.Rotation = -m_priceDropPhase.Value * 3.1415927f * 8;
+        m_spriteSelectionParticle2.Rotation = -m_priceDropPhase.Value * MathFixed.PI * 8;
         m_spriteSelectionParticle2.Scale = fCurrScale;
     }
 

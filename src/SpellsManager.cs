@@ -16,7 +16,7 @@ public class SpellsManager
 
     protected void InitSpellEffects()
     {
-        for (int i = 1; i < 9; ++i)
+        for (int i = 1; i < (int)ESpell.MAX; ++i)
             m_spellsCount.Add((ESpell)i, 0);
     }
 

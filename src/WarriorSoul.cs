@@ -617,7 +617,7 @@ public class WarriorSoul : ModelSoul
         // A zero direction has no heading, so the rotation is left as it is.
         if (vDirection.x != 0.0f || vDirection.y != 0.0f)
         {
-            FixedPoint fLookAtDirection = (Global.Math.CalcHeading(vDirection) + 1.5707964f /* +pi/2 = 90 degrees offset */ ) * 57.29578f/* * 57.29578f = Mathf.Rad2Deg */;
+            FixedPoint fLookAtDirection = (Global.Math.CalcHeading(vDirection) + 1.5707964f /* +pi/2 = 90 degrees offset */ ) * MathFixed.Rad2Deg;
             FixedPoint fDeltaLook = fLookAtDirection - this.Model.Rotation;
             // Wraps the difference into the range -180 to 180 so the turn takes the short way. For
             // example, from 350 to 10 it turns +20, not -340.
