@@ -70,8 +70,7 @@ public abstract class AutoScroller
 
 	public FixedVector2 GetScrollPosFix()
 	{
-		FixedVector2 vPos = ScrollPos;
-		return new FixedVector2(vPos.x * Stage.FixX, ScrollPos.y * Stage.FixY);
+		return new FixedVector2(ScrollPos.x * Stage.FixX, ScrollPos.y * Stage.FixY);
 	}
 
 	public void Reset()

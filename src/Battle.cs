@@ -3538,9 +3538,9 @@ public class Battle : Stage
   {
     ESide eSide = SharedState.Side;
     ESide eEnemySide = ItemDataManager.GetEnemySide(eSide);
-    LevelObjModel enemyMainBuilding = World.LevelObjs.FindFirstLevelObj((ELevelObj)(eEnemySide == ESide.Order ? ELevelObj.Castle : ELevelObj.MainCamp));
+    LevelObjModel enemyMainBuilding = World.LevelObjs.FindFirstLevelObj(eEnemySide == ESide.Order ? ELevelObj.Castle : ELevelObj.MainCamp);
     bool bEnemySlain = enemyMainBuilding == null || !enemyMainBuilding.IsAlive;
-    LevelObjModel mainBuilding = World.LevelObjs.FindFirstLevelObj((ELevelObj)(eSide == ESide.Order ? ELevelObj.Castle : ELevelObj.MainCamp));
+    LevelObjModel mainBuilding = World.LevelObjs.FindFirstLevelObj(eSide == ESide.Order ? ELevelObj.Castle : ELevelObj.MainCamp);
     // True when the player's main building is missing or not alive.
     bool bMainBuildingLost = mainBuilding == null || !mainBuilding.IsAlive;
     bool bNoEnemyBuildings = !World.LevelObjs.AnyBuildingsStanding(eEnemySide);

@@ -469,7 +469,7 @@ public class BattleGUI
         }
 
         m_spriteObjectivePanel.CenterPos = GetObjectivePanelPos();
-        m_textObjective.CenterPos = GetObjectivePanelPos() + new FixedVector2(FixedPoint.Zero, (FixedPoint)m_spriteObjectivePanel.Height * (FixedPoint)3 / (FixedPoint)20);
+        m_textObjective.CenterPos = GetObjectivePanelPos() + new FixedVector2(FixedPoint.Zero, m_spriteObjectivePanel.Height * (FixedPoint)3 / (FixedPoint)20);
     }
 
     protected FixedVector2 GetObjectivePanelPos()
@@ -499,7 +499,7 @@ public class BattleGUI
             {
                 fQuadraticVaue = fNormalValue / Consts.UI.ObjectivePanel.ExtractPhase;
 
-                return Consts.UI.ObjectivePanel.MaxOffset * (FixedPoint)fQuadraticVaue * (FixedPoint)fQuadraticVaue;
+                return Consts.UI.ObjectivePanel.MaxOffset * fQuadraticVaue * fQuadraticVaue;
             }
             else
             {
@@ -526,7 +526,7 @@ public class BattleGUI
             {
                 fQuadraticVaue = m_pauseMenuPhase.Value / Consts.UI.Pause.ExtractPhase;
 
-                return Consts.UI.Pause.MaxOffset * (FixedPoint)fQuadraticVaue * (FixedPoint)fQuadraticVaue*(FixedPoint)Stage.FixNoStretch;
+                return Consts.UI.Pause.MaxOffset * fQuadraticVaue * fQuadraticVaue*Stage.FixNoStretch;
             }
             else
             {
@@ -2169,7 +2169,7 @@ public class BattleGUI
                 m_battle.CameraSoul.MoveToLookAtEntity(m_battle.BattleInput.SelectedModel, 0.5f);
             }
 
-            FixedVector3? modelPosition = bSelectedModelExists ? (FixedVector3?)m_game.World.ActiveCamera.GetWorldToScreen(m_battle.BattleInput.SelectedModel.Position) : null;
+            FixedVector3? modelPosition = bSelectedModelExists ? m_game.World.ActiveCamera.GetWorldToScreen(m_battle.BattleInput.SelectedModel.Position) : null;
 
             FixedVector2 modelPositionOnScreen = modelPosition.HasValue ? new FixedVector2(modelPosition.Value.x, modelPosition.Value.y) : FixedVector2.zero;
             m_radialContextMenu.Update(bSelectedModelExists, bIsNewSelection, modelPositionOnScreen, fDeltaTime);

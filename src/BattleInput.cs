@@ -222,7 +222,7 @@ public class BattleInput
       {
         return;
       }
-      FixedVector3 vGroundPos = ( FixedVector3 )maybeGroundPos.Value;
+      FixedVector3 vGroundPos = maybeGroundPos.Value;
       FixedVector3 v = vGroundPos - camera.Position;
       FixedPoint fDistance = v.Magnitude();
       foreach ( Model selectableModel in m_world.AllSelectables )
@@ -908,7 +908,7 @@ public class BattleInput
                     FixedVector3? maybeGroundPos = cameraB.FindPointOnGround( marketplaceItem.Position );
                     if ( maybeGroundPos.HasValue )
                     {
-                      FixedVector3 vGroundPos = ( FixedVector3 )maybeGroundPos.Value;
+                      FixedVector3 vGroundPos = maybeGroundPos.Value;
                       LevelObjModel closestLevelObjModel = null;
                       LevelObjModel closestEnemyModel = null;
                       // Scans the picked side's buildings. A matching live building can be
@@ -1048,7 +1048,7 @@ public class BattleInput
                     FixedVector3? maybeGroundPos = cameraW.FindPointOnGround( marketplaceItem.Position );
                     if ( maybeGroundPos != null )
                     {
-                      FixedVector3 vGroundPos = ( FixedVector3 )maybeGroundPos.Value;
+                      FixedVector3 vGroundPos = maybeGroundPos.Value;
                       ELevelObj eLevelObj = ( m_battle.Game.SharedState.Side == ESide.Order )
                         ? ELevelObj.Castle : ELevelObj.MainCamp;
                       LevelObjModel mainBuildingModel = m_battle.Game.World.LevelObjs.FindFirstLevelObj( eLevelObj );
@@ -1103,7 +1103,7 @@ public class BattleInput
                     FixedVector3? maybeGroundPos = camera2.FindPointOnGround( marketplaceItem.Position );
                     if ( maybeGroundPos != null )
                     {
-                      FixedVector3 vGroundPoint = ( FixedVector3 )maybeGroundPos.Value;
+                      FixedVector3 vGroundPoint = maybeGroundPos.Value;
                       if ( HaveTargetsToCastEnchantment( eEnchantment, vGroundPoint ) )
                       {
                         if ( !marketplaceItem.DoesPlayerHaveEnoughResourceToBuy() )
@@ -1154,7 +1154,7 @@ public class BattleInput
                     FixedVector3? maybeGroundPos = camera3.FindPointOnGround( marketplaceItem.Position );
                     if ( maybeGroundPos != null )
                     {
-                      FixedVector3 vGroundPoint = ( FixedVector3 )maybeGroundPos.Value;
+                      FixedVector3 vGroundPoint = maybeGroundPos.Value;
                       if ( HaveTargetsToCastSpell( marketplaceItem, vGroundPoint ) )
                       {
                         if ( !marketplaceItem.DoesPlayerHaveEnoughResourceToBuy() )

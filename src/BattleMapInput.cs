@@ -116,7 +116,7 @@ public class BattleMapInput
                 fZoom = MathFixed.Clamp(m_campaignMapStage.Zoom * fScaleRatio, Global.Consts.Campaign.BattleMap.Zoom.Min, Global.Consts.Campaign.BattleMap.Zoom.Max);
                 m_campaignMapStage.Zoom = fZoom;
                 FixedVector2 vScrollOffset = GetScreenToMapPos(vStylusPos, fZoom) - vZoomCenterMapPos;
-                m_autoScroller.ScrollPos += new FixedVector2(vScrollOffset.x / (FixedPoint)Stage.FixX, vScrollOffset.y / (FixedPoint)Stage.FixY) * fZoom;
+                m_autoScroller.ScrollPos += new FixedVector2(vScrollOffset.x / Stage.FixX, vScrollOffset.y / Stage.FixY) * fZoom;
             }
         }
 

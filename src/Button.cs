@@ -203,8 +203,8 @@ public class Button
 				{
 					// Screen offset from the sprite's left/top edge turned into texel coords by
 					// undoing entity scale and screen Fix.
-					int nTexPosX = MathFixed.FloorToInt((nPosX - (FixedPoint)(Entity.CenterPos.x - fWidth)) / Entity.Scale / Stage.FixX);
-					int nTexPosY = MathFixed.FloorToInt((nPosY - (FixedPoint)(Entity.CenterPos.y - fHeight)) / Entity.Scale / Stage.FixY);
+					int nTexPosX = MathFixed.FloorToInt((nPosX - (Entity.CenterPos.x - fWidth)) / Entity.Scale / Stage.FixX);
+					int nTexPosY = MathFixed.FloorToInt((nPosY - (Entity.CenterPos.y - fHeight)) / Entity.Scale / Stage.FixY);
 					return !IsTransparent(nTexPosX,
 										  nTexPosY);
 				}

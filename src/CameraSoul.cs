@@ -95,7 +95,7 @@ public class CameraSoul : Soul
         if (currentLookedAtPoint != null)
         {
             FixedVector3 theCurrentLookedAtPoint = (FixedVector3)currentLookedAtPoint;
-            FixedVector3 theAskedToLookAtPoint = (FixedVector3)vPos;
+            FixedVector3 theAskedToLookAtPoint = vPos;
             moveNeeded = theAskedToLookAtPoint - theCurrentLookedAtPoint;
         }
 

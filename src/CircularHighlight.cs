@@ -46,8 +46,8 @@ public class CircularHighlight
 			// cos((1+s)π) runs from -1 to 1 as s goes 0→1, moving the sprite across the circle
 			// along the angle; the scale cos(offset·π/2) peaks at 1 in the middle and falls to 0
 			// at the edges.
-			FixedPoint fOffset = MathFixed.Cos((1f + fShining) * (FixedPoint)MathFixed.PI);
-			CurrentScale = MathFixed.Cos(fOffset * (FixedPoint)MathFixed.PI * 0.5f);
+			FixedPoint fOffset = MathFixed.Cos((1f + fShining) * MathFixed.PI);
+			CurrentScale = MathFixed.Cos(fOffset * MathFixed.PI * 0.5f);
 			m_highlightSprite.CenterPos = vCenterPos + new FixedVector2(MathFixed.Sin(m_fAngle), 0f - MathFixed.Cos(m_fAngle)) * fRadius * fOffset * m_fRadiusMult;
 			m_highlightSprite.Rotation = m_fAngle;
 			m_highlightSprite.Scale = CurrentScale;

@@ -481,8 +481,8 @@ public class EndGame : Stage
     {
         // The hit area is the entity's half-size scaled by the sensitivity multipliers, so a touch
         // can land slightly outside the sprite and still count.
-        FixedPoint fHalfWidth = entity.Width * (FixedPoint)(0.5f) * (FixedPoint)Global.Consts.Campaign.CurrencyBox.SensitivityAreaWidthMult;
-        FixedPoint fHalfHeight = entity.Height * (FixedPoint)(0.5f) * (FixedPoint)Global.Consts.Campaign.CurrencyBox.SensitivityAreaHeightMult;
+        FixedPoint fHalfWidth = entity.Width * (FixedPoint)(0.5f) * Global.Consts.Campaign.CurrencyBox.SensitivityAreaWidthMult;
+        FixedPoint fHalfHeight = entity.Height * (FixedPoint)(0.5f) * Global.Consts.Campaign.CurrencyBox.SensitivityAreaHeightMult;
 
         FixedVector2 diff;
         {

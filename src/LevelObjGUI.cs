@@ -11,7 +11,7 @@ public class LevelObjGUI : ModelGUI
 	{
 		HealthBar = new HealthBar( this );
 		// A building that is still alive keeps at least this many pixels of health bar visible.
-		HealthBar.MinimumPixels = ( FixedPoint ) Global.Consts.UI.HealthBar.MinimumPixelsIfAlive * Stage.FixNoStretch;
+		HealthBar.MinimumPixels = Global.Consts.UI.HealthBar.MinimumPixelsIfAlive * Stage.FixNoStretch;
 
 		SellButton = new SellButton( this );
 		

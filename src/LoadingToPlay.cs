@@ -365,7 +365,7 @@ public class LoadingToPlay
                 s1 = s + " - 00:00";
                 // The elapsed time is the time since the level loaded, not since waiting began.
                 // For example, 125 seconds shows as 02:05.
-                int                     fTimeSinceWaiting   = (int)UnityEngine.Mathf.RoundToInt(UnityEngine.Time.timeSinceLevelLoad);
+                int                     fTimeSinceWaiting   = UnityEngine.Mathf.RoundToInt(UnityEngine.Time.timeSinceLevelLoad);
                 int                     fMinutes            = fTimeSinceWaiting / 60;
                 fTimeSinceWaiting -= fMinutes * 60;
                 s2 = (String.Format(s + " - {0:00}:{1:00}", fMinutes, fTimeSinceWaiting));
@@ -384,7 +384,7 @@ public class LoadingToPlay
 
             m_textLoading.Value = s2;
             m_textLoading.ResizeToFitTextFixNoStretch();
-            m_textLoading.CenterPos = new FixedVector2(Stage.ScreenWidth - fWidth + m_textLoading.Width * (FixedPoint)0.5f - 30 * (FixedPoint)Stage.FixX, m_textLoading.CenterPos.y);
+            m_textLoading.CenterPos = new FixedVector2(Stage.ScreenWidth - fWidth + m_textLoading.Width * (FixedPoint)0.5f - 30 * Stage.FixX, m_textLoading.CenterPos.y);
             break;
         default:
             break;

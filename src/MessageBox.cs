@@ -23,9 +23,9 @@ public class InsufficientResourcesMessageBox : MessageBox
 		m_textMessage.Value = strMessage;
 		m_textMessage.ResizeToFitTextFixNoStretch();
 
-		FixedPoint fResourceWidth = (FixedPoint) m_spriteResource.Width * m_spriteResource.Scale;
+		FixedPoint fResourceWidth = m_spriteResource.Width * m_spriteResource.Scale;
 		FixedPoint fMaxSpace = 20 * Stage.FixNoStretch;
-		FixedPoint fTextWidth = (FixedPoint) m_textMessage.Width * m_textMessage.Scale;
+		FixedPoint fTextWidth = m_textMessage.Width * m_textMessage.Scale;
 		// Example: 80 icon + 20 gap + 200 text = 300 total, so the icon centre sits at -110 and
 		// the text centre at +50, putting the row's left edge at -150.
 		FixedPoint fTotalWidth = fResourceWidth + fMaxSpace + fTextWidth;

@@ -394,7 +394,7 @@ public class Overlay
 
 		// A forced basic overlay and a hidden overlay both use the phase-faded alpha; only a plain
 		// Basic overlay uses the full overlay alpha.
-		m_rectOverlay.Alpha = bKeepBasic ? (FixedPoint) GetPauseOverlayAlpha() : (bBasic ? GetOverlayAlpha() : GetPauseOverlayAlpha());
+		m_rectOverlay.Alpha = bKeepBasic ? GetPauseOverlayAlpha() : (bBasic ? GetOverlayAlpha() : GetPauseOverlayAlpha());
 
 		if (m_spriteOverlay != null)
 		{

@@ -53,7 +53,7 @@ public class PasswordDialog : MessageBox
 	public bool IsPasswordValid()
 	{
 		// Valid lengths are 3 to 12 inclusive. 12 matches the maxLength given to PasswordField.
-		return ( 3 <= ( int ) SharedState.PrivatePassword.Length && SharedState.PrivatePassword.Length <= 12 );
+		return ( 3 <= SharedState.PrivatePassword.Length && SharedState.PrivatePassword.Length <= 12 );
 	}
 
 	private void UpdateConfirmButton()

@@ -55,7 +55,7 @@ public class PlayerNameDialog : MessageBox
 	{
 		// Valid lengths are 3 to 20 inclusive. TextField already caps input at the maximum, so in
 		// practice only the minimum can fail.
-		return ( PlayerNameMinLength <= ( int ) SharedState.TempPlayerName.Length && SharedState.TempPlayerName.Length <= PlayerNameMaxLength );
+		return ( PlayerNameMinLength <= SharedState.TempPlayerName.Length && SharedState.TempPlayerName.Length <= PlayerNameMaxLength );
 	}
 
 	private void UpdateConfirmButton()

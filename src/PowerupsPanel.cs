@@ -43,7 +43,7 @@ public class PowerupsPanel : Panel
         EMarketplaceItem[] arrSpells = SharedState.Side == ESide.Order ? arrOrderSpells : arrChaosSpells;
         // Uses MaxPowerups as the count. Both arrays hold eight entries, so the constant must not
         // be more than 8.
-        for (int i = 0; i < (int)Global.Consts.Campaign.MaxPowerups; ++i)
+        for (int i = 0; i < Global.Consts.Campaign.MaxPowerups; ++i)
         {
             EMarketplaceItem eType = arrSpells[i];
             SpellItemData spellItemData = (SpellItemData)SharedState.ItemManager.GetItemData(eType);
@@ -109,7 +109,7 @@ public class PowerupsPanel : Panel
 
     void ResetAllPowerupSelectedAndSoldFlags()
     {
-        for (int i = 0; i < (int)Global.Consts.Campaign.MaxPowerups; ++i)
+        for (int i = 0; i < Global.Consts.Campaign.MaxPowerups; ++i)
         {
             Powerups[i].Selected = false;
             Powerups[i].Sold = false;
@@ -118,7 +118,7 @@ public class PowerupsPanel : Panel
     
     public void UpdatePowerupTimers()
     {
-        for (int i = 0; i < (int)Global.Consts.Campaign.MaxPowerups; ++i)
+        for (int i = 0; i < Global.Consts.Campaign.MaxPowerups; ++i)
         {
             // Only unlocked powerups have live timers. Locked ones keep the values they were built
             // with.
@@ -178,7 +178,7 @@ public class PowerupsPanel : Panel
     public override void Update(FixedPoint fDeltaTime)
     {
         base.Update(fDeltaTime);
-        for (int i = 0; i < (int)Global.Consts.Campaign.MaxPowerups; ++i)
+        for (int i = 0; i < Global.Consts.Campaign.MaxPowerups; ++i)
         {
             // Powerups are positioned from the panel centre after base.Update has moved it, so
             // they slide with the panel.

@@ -695,9 +695,9 @@ public class PurchasePanel : Panel
 			for(int i = 0; i < (tokens.Count-2); i += 2)
 			{
 				string
-				strSymbol = (string)tokens[i];
+				strSymbol = tokens[i];
 				string
-				strCode = (string)tokens[i+1];
+				strCode = tokens[i+1];
 
 				if( !ms_knownCurrecyCodesDict.ContainsKey( strSymbol) )
 				{
@@ -780,7 +780,7 @@ public class PurchasePanel : Panel
 				{
 					// One separating space or no-break space is trimmed, so "US$ " becomes "US$"
 					// and " €" becomes "€".
-					if( str1[str1.Length-1] == (char)160 || str1[str1.Length-1] == (char)' ')
+					if( str1[str1.Length-1] == (char)160 || str1[str1.Length-1] == ' ')
 					{
 						str1 = strText.Substring( 0, nPropPos - 1);
 					}
@@ -788,7 +788,7 @@ public class PurchasePanel : Panel
 				string str2 = strText.Substring( nLastPos);
 				if( str2.Length > 0)
 				{
-					if( str2[0] == (char)160 || str2[0] == (char)' ')
+					if( str2[0] == (char)160 || str2[0] == ' ')
 					{
 						str2 = strText.Substring( nLastPos + 1);
 					}

@@ -474,8 +474,7 @@ public class SharedPanels {
 	}
 
 	private PowerupsPanel GetActivePowerupsPanel() {
-		var activePowerupsPanel = (PowerupsPanel) ( SharedState.GameType == EGameType.Multiplayer ? (PowerupsPanel) PowerupsPanelForMultiplayer : PowerupsPanelForCampaign );
-		return activePowerupsPanel;
+		return SharedState.GameType == EGameType.Multiplayer ? (PowerupsPanel) PowerupsPanelForMultiplayer : PowerupsPanelForCampaign;
 	}
 
 	/// <summary>

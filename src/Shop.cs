@@ -843,13 +843,13 @@ public class Shop : Panel
 	{
 		SharedState.PlayerGold.Dec(nItemPrice);
 		// Spending is reported with the same call for gold and diamonds.
-		Wrappers.OnSpendingGameCurrency((int)nItemPrice, false);
+		Wrappers.OnSpendingGameCurrency(nItemPrice, false);
 	}
 
 	void PayDiamonds(int nItemPrice)
 	{
 		SharedState.PlayerDiamonds.Dec(nItemPrice);
-		Wrappers.OnSpendingGameCurrency((int)nItemPrice, false);
+		Wrappers.OnSpendingGameCurrency(nItemPrice, false);
 	}
 
 	void UnlockItem()

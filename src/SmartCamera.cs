@@ -197,7 +197,7 @@ public class SmartCamera : Entity3D
         FixedVector3?   vPosUnderCamera = (FixedVector3?)FindPointOnGround(vPosGround);
         if(vPosUnderCamera != null)
         {
-            FixedVector3    vCorrection = vGroundPos - (FixedVector3)vPosUnderCamera.Value;
+            FixedVector3    vCorrection = vGroundPos - vPosUnderCamera.Value;
             Position += vCorrection;
             LookAt += vCorrection;
         }

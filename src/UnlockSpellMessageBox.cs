@@ -143,7 +143,7 @@ public class UnlockSpellMessageBox : MessageBox
   /// </summary>
   public void SetupSpell(Powerup powerup)
   {
-    int nSpellId = (int)powerup.PowerupNum;
+    int nSpellId = powerup.PowerupNum;
     BtnConfirm.FloatValue = (FixedPoint)nSpellId;
 
     Title = m_strTitlesArray[nSpellId];    
