@@ -365,10 +365,10 @@ public class LoadingToPlay
                 s1 = s + " - 00:00";
                 // The elapsed time is the time since the level loaded, not since waiting began.
                 // For example, 125 seconds shows as 02:05.
-                int                     fTimeSinceWaiting   = UnityEngine.Mathf.RoundToInt(UnityEngine.Time.timeSinceLevelLoad);
-                int                     fMinutes            = fTimeSinceWaiting / 60;
-                fTimeSinceWaiting -= fMinutes * 60;
-                s2 = (String.Format(s + " - {0:00}:{1:00}", fMinutes, fTimeSinceWaiting));
+                int                     nTimeSinceWaiting   = UnityEngine.Mathf.RoundToInt(UnityEngine.Time.timeSinceLevelLoad);
+                int                     nMinutes            = nTimeSinceWaiting / 60;
+                nTimeSinceWaiting -= nMinutes * 60;
+                s2 = (String.Format(s + " - {0:00}:{1:00}", nMinutes, nTimeSinceWaiting));
             }
             else
             {

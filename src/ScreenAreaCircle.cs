@@ -51,17 +51,17 @@ public class ScreenAreaCircle : ScreenArea
     public override bool IsWithinArea(int nPosX, int nPosY)
     {
         // The centre is truncated to whole pixels before the distance test.
-        int fCircleCenterX = m_fX.ToInt();
-        int fCircleCenterY = m_fY.ToInt();
+        int nCircleCenterX = m_fX.ToInt();
+        int nCircleCenterY = m_fY.ToInt();
 
         // The squared distance is computed in int and can overflow for points far from the centre.
-        float   fDiff = (nPosX - fCircleCenterX) * (nPosX - fCircleCenterX) +
-                        (nPosY - fCircleCenterY) * (nPosY - fCircleCenterY);
+        float   fDiff = (nPosX - nCircleCenterX) * (nPosX - nCircleCenterX) +
+                        (nPosY - nCircleCenterY) * (nPosY - nCircleCenterY);
 
         bool    circleBound = fDiff <= (m_fRadius * m_fRadius).ToFloat();
         // Screen y grows downward here, so "bottom" means nPosY is at least the centre y.
-        bool    bottomBound = !UseOnlyBottom || (nPosY >= fCircleCenterY);
-        bool    rightBound = !UseOnlyRight || (nPosX >= fCircleCenterX);
+        bool    bottomBound = !UseOnlyBottom || (nPosY >= nCircleCenterY);
+        bool    rightBound = !UseOnlyRight || (nPosX >= nCircleCenterX);
 
         bool    bRes = circleBound && bottomBound && rightBound;
 

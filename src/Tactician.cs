@@ -282,7 +282,7 @@ public class Tactician
 
         // set targeting only for normal AI
         ESide eEnemySide = ItemDataManager.GetEnemySide(m_eOurSide);
-        int eShoulBeTargetedCount = 0;
+        int nShouldBeTargetedCount = 0;
 		
 		if (!m_battle.Game.World.Warriors.HaveEnemyWarriorsInOurTerritory(eEnemySide))
 		{
@@ -296,13 +296,13 @@ public class Tactician
 			{
 				// The desired count is the square root of the warrior count divided by 3 and
 				// rounded, so 36 warriors gives 2 and 9 warriors gives 1.
-				eShoulBeTargetedCount = Mathf.RoundToInt(Mathf.Pow(count, 0.5f) / 3.0f);
+				nShouldBeTargetedCount = Mathf.RoundToInt(Mathf.Pow(count, 0.5f) / 3.0f);
 			}
 		}
 
         int actuallyTargetedCount = m_battle.TargetingManager.EffectivellyRegularlyTargetedModelsCount(eEnemySide);
 
-		if (eShoulBeTargetedCount > actuallyTargetedCount)
+		if (nShouldBeTargetedCount > actuallyTargetedCount)
 		{
             ELevelObj eCastle = (m_eOurSide == ESide.Order) ? ELevelObj.Castle : ELevelObj.MainCamp;
             LevelObjModel castle = m_battle.Game.World.LevelObjs.FindFirstLevelObj(eCastle);
@@ -316,7 +316,7 @@ public class Tactician
                 }
             }
         }
-		if (actuallyTargetedCount > eShoulBeTargetedCount)
+		if (actuallyTargetedCount > nShouldBeTargetedCount)
 		{
             LevelObjModel loClosest = m_battle.TargetingManager.GetFirstTargetedModel(eEnemySide) as LevelObjModel;
             if (loClosest != null)
