@@ -407,7 +407,7 @@ public class BattleIntro
 		{
 			// Each case does one step and advances. Steps that wait for a condition (scroll,
 			// upgrade, click) leave the index unchanged until it holds.
-			switch (m_nIntroPart + 0)
+			switch (m_nIntroPart)
 			{
 				case (int)ECastleUpgradePart.Start:
 					m_battle.SelectingEnabled	=	false;
@@ -552,7 +552,7 @@ public class BattleIntro
 		UpdatePlayerInput(fDeltaTime);
 		if (!m_battle.StoryManager.Visible && m_battle.StoryManager.WaitPhase.IsAtMax())
 		{
-			switch (m_nIntroPart + 0)
+			switch (m_nIntroPart)
 			{
 				case (int)ETempleUnlockPart.Start:
 					m_battle.SelectingEnabled	=	false;
@@ -721,7 +721,7 @@ public class BattleIntro
 			FixedPoint Duration;
 			LevelObjModel targetSigil;
 
-			switch (m_nIntroPart + 0)
+			switch (m_nIntroPart)
 			{
 				case (int)ERepairUsagePart.Start:
 					m_battle.SelectingEnabled	=	false;

@@ -346,8 +346,9 @@ public class God {
 
     public int GetLiveAndFreeWarriorsTotalCount (ESide eSide) {
         int nLiveWarriors = GetLiveWarriorsTotalCount(eSide);
-        // Trapped special warriors are excluded from the subtraction because live counts at 332
-        // never include ChiefPaladin or SuperMutant, so subtracting them would undercount.
+        // Trapped special warriors are excluded from the subtraction because
+        // GetLiveWarriorsTotalCount never includes ChiefPaladin or SuperMutant, so subtracting
+        // them would undercount.
         int nTrappedWarriors = TrappedAllWarriorsCount [eSide] - TrappedSpecialWarriorsCount [eSide];
 
         return nLiveWarriors - nTrappedWarriors;
@@ -638,8 +639,8 @@ public class God {
         ELevelObj eLevelObj = (warriorSide == ESide.Order) ? ELevelObj.Castle : ELevelObj.MainCamp;
         LevelObjModel mainBuilding = m_game.World.LevelObjs.FindFirstLevelObj(eLevelObj);
         // No warrior spawns while its side's main building is missing, dead or not Normal; the
-        // warrior taken at 579 has already been removed from the spawning container and is not put
-        // back.
+        // warrior taken above (TakeRandom) has already been removed from the spawning container
+        // and is not put back.
         if (mainBuilding == null || mainBuilding.IsDead || mainBuilding.Soul.LevelObjState != ELevelObjState.Normal) { //проверяем, жив ли замок, живы ли порталы земли
             return;
         }
@@ -700,7 +701,7 @@ public class God {
                 if (m_battle.IsTutorialEnabled() || m_battle.HasBattleIntro) {
                     // In tutorial or intro battles the spawn angle comes from a fixed table
                     // indexed by how many warriors of this type are still housed (after the
-                    // decrement at 622), so spawn placement repeats between runs; the table must
+                    // decrement above), so spawn placement repeats between runs; the table must
                     // have an entry for every count reachable here or the index goes out of range.
                     nSpawnedWarriors = m_warriorsInBuildingsCount [warriorInBuilding.Warrior];
                     fRandomAngle = ((warriorSide == ESide.Order) ? Global.Consts.Tutorial.DefaultSpawningAnglesOrder [nSpawnedWarriors] : Global.Consts.Tutorial.DefaultSpawningAnglesChaos [nSpawnedWarriors]) * MathFixed.Deg2Rad;

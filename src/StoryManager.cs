@@ -326,7 +326,7 @@ public class StoryManager
     public void Wait(FixedPoint fDuration)
     {
         m_fWaitDuration = fDuration;
-        m_waitPhase.Value = 0.0f;
+        m_waitPhase.Value = Phase.MIN;
     }
 
     /// Waits for the default amount of time.
@@ -493,8 +493,8 @@ public class StoryManager
     {
         if(m_bHideable)
         {
-            m_showPhase.Value = 1.0f;
-            m_waitPhase.Value = 1.0f;
+            m_showPhase.Value = Phase.MAX;
+            m_waitPhase.Value = Phase.MAX;
         }
     }
     
