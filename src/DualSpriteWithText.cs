@@ -185,7 +185,8 @@ public class DualSpriteWithText : Entity2D
         }
         set
         {
-            // Subtracts the extra height the main sprite will have at its new size so that Height reads back as the value set.
+            // Subtracts the extra height the main sprite will have at its new size, so that Height
+            // reads back as the value set.
             m_mainSprite.Height = value - Math.Max(0, MathFixed.RoundToInt(m_vSpriteWithTextOffset.y * (FixedPoint)2 + m_spriteWithText.Height - value));
 
             // re-position to keep it centered
