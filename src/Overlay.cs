@@ -299,13 +299,13 @@ public class Overlay
 					break;
 			}
 
-			// The non-stretched case scales y by FixY and the stretched case by FixNoStretch, the
-			// reverse of the size scaling in CreateOverlay.
+			// Both cases scale the corner's y by FixY: the stretched frame's size scales by FixY too,
+			// and the non-stretched corners (the temple's offset) are set for FixY.
 			vFrameCornerPos = !bStretch ? new FixedVector2(
 				vFrameCornerPos.x * Stage.FixX,
 				vFrameCornerPos.y * Stage.FixY) : new FixedVector2(
 				vFrameCornerPos.x * Stage.FixX,
-				vFrameCornerPos.y * Stage.FixNoStretch);
+				vFrameCornerPos.y * Stage.FixY);
 
 			m_texTutorialOverlays[i] = new FastTexture(CreateOverlay(texTutorialHighlights[i], vFrameCornerPos, bStretch, colourOverlay), 1f);
 		}

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Engine;
 using UnityEngine;
 using Xunit;
@@ -61,6 +62,32 @@ public class TutorialTests
 		Assert.True( Player.Program.Game.SharedState.CompletedTutorial );
 		Assert.True( RunUntil( () => Steps( server ).Contains( "20.Completed" ), 500 ) );
 		server.Stop();
+	}
+
+	[Fact]
+	public void OnATallScreenTheCastlesCutoutScalesItsCornerAsItsSize()
+	{
+		Screen.height = 600;
+		try
+		{
+			// The Play button stands lower on the taller screen; then the welcome text is closed.
+			PlayerTests.Boot( "TutorialOrderMap" );
+			Wait( 200 );
+			Tap( 690, 519, 100 );
+			Tap( 400, 200, 100 );
+			var battle = (Battle)Player.Program.Game.StageManager.StageCurrent;
+			Assert.Equal( Overlay.EType.Castle, battle.Overlay.Type );
+			var sprite = (Sprite2D)typeof( Overlay ).GetField( "m_spriteOverlay", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( battle.Overlay );
+			Texture2D tex = sprite.Texture.Texture;
+			// The 64 pixel cutout at y 20 of the 480 layout, in quarter resolution rows from the top
+			// of the 600 screen: 20 * 1.25 / 4 to (20 + 64) * 1.25 / 4.
+			int[] aHoleRows = Enumerable.Range( 0, tex.height ).Where( y => tex.GetPixel( 60, tex.height - 1 - y ).a == 0 ).ToArray();
+			Assert.Equal( Enumerable.Range( 7, 20 ), aHoleRows );
+		}
+		finally
+		{
+			Screen.height = 480;
+		}
 	}
 
 	[Fact]
