@@ -301,9 +301,7 @@ public class Overlay
 
 			// Both cases scale the corner's y by FixY: the stretched frame's size scales by FixY too,
 			// and the non-stretched corners (the temple's offset) are set for FixY.
-			vFrameCornerPos = !bStretch ? new FixedVector2(
-				vFrameCornerPos.x * Stage.FixX,
-				vFrameCornerPos.y * Stage.FixY) : new FixedVector2(
+			vFrameCornerPos = new FixedVector2(
 				vFrameCornerPos.x * Stage.FixX,
 				vFrameCornerPos.y * Stage.FixY);
 
